@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Toggles the enemy shadow object through NGUI.
+/// </summary>
+public class AdjustShadowEnemies : MonoBehaviour 
+{
+	public Transform tr;
+
+    public void DisableShadow(bool _show)
+    {
+        // Inverted: passing true hides the shadow, false shows it.
+        NGUITools.SetActive(tr.gameObject, !_show);
+    }
+}

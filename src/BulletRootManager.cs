@@ -1,0 +1,1926 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BulletRootManager : MonoBehaviour
+{
+	private Vector3 turret1Pos = Vector3.zero;
+
+	private Vector3 turret2Pos = Vector3.zero;
+
+	public GameObject bulletCasePrefab;
+
+	public GameObject bulletRootContainer;
+
+	public float angleCircleBullet = 10f;
+
+	public float angle3WayBullet = 7f;
+
+	public float angle3WayTurrets = 7f;
+
+	public float angleForSlideBullet = 2.5f;
+
+	public float angleForDoubleSlideBullet = 2.5f;
+
+	public float angle3WayBossBullet = 5.5f;
+
+	public float angle3WayPlayer = 7.5f;
+
+	public float detectionBulletRadius = 0.7f;
+
+	private LoadBulletsBase bulletsDefinitions = new LoadBulletsBase();
+
+	private bool maxQualitySettings;
+
+	private Vector3 finalBulletPosition;
+
+	private bool gameInPause;
+
+	private float sqrDetectionRadius;
+
+	private int idMachineGunDefinition;
+
+	private int id3WayDefinition;
+
+	private int id3Way1Definition;
+
+	private BetterList<Transform> bulletSpritesPlayerList;
+
+	private BetterList<Transform> bulletSpritesPlayer3WayList;
+
+	private BetterList<Transform> bulletSpritesPlayer3Way1List;
+
+	private BetterList<BulletObject> bulletObjList;
+
+	private BetterList<BulletObject> missileObjList;
+
+	private BetterList<BulletObject> bulletObjEnemyList;
+
+	private BetterList<BulletObject> bossesBulletsList;
+
+	private BetterList<BulletObject> bombsBulletList;
+
+	private BetterList<BulletCase> bulletCaseList;
+
+	private BetterList<BulletObject> bulletsAliveList;
+
+	private BetterList<BulletObject> bossesBulletsAliveList;
+
+	private BetterList<BulletObject> bombsAndShipsAliveList;
+
+	private int section1;
+
+	private int section2;
+
+	private int section1DoubleSlice;
+
+	private int section2DoubleSlice;
+
+	private float bulletExtraSpeed;
+
+	private float initialExtraSpeed;
+
+	private int totalBulletsFiredSlide;
+
+	private int totalBulletsFiredSlide2;
+
+	private Transform turretTransform;
+
+	private Transform turretTransform2;
+
+	[HideInInspector]
+	public PlayerManager thePlayer;
+
+	private WaveManager waveManager;
+
+	private GroundEnemyManager groundEnemyManager;
+
+	private bool missileActive;
+
+	private int cnt;
+
+	private int counterBullets;
+
+	private int cnt3Way;
+
+	public int Maxmissile = 1;
+
+	public bool isFiring
+	{
+		get;
+		set;
+	}
+
+	void Awake()
+	{
+		// Quality is read once here. A later change to qualityValue does not add or remove the
+		// shell-case pool.
+		if (RootGameManager.instance.qualityValue == 1f)
+		{
+			maxQualitySettings = true;
+		}
+		bulletObjList = new BetterList<BulletObject>();
+		bulletObjEnemyList = new BetterList<BulletObject>();
+		missileObjList = new BetterList<BulletObject>();
+		bombsBulletList = new BetterList<BulletObject>();
+		bossesBulletsList = new BetterList<BulletObject>();
+		bulletsAliveList = new BetterList<BulletObject>();
+		bossesBulletsAliveList = new BetterList<BulletObject>();
+		bombsAndShipsAliveList = new BetterList<BulletObject>();
+		bulletSpritesPlayerList = new BetterList<Transform>();
+		bulletSpritesPlayer3WayList = new BetterList<Transform>();
+		bulletSpritesPlayer3Way1List = new BetterList<Transform>();
+		waveManager = GetComponent<WaveManager>();
+		groundEnemyManager = GetComponent<GroundEnemyManager>();
+		if (maxQualitySettings)
+		{
+			bulletCaseList = new BetterList<BulletCase>();
+		}
+		// Player pools are built only if the definition load reports success. If it fails, the
+		// player lists stay empty and MachineGun would index into an empty list.
+		bulletsDefinitions.InitBulletsDefinition("BulletsList", delegate(bool success)
+		{
+			if (success)
+			{
+				InitPlayerBullets();
+			}
+		});
+	}
+
+	void Start()
+	{
+		// Cached once for CheckCollisionBomb. A change to detectionBulletRadius after Start has no
+		// effect. Example: 0.7 gives 0.49.
+		sqrDetectionRadius = detectionBulletRadius * detectionBulletRadius;
+	}
+
+	private void OnEnable()
+	{
+		if (RootGameManager.instance != null)
+		{
+			RootGameManager.instance.E_EventGamePaused += SetGameInPause;
+		}
+	}
+
+	private void OnDisable()
+	{
+		if (RootGameManager.instance != null)
+		{
+			RootGameManager.instance.E_EventGamePaused -= SetGameInPause;
+		}
+		if (bulletsAliveList != null)
+		{
+			// Handlers are unsubscribed before the lists are cleared, so no pooled bullet calls
+			// back into this manager afterwards.
+			for (int num = bulletsAliveList.size - 1; num >= 0; num--)
+			{
+				bulletsAliveList[num].EvntBulletDead -= BulletDead;
+			}
+			bulletsAliveList.Clear();
+		}
+		if (bossesBulletsAliveList != null)
+		{
+			for (int num2 = bossesBulletsAliveList.size - 1; num2 >= 0; num2--)
+			{
+				bossesBulletsAliveList[num2].EvntBulletDead -= BulletBossDead;
+			}
+			bossesBulletsAliveList.Clear();
+		}
+		if (bombsAndShipsAliveList != null)
+		{
+			for (int num3 = bombsAndShipsAliveList.size - 1; num3 >= 0; num3--)
+			{
+				bombsAndShipsAliveList[num3].EvntBulletDead -= BulletBombDead;
+			}
+			bombsAndShipsAliveList.Clear();
+		}
+		if (bulletObjList != null)
+		{
+			for (int num4 = bulletObjList.size - 1; num4 >= 0; num4--)
+			{
+				if (bulletObjList[num4].ReturnBulletGO() != null)
+				{
+					UnityEngine.Object.Destroy(bulletObjList[num4].ReturnBulletGO());
+				}
+			}
+			bulletObjList.Clear();
+		}
+		if (missileObjList != null)
+		{
+			for (int num5 = missileObjList.size - 1; num5 >= 0; num5--)
+			{
+				if (missileObjList[num5].ReturnBulletGO() != null)
+				{
+					UnityEngine.Object.Destroy(missileObjList[num5].ReturnBulletGO());
+				}
+			}
+			missileObjList.Clear();
+		}
+		if (bossesBulletsList != null)
+		{
+			for (int num6 = bossesBulletsList.size - 1; num6 >= 0; num6--)
+			{
+				if (bossesBulletsList[num6].ReturnBulletGO() != null)
+				{
+					UnityEngine.Object.Destroy(bossesBulletsList[num6].ReturnBulletGO());
+				}
+			}
+			bossesBulletsList.Clear();
+		}
+		if (bulletObjEnemyList != null)
+		{
+			for (int num7 = bulletObjEnemyList.size - 1; num7 >= 0; num7--)
+			{
+				if (bulletObjEnemyList[num7].ReturnBulletGO() != null)
+				{
+					UnityEngine.Object.Destroy(bulletObjEnemyList[num7].ReturnBulletGO());
+				}
+			}
+			bulletObjEnemyList.Clear();
+		}
+		if (bombsBulletList != null)
+		{
+			for (int num8 = bombsBulletList.size - 1; num8 >= 0; num8--)
+			{
+				if (bombsBulletList[num8].ReturnBulletGO() != null)
+				{
+					UnityEngine.Object.Destroy(bombsBulletList[num8].ReturnBulletGO());
+				}
+			}
+			bombsBulletList.Clear();
+		}
+		if (maxQualitySettings)
+		{
+			for (int num9 = bulletCaseList.size - 1; num9 >= 0; num9--)
+			{
+				if (bulletCaseList[num9].thisTransform != null)
+				{
+					UnityEngine.Object.Destroy(bulletCaseList[num9].thisTransform.gameObject);
+				}
+			}
+			bulletCaseList.Clear();
+		}
+		// The sprite entries are Transforms, so Destroy here removes the component, not the sprite
+		// GameObject.
+		for (int num10 = bulletSpritesPlayerList.size - 1; num10 >= 0; num10--)
+		{
+			UnityEngine.Object.Destroy(bulletSpritesPlayerList[num10]);
+		}
+		for (int num11 = bulletSpritesPlayer3WayList.size - 1; num11 >= 0; num11--)
+		{
+			UnityEngine.Object.Destroy(bulletSpritesPlayer3WayList[num11]);
+		}
+		for (int num12 = bulletSpritesPlayer3Way1List.size - 1; num12 >= 0; num12--)
+		{
+			UnityEngine.Object.Destroy(bulletSpritesPlayer3Way1List[num12]);
+		}
+		// References are nulled so the destroyed pools are not reachable. Any call that uses these
+		// lists after OnDisable will fail.
+		missileObjList = null;
+		bulletRootContainer = null;
+		bulletObjList = null;
+		bossesBulletsList = null;
+		bombsBulletList = null;
+		turretTransform = null;
+		thePlayer = null;
+		waveManager = null;
+		groundEnemyManager = null;
+		bulletsDefinitions = null;
+	}
+
+	/// <summary>
+	/// Unhooks and drops the alive lists and destroys the enemy, boss and bomb pools. Player
+	/// bullets and missiles are left in place.
+	/// </summary>
+	public void ClearBullets()
+	{
+		if (bulletsAliveList != null)
+		{
+			for (int num = bulletsAliveList.size - 1; num >= 0; num--)
+			{
+				bulletsAliveList[num].EvntBulletDead -= BulletDead;
+			}
+			bulletsAliveList.Clear();
+		}
+		if (bossesBulletsAliveList != null)
+		{
+			for (int num2 = bossesBulletsAliveList.size - 1; num2 >= 0; num2--)
+			{
+				bossesBulletsAliveList[num2].EvntBulletDead -= BulletBossDead;
+			}
+			bossesBulletsAliveList.Clear();
+		}
+		if (bombsAndShipsAliveList != null)
+		{
+			for (int num3 = bombsAndShipsAliveList.size - 1; num3 >= 0; num3--)
+			{
+				bombsAndShipsAliveList[num3].EvntBulletDead -= BulletBombDead;
+			}
+			bombsAndShipsAliveList.Clear();
+		}
+		if (bossesBulletsList != null)
+		{
+			for (int num4 = bossesBulletsList.size - 1; num4 >= 0; num4--)
+			{
+				if (bossesBulletsList[num4].ReturnBulletGO() != null)
+				{
+					UnityEngine.Object.Destroy(bossesBulletsList[num4].ReturnBulletGO());
+				}
+			}
+			bossesBulletsList.Clear();
+		}
+		if (bulletObjEnemyList != null)
+		{
+			for (int num5 = bulletObjEnemyList.size - 1; num5 >= 0; num5--)
+			{
+				if (bulletObjEnemyList[num5].ReturnBulletGO() != null)
+				{
+					UnityEngine.Object.Destroy(bulletObjEnemyList[num5].ReturnBulletGO());
+				}
+			}
+			bulletObjEnemyList.Clear();
+		}
+		if (bombsBulletList != null)
+		{
+			for (int num6 = bombsBulletList.size - 1; num6 >= 0; num6--)
+			{
+				if (bombsBulletList[num6].ReturnBulletGO() != null)
+				{
+					UnityEngine.Object.Destroy(bombsBulletList[num6].ReturnBulletGO());
+				}
+			}
+			bombsBulletList.Clear();
+		}
+	}
+
+	/// <summary>
+	/// Kills every live bullet without destroying any pool. Each handler is removed before
+	/// BulletDead is called, so the death callback cannot shift the list while it is being walked
+	/// backwards.
+	/// </summary>
+	public void RestartBullets()
+	{
+		if (bulletsAliveList != null)
+		{
+			for (int num = bulletsAliveList.size - 1; num >= 0; num--)
+			{
+				bulletsAliveList[num].EvntBulletDead -= BulletDead;
+				bulletsAliveList[num].BulletDead();
+			}
+			bulletsAliveList.Clear();
+		}
+		if (bossesBulletsAliveList != null)
+		{
+			for (int num2 = bossesBulletsAliveList.size - 1; num2 >= 0; num2--)
+			{
+				bossesBulletsAliveList[num2].EvntBulletDead -= BulletBossDead;
+				bossesBulletsAliveList[num2].BulletDead();
+			}
+			bossesBulletsAliveList.Clear();
+		}
+		if (bombsAndShipsAliveList != null)
+		{
+			for (int num3 = bombsAndShipsAliveList.size - 1; num3 >= 0; num3--)
+			{
+				bombsAndShipsAliveList[num3].EvntBulletDead -= BulletBombDead;
+				bombsAndShipsAliveList[num3].BulletDead();
+			}
+			bombsAndShipsAliveList.Clear();
+		}
+		for (int i = 0; i < missileObjList.size; i++)
+		{
+			if (missileObjList[i].GetBulletAlive())
+			{
+				missileObjList[i].BulletDead();
+			}
+		}
+		// Player bullets keep their handler, so each BulletDead calls back into BulletDead against
+		// the alive list that was just cleared.
+		for (int num4 = bulletObjList.size - 1; num4 >= 0; num4--)
+		{
+			bulletObjList[num4].BulletDead();
+		}
+	}
+
+	/// <summary>
+	/// initialExtraSpeed is the value the single-shot patterns return to after each shot.
+	/// </summary>
+	public void SetExtraBulletSpeed(float extraSpeed)
+	{
+		bulletExtraSpeed = extraSpeed;
+		initialExtraSpeed = bulletExtraSpeed;
+	}
+
+	private void SetGameInPause(bool theValue)
+	{
+		gameInPause = theValue;
+	}
+
+	public void InitBulletManager()
+	{
+		totalBulletsFiredSlide = 0;
+		totalBulletsFiredSlide2 = 0;
+		// Pool sizes per prefab. Only the largest count any enemy needs is kept for each prefab,
+		// so enemies that share a prefab share one pool sized for the most demanding of them.
+		Dictionary<string, int> dictionary = new Dictionary<string, int>();
+		// Enemy pool index 0 is not read in this pass.
+		for (int i = 1; i < waveManager.ReturnEnemiesPool().size; i++)
+		{
+			int num = 0;
+			for (int j = 0; j < bulletsDefinitions.bulletDefinitionsList.size; j++)
+			{
+				if (waveManager.ReturnEnemiesPool()[i].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[j].bulletType == waveManager.ReturnEnemiesPool()[i].primaryShoot.bulletType)
+				{
+					switch (bulletsDefinitions.bulletDefinitionsList[j].bulletType)
+					{
+					case _BulletTypes._3wayBullet:
+					case _BulletTypes._3wayBulletSpray:
+						// A spread fires 3 bullets per shot, and the count is sized with a factor
+						// of 4. Example: 5 shots × 2 per round × 4 = 40 bullets.
+						num = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound * 4;
+						break;
+					case _BulletTypes._slideBullet:
+						num = 40;
+						// For a 40-bullet pool this gives section1 = 13 and section2 = 26 by
+						// integer division. These fields are shared by every slide shooter, and
+						// SlideBullet reads them.
+						section1 = num / 3;
+						section2 = section1 + num / 3;
+						break;
+					case _BulletTypes._circleBullet:
+						num = 36;
+						break;
+					case _BulletTypes._enemyBullet:
+						num = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 8;
+						break;
+					case _BulletTypes._enemySemiBossBullet:
+						num = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 4;
+						break;
+					default:
+						num = 0;
+						break;
+					}
+					// Types with no size here get no pool from this pass.
+					if (num == 0)
+					{
+						continue;
+					}
+					if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[j].prefabName))
+					{
+						dictionary.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, num);
+					}
+					else if (num > dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
+					{
+						dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = num;
+					}
+				}
+			}
+		}
+		foreach (KeyValuePair<string, int> item in dictionary)
+		{
+			// Every definition whose prefabName matches adds a bullet for each count, so two
+			// definitions that share a prefab double that pool.
+			for (int k = 0; k < item.Value; k++)
+			{
+				for (int l = 0; l < bulletsDefinitions.bulletDefinitionsList.size; l++)
+				{
+					if (bulletsDefinitions.bulletDefinitionsList[l].prefabName.Equals(item.Key))
+					{
+						BulletObject bulletObject = new BulletObject();
+						bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[l].damage;
+						bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[l].lifetime;
+						bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[l].speed;
+						bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[l].spreadFactor;
+						bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[l].bulletType;
+						bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[l].healthBullet;
+						GameObject original = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
+						bulletObject.InitBullet(original);
+						bulletObjEnemyList.Add(bulletObject);
+					}
+				}
+			}
+		}
+		dictionary.Clear();
+		int num2 = 0;
+		int num3 = 0;
+		// Boss pools read only the first 10 entries of the enemy pool. The pool must hold at least
+		// that many entries, or the indexer goes out of range.
+		for (int m = 0; m < 10; m++)
+		{
+			for (int n = 0; n < bulletsDefinitions.bulletDefinitionsList.size; n++)
+			{
+				if (waveManager.ReturnEnemiesPool()[m].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[n].bulletType == waveManager.ReturnEnemiesPool()[m].primaryShoot.bulletType)
+				{
+					switch (bulletsDefinitions.bulletDefinitionsList[n].bulletType)
+					{
+					case _BulletTypes._3wayBulletBoss:
+						num2 = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound * 4;
+						break;
+					case _BulletTypes._3wayManta:
+						// Fixed large pools for the Manta spread and the bullet-hell shower.
+						num2 = 650;
+						break;
+					case _BulletTypes._enemyBossBullet:
+						num2 = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound + 4;
+						break;
+					case _BulletTypes._showerBulletHell:
+						num2 = 650;
+						break;
+					default:
+						num2 = 0;
+						break;
+					}
+					for (int num4 = 0; num4 < num2; num4++)
+					{
+						BulletObject bulletObject2 = new BulletObject();
+						bulletObject2.damagePerHit = bulletsDefinitions.bulletDefinitionsList[n].damage;
+						bulletObject2.lifeTime = bulletsDefinitions.bulletDefinitionsList[n].lifetime;
+						bulletObject2.speed = bulletsDefinitions.bulletDefinitionsList[n].speed;
+						bulletObject2.spreadFactor = bulletsDefinitions.bulletDefinitionsList[n].spreadFactor;
+						bulletObject2.BulletType = bulletsDefinitions.bulletDefinitionsList[n].bulletType;
+						bulletObject2.healthBullet = bulletsDefinitions.bulletDefinitionsList[n].healthBullet;
+						// uniqueID runs across every boss bullet, so BulletBossDead can find a
+						// bullet in bossesBulletsAliveList by id alone.
+						bulletObject2.uniqueID = num3;
+						// Boss and bomb bullets remove themselves from their alive lists through
+						// these handlers. Player-side enemy bullets in bulletObjEnemyList have no
+						// handler, because Update scans them directly.
+						bulletObject2.EvntBulletDead += BulletBossDead;
+						GameObject original2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[n].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+						bulletObject2.InitBullet(original2);
+						bossesBulletsList.Add(bulletObject2);
+						num3++;
+					}
+				}
+			}
+		}
+		num2 = 0;
+		int num5 = 0;
+		for (int num6 = 0; num6 < groundEnemyManager.ReturnGroundTargetsList().size; num6++)
+		{
+			if (!(groundEnemyManager.ReturnGroundTargetsList()[num6] != null))
+			{
+				continue;
+			}
+			for (int num7 = 0; num7 < bulletsDefinitions.bulletDefinitionsList.size; num7++)
+			{
+				if (groundEnemyManager.ReturnGroundTargetsList()[num6].GetComponent<EnemyWorm>() != null)
+				{
+					EnemyWorm enemyWorm = groundEnemyManager.ReturnGroundTargetsList()[num6] as EnemyWorm;
+					if (enemyWorm != null)
+					{
+						for (int num8 = 0; num8 < enemyWorm.childEnemies.Count; num8++)
+						{
+							if (enemyWorm.childEnemies[num8].secondaryShoot != null && bulletsDefinitions.bulletDefinitionsList[num7].bulletType == enemyWorm.childEnemies[num8].secondaryShoot.bulletType)
+							{
+								// Each worm segment contributes 6 bullets per shot of its round to
+								// num2, which is added up over the segments.
+								num2 += 6 * enemyWorm.childEnemies[num8].secondaryShoot.shotsPerRound;
+							}
+						}
+						for (int num9 = 0; num9 < num2; num9++)
+						{
+							BulletObject bulletObject3 = new BulletObject();
+							bulletObject3.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num7].damage;
+							bulletObject3.lifeTime = bulletsDefinitions.bulletDefinitionsList[num7].lifetime;
+							bulletObject3.speed = bulletsDefinitions.bulletDefinitionsList[num7].speed;
+							bulletObject3.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num7].spreadFactor;
+							bulletObject3.BulletType = bulletsDefinitions.bulletDefinitionsList[num7].bulletType;
+							bulletObject3.healthBullet = bulletsDefinitions.bulletDefinitionsList[num7].healthBullet;
+							bulletObject3.uniqueID = num5;
+							bulletObject3.EvntBulletDead += BulletBombDead;
+							GameObject original3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[num7].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							bulletObject3.InitBullet(original3);
+							bombsBulletList.Add(bulletObject3);
+							num5++;
+						}
+					}
+				}
+				if (groundEnemyManager.ReturnGroundTargetsList()[num6].GetComponent<EnemyBrainBugBoss>() != null)
+				{
+					EnemyBrainBugBoss enemyBrainBugBoss = groundEnemyManager.ReturnGroundTargetsList()[num6] as EnemyBrainBugBoss;
+					if (enemyBrainBugBoss != null)
+					{
+						if (bulletsDefinitions.bulletDefinitionsList[num7].bulletType == groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.bulletType)
+						{
+							// A brain bug boss gets its primary pool from totalShotsToFire ×
+							// shotsPerRound, and then its secondary pool from the same product
+							// plus 4.
+							num2 = groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.totalShotsToFire * groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.shotsPerRound;
+						}
+						for (int num10 = 0; num10 < num2; num10++)
+						{
+							BulletObject bulletObject4 = new BulletObject();
+							bulletObject4.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num7].damage;
+							bulletObject4.lifeTime = bulletsDefinitions.bulletDefinitionsList[num7].lifetime;
+							bulletObject4.speed = bulletsDefinitions.bulletDefinitionsList[num7].speed;
+							bulletObject4.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num7].spreadFactor;
+							bulletObject4.BulletType = bulletsDefinitions.bulletDefinitionsList[num7].bulletType;
+							bulletObject4.healthBullet = bulletsDefinitions.bulletDefinitionsList[num7].healthBullet;
+							bulletObject4.uniqueID = num5;
+							bulletObject4.EvntBulletDead += BulletBombDead;
+							GameObject original4 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[num7].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							bulletObject4.InitBullet(original4);
+							bombsBulletList.Add(bulletObject4);
+							num5++;
+						}
+						num2 = 0;
+						if (bulletsDefinitions.bulletDefinitionsList[num7].bulletType == enemyBrainBugBoss.secondaryShoot.bulletType)
+						{
+							num2 = enemyBrainBugBoss.secondaryShoot.totalShotsToFire * enemyBrainBugBoss.secondaryShoot.shotsPerRound + 4;
+						}
+						for (int num11 = 0; num11 < num2; num11++)
+						{
+							BulletObject bulletObject5 = new BulletObject();
+							bulletObject5.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num7].damage;
+							bulletObject5.lifeTime = bulletsDefinitions.bulletDefinitionsList[num7].lifetime;
+							bulletObject5.speed = bulletsDefinitions.bulletDefinitionsList[num7].speed;
+							bulletObject5.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num7].spreadFactor;
+							bulletObject5.BulletType = bulletsDefinitions.bulletDefinitionsList[num7].bulletType;
+							bulletObject5.healthBullet = bulletsDefinitions.bulletDefinitionsList[num7].healthBullet;
+							bulletObject5.uniqueID = num5;
+							bulletObject5.EvntBulletDead += BulletBombDead;
+							GameObject original5 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[num7].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							bulletObject5.InitBullet(original5);
+							bombsBulletList.Add(bulletObject5);
+							num5++;
+						}
+					}
+				}
+				int num12 = 0;
+				// Ground shooters feed the same per-prefab maximum dictionary that was cleared
+				// after the air pass. Their pools are added to bulletObjEnemyList alongside the
+				// air pools.
+				if (groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[num7].bulletType == groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.bulletType)
+				{
+					switch (bulletsDefinitions.bulletDefinitionsList[num7].bulletType)
+					{
+					case _BulletTypes._3wayBullet:
+					case _BulletTypes._3wayBulletTurret:
+					case _BulletTypes._3wayBulletTurretSpray:
+					case _BulletTypes._3wayBulletSpray:
+						num12 = groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.totalShotsToFire * 4;
+						break;
+					case _BulletTypes._enemyBullet:
+					case _BulletTypes._enemyGroundBullet:
+					case _BulletTypes._acidEnemy:
+					case _BulletTypes._acidEnemy2:
+					case _BulletTypes._enemySemiBossBullet:
+						// Single-shot ground types get totalShotsToFire × shotsPerRound plus a
+						// spare 6.
+						num12 = groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.totalShotsToFire + 6;
+						break;
+					default:
+						num12 = 0;
+						break;
+					}
+					if (num12 != 0)
+					{
+						if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[num7].prefabName))
+						{
+							dictionary.Add(bulletsDefinitions.bulletDefinitionsList[num7].prefabName, num12);
+						}
+						else if (num12 > dictionary[bulletsDefinitions.bulletDefinitionsList[num7].prefabName])
+						{
+							dictionary[bulletsDefinitions.bulletDefinitionsList[num7].prefabName] = num12;
+						}
+					}
+				}
+			}
+		}
+		foreach (KeyValuePair<string, int> item2 in dictionary)
+		{
+			for (int num13 = 0; num13 < item2.Value; num13++)
+			{
+				for (int num14 = 0; num14 < bulletsDefinitions.bulletDefinitionsList.size; num14++)
+				{
+					if (bulletsDefinitions.bulletDefinitionsList[num14].prefabName.Equals(item2.Key))
+					{
+						BulletObject bulletObject6 = new BulletObject();
+						bulletObject6.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num14].damage;
+						bulletObject6.lifeTime = bulletsDefinitions.bulletDefinitionsList[num14].lifetime;
+						bulletObject6.speed = bulletsDefinitions.bulletDefinitionsList[num14].speed;
+						bulletObject6.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num14].spreadFactor;
+						bulletObject6.BulletType = bulletsDefinitions.bulletDefinitionsList[num14].bulletType;
+						bulletObject6.healthBullet = bulletsDefinitions.bulletDefinitionsList[num14].healthBullet;
+						GameObject original6 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item2.Key), bulletRootContainer.transform.position, Quaternion.identity);
+						bulletObject6.InitBullet(original6);
+						bulletObjEnemyList.Add(bulletObject6);
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Runs only from the definitions-loaded callback in Awake. It builds 75 machine-gun bullets
+	/// with parallel sprite lists of 75 for each player weapon, Maxmissile missiles, and 30 shell
+	/// cases at max quality.
+	/// </summary>
+	private void InitPlayerBullets()
+	{
+		int num = 0;
+		int num2 = 75;
+		for (int i = 0; i < bulletsDefinitions.bulletDefinitionsList.size; i++)
+		{
+			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._machineGun)
+			{
+				idMachineGunDefinition = i;
+				for (int j = 0; j < num2; j++)
+				{
+					BulletObject bulletObject = new BulletObject();
+					// Missiles continue the same id counter, so ids stay unique within the
+					// BulletDead domain.
+					bulletObject.uniqueID = num;
+					bulletObject.EvntBulletDead += BulletDead;
+					GameObject original = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletObject.InitBullet(original);
+					bulletObjList.Add(bulletObject);
+					// One sprite per pooled bullet, kept at the same index. SetBulletProperties
+					// pairs them by counterBullets.
+					GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer"), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletSpritesPlayerList.Add(gameObject.transform);
+					num++;
+				}
+			}
+			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._3wayPlayer)
+			{
+				id3WayDefinition = i;
+				for (int k = 0; k < num2; k++)
+				{
+					GameObject original2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way"), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletSpritesPlayer3WayList.Add(original2.transform);
+				}
+			}
+			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._3wayPlayer1)
+			{
+				id3Way1Definition = i;
+				for (int l = 0; l < num2; l++)
+				{
+					GameObject original3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way1"), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletSpritesPlayer3Way1List.Add(original3.transform);
+				}
+			}
+			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType != _BulletTypes._missileBullet)
+			{
+				continue;
+			}
+			for (int m = 0; m < Maxmissile; m++)
+			{
+				BulletObject bulletObject2 = new BulletObject();
+				bulletObject2.damagePerHit = bulletsDefinitions.bulletDefinitionsList[i].damage;
+				bulletObject2.lifeTime = bulletsDefinitions.bulletDefinitionsList[i].lifetime;
+				bulletObject2.speed = bulletsDefinitions.bulletDefinitionsList[i].speed;
+				bulletObject2.spreadFactor = bulletsDefinitions.bulletDefinitionsList[i].spreadFactor;
+				bulletObject2.BulletType = bulletsDefinitions.bulletDefinitionsList[i].bulletType;
+				bulletObject2.uniqueID = num;
+				bulletObject2.EvntBulletDead += BulletDead;
+				GameObject original4 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+				bulletObject2.InitBullet(original4);
+				missileObjList.Add(bulletObject2);
+				num++;
+			}
+		}
+		// Shell cases exist only at max quality, and bulletCaseList is null otherwise. Every use
+		// of it is guarded by maxQualitySettings.
+		if (!maxQualitySettings)
+		{
+			return;
+		}
+		for (int n = 0; n < 30; n++)
+		{
+			BulletCase item = new BulletCase();
+			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(bulletCasePrefab, bulletRootContainer.transform.position, Quaternion.identity);
+			gameObject2.transform.parent = bulletRootContainer.transform;
+			item.Start(gameObject2.transform);
+			bulletCaseList.Add(item);
+		}
+	}
+
+	/// <summary>
+	/// Removes only the first alive entry with a matching id. An id that is not present is ignored.
+	/// </summary>
+	private void BulletDead(int idbullet)
+	{
+		for (int i = 0; i < bulletsAliveList.size; i++)
+		{
+			if (idbullet == bulletsAliveList[i].uniqueID)
+			{
+				bulletsAliveList.RemoveAt(i);
+				break;
+			}
+		}
+	}
+
+	private void BulletBossDead(int idbullet)
+	{
+		for (int i = 0; i < bossesBulletsAliveList.size; i++)
+		{
+			if (idbullet == bossesBulletsAliveList[i].uniqueID)
+			{
+				bossesBulletsAliveList.RemoveAt(i);
+				break;
+			}
+		}
+	}
+
+	private void BulletBombDead(int idbullet)
+	{
+		for (int i = 0; i < bombsAndShipsAliveList.size; i++)
+		{
+			if (idbullet == bombsAndShipsAliveList[i].uniqueID)
+			{
+				bombsAndShipsAliveList.RemoveAt(i);
+				break;
+			}
+		}
+	}
+
+	public void ActiveMissile()
+	{
+		missileActive = true;
+	}
+
+	/// <summary>
+	/// Missiles already in flight are killed at once when the missile weapon is switched off.
+	/// </summary>
+	public void DeactiveMissile()
+	{
+		missileActive = false;
+		for (int i = 0; i < missileObjList.size; i++)
+		{
+			if (missileObjList[i].GetBulletAlive())
+			{
+				missileObjList[i].BulletDead();
+			}
+		}
+	}
+
+	public bool StartShoot(Vector3 pos, Transform _rotation, float speed, int actualPower, _BulletTypes _typeOfBullet)
+	{
+		switch (_typeOfBullet)
+		{
+		case _BulletTypes._machineGun:
+			MachineGun(actualPower, pos, _rotation, speed);
+			return true;
+		case _BulletTypes._3wayPlayer:
+			Bullet3WayPlayer(pos, _rotation, speed, id3WayDefinition, ref bulletSpritesPlayer3WayList);
+			break;
+		case _BulletTypes._3wayPlayer1:
+			Bullet3WayPlayer(pos, _rotation, speed, id3Way1Definition, ref bulletSpritesPlayer3Way1List);
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Fires the first ready missile. It returns false when all Maxmissile missiles are in flight.
+	/// </summary>
+	public bool StartShootMissile(Vector3 pos, Quaternion _rotation, float speed)
+	{
+		for (int i = 0; i < missileObjList.size; i++)
+		{
+			BulletObject bulletObject = missileObjList[i];
+			if (bulletObject.isBulletReadyToShoot())
+			{
+				bulletObject.ShootBullet(pos, _rotation, speed);
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Fires one volley for the given power level: 1 shot at power 1, 2 at power 2, 3 at power 3,
+	/// and 4 at power 4 or 5. It recurses once per shot, with cnt counting the shots within the
+	/// volley. counterBullets walks the 75-slot pool as a ring. The sprite lists share that index,
+	/// so they must stay as long as bulletObjList.
+	/// </summary>
+	private void MachineGun(int _actualPower, Vector3 pos, Transform _rotation, float speed)
+	{
+		int num = 0;
+		// If the current slot is still in flight, the volley does not fire. The index only moves
+		// on, and cnt keeps its value, so the next call resumes the volley from that shot.
+		if (bulletObjList[counterBullets].isBulletReadyToShoot())
+		{
+			switch (_actualPower)
+			{
+			case 1:
+				bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets]);
+				bulletObjList[counterBullets].ShootBullet(pos, _rotation.rotation, speed);
+				bulletsAliveList.Add(bulletObjList[counterBullets]);
+				if (maxQualitySettings)
+				{
+					// There are only 30 cases against 75 bullets. Slots past the case list all
+					// reuse case 0.
+					if (counterBullets < bulletCaseList.size)
+					{
+						bulletCaseList[counterBullets].LaunchBulletCase(pos, _rotation.rotation);
+					}
+					else
+					{
+						bulletCaseList[0].LaunchBulletCase(pos, _rotation.rotation);
+					}
+				}
+				counterBullets++;
+				if (counterBullets >= bulletObjList.size)
+				{
+					counterBullets = 0;
+				}
+				break;
+			case 2:
+				num = 2;
+				if (cnt < num)
+				{
+					switch (cnt)
+					{
+					case 0:
+						// Side guns sit 0.28 behind the muzzle in x and are offset ±0.18 in z. The
+						// outer pair at power 4 and above use ±0.45.
+						finalBulletPosition.x = pos.x - 0.28f;
+						finalBulletPosition.y = pos.y;
+						finalBulletPosition.z = pos.z + 0.18f;
+						bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets].transform);
+						bulletObjList[counterBullets].ShootBullet(finalBulletPosition, _rotation.rotation, speed);
+						bulletsAliveList.Add(bulletObjList[counterBullets]);
+						break;
+					case 1:
+						finalBulletPosition.x = pos.x - 0.28f;
+						finalBulletPosition.y = pos.y;
+						finalBulletPosition.z = pos.z - 0.18f;
+						bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets].transform);
+						bulletObjList[counterBullets].ShootBullet(finalBulletPosition, _rotation.rotation, speed);
+						bulletsAliveList.Add(bulletObjList[counterBullets]);
+						break;
+					}
+					if (maxQualitySettings)
+					{
+						if (counterBullets < bulletCaseList.size)
+						{
+							bulletCaseList[counterBullets].LaunchBulletCase(pos, _rotation.rotation);
+						}
+						else
+						{
+							bulletCaseList[0].LaunchBulletCase(pos, _rotation.rotation);
+						}
+					}
+					cnt++;
+					counterBullets++;
+					if (counterBullets >= bulletObjList.size)
+					{
+						counterBullets = 0;
+					}
+					MachineGun(_actualPower, pos, _rotation, speed);
+				}
+				else
+				{
+					// End of volley: cnt is reset and one extra slot is passed over, the same as
+					// in the 3-way spread.
+					cnt = 0;
+					counterBullets++;
+					if (counterBullets >= bulletObjList.size)
+					{
+						counterBullets = 0;
+					}
+				}
+				break;
+			case 3:
+				num = 3;
+				if (cnt < num)
+				{
+					switch (cnt)
+					{
+					case 0:
+						bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets].transform);
+						bulletObjList[counterBullets].ShootBullet(pos, _rotation.rotation, speed);
+						bulletsAliveList.Add(bulletObjList[counterBullets]);
+						break;
+					case 1:
+						finalBulletPosition.x = pos.x - 0.28f;
+						finalBulletPosition.y = pos.y;
+						finalBulletPosition.z = pos.z + 0.18f;
+						bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets].transform);
+						bulletObjList[counterBullets].ShootBullet(finalBulletPosition, _rotation.rotation, speed);
+						bulletsAliveList.Add(bulletObjList[counterBullets]);
+						break;
+					case 2:
+						finalBulletPosition.x = pos.x - 0.28f;
+						finalBulletPosition.y = pos.y;
+						finalBulletPosition.z = pos.z - 0.18f;
+						bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets].transform);
+						bulletObjList[counterBullets].ShootBullet(finalBulletPosition, _rotation.rotation, speed);
+						bulletsAliveList.Add(bulletObjList[counterBullets]);
+						break;
+					}
+					if (maxQualitySettings)
+					{
+						if (counterBullets < bulletCaseList.size)
+						{
+							bulletCaseList[counterBullets].LaunchBulletCase(pos, _rotation.rotation);
+						}
+						else
+						{
+							bulletCaseList[0].LaunchBulletCase(pos, _rotation.rotation);
+						}
+					}
+					cnt++;
+					counterBullets++;
+					if (counterBullets >= bulletObjList.size)
+					{
+						counterBullets = 0;
+					}
+					MachineGun(_actualPower, pos, _rotation, speed);
+				}
+				else
+				{
+					cnt = 0;
+					counterBullets++;
+					if (counterBullets >= bulletObjList.size)
+					{
+						counterBullets = 0;
+					}
+				}
+				break;
+			case 4:
+			case 5:
+				num = 4;
+				if (cnt < num)
+				{
+					switch (cnt)
+					{
+					case 0:
+						finalBulletPosition.x = pos.x - 0.28f;
+						finalBulletPosition.y = pos.y;
+						finalBulletPosition.z = pos.z + 0.45f;
+						bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets].transform);
+						bulletObjList[counterBullets].ShootBullet(finalBulletPosition, _rotation.rotation, speed);
+						bulletsAliveList.Add(bulletObjList[counterBullets]);
+						break;
+					case 1:
+						finalBulletPosition.x = pos.x - 0.28f;
+						finalBulletPosition.y = pos.y;
+						finalBulletPosition.z = pos.z + 0.18f;
+						bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets].transform);
+						bulletObjList[counterBullets].ShootBullet(finalBulletPosition, _rotation.rotation, speed);
+						bulletsAliveList.Add(bulletObjList[counterBullets]);
+						break;
+					case 2:
+						finalBulletPosition.x = pos.x - 0.28f;
+						finalBulletPosition.y = pos.y;
+						finalBulletPosition.z = pos.z - 0.18f;
+						bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets].transform);
+						bulletObjList[counterBullets].ShootBullet(finalBulletPosition, _rotation.rotation, speed);
+						bulletsAliveList.Add(bulletObjList[counterBullets]);
+						break;
+					case 3:
+						finalBulletPosition.x = pos.x - 0.28f;
+						finalBulletPosition.y = pos.y;
+						finalBulletPosition.z = pos.z - 0.45f;
+						bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idMachineGunDefinition], bulletSpritesPlayerList[counterBullets].transform);
+						bulletObjList[counterBullets].ShootBullet(finalBulletPosition, _rotation.rotation, speed);
+						bulletsAliveList.Add(bulletObjList[counterBullets]);
+						break;
+					}
+					if (maxQualitySettings)
+					{
+						if (counterBullets < bulletCaseList.size)
+						{
+							bulletCaseList[counterBullets].LaunchBulletCase(pos, _rotation.rotation);
+						}
+						else
+						{
+							bulletCaseList[0].LaunchBulletCase(pos, _rotation.rotation);
+						}
+					}
+					cnt++;
+					counterBullets++;
+					if (counterBullets >= bulletObjList.size)
+					{
+						counterBullets = 0;
+					}
+					MachineGun(_actualPower, pos, _rotation, speed);
+				}
+				else
+				{
+					cnt = 0;
+					counterBullets++;
+					if (counterBullets >= bulletObjList.size)
+					{
+						counterBullets = 0;
+					}
+				}
+				break;
+			}
+		}
+		else
+		{
+			counterBullets++;
+			if (counterBullets >= bulletObjList.size)
+			{
+				counterBullets = 0;
+			}
+		}
+	}
+
+	private void Bullet3WayPlayer(Vector3 pos, Transform _rotation, float speed, int idDefinition, ref BetterList<Transform> _bulletSpritesList)
+	{
+		if (!bulletObjList[counterBullets].isBulletReadyToShoot())
+		{
+			return;
+		}
+		// Each bullet in the spread re-enters this method. It stops early, leaving cnt3Way where
+		// it was, if the next pooled slot is not ready to shoot.
+		if (cnt3Way < 3)
+		{
+			switch (cnt3Way)
+			{
+			// The same +a, -2a, +a pattern as the enemy spread. It is applied to the caller's
+			// Transform, so the caller sees a net rotation of zero once all three shots are fired.
+			case 0:
+				_rotation.localEulerAngles = _rotation.localEulerAngles + new Vector3(0f, angle3WayPlayer, 0f);
+				break;
+			case 1:
+				_rotation.localEulerAngles = _rotation.localEulerAngles - new Vector3(0f, angle3WayPlayer * 2f, 0f);
+				break;
+			case 2:
+				_rotation.localEulerAngles = _rotation.localEulerAngles + new Vector3(0f, angle3WayPlayer, 0f);
+				break;
+			}
+			bulletObjList[counterBullets].SetBulletProperties(bulletsDefinitions.bulletDefinitionsList[idDefinition], _bulletSpritesList[counterBullets]);
+			bulletObjList[counterBullets].ShootBullet(pos, _rotation.rotation, speed);
+			bulletsAliveList.Add(bulletObjList[counterBullets]);
+			if (maxQualitySettings)
+			{
+				if (counterBullets < bulletCaseList.size)
+				{
+					bulletCaseList[counterBullets].LaunchBulletCase(pos, _rotation.rotation);
+				}
+				else
+				{
+					bulletCaseList[0].LaunchBulletCase(pos, _rotation.rotation);
+				}
+			}
+			cnt3Way++;
+			counterBullets++;
+			if (counterBullets >= bulletObjList.size)
+			{
+				counterBullets = 0;
+			}
+			Bullet3WayPlayer(pos, _rotation, speed, idDefinition, ref _bulletSpritesList);
+		}
+		else
+		{
+			// When the spread completes, counterBullets moves one extra slot, so one pooled bullet
+			// is passed over after each spread.
+			cnt3Way = 0;
+			counterBullets++;
+			if (counterBullets >= bulletObjList.size)
+			{
+				counterBullets = 0;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Looks for ready bullets of the type in the shared enemy pool. If fewer than three are ready,
+	/// it fires what it can and leaves isFiring set.
+	/// </summary>
+	private void Bullet3WayEnemy(_BulletTypes bulletType)
+	{
+		int num = 0;
+		for (int i = 0; i < bulletObjEnemyList.size; i++)
+		{
+			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
+			{
+				if (num < 3)
+				{
+					switch (num)
+					{
+					// The three steps are +a, -2a, +a. Shots go out at +a, -a and then 0, and the
+					// net turn is zero, so the turret transform is back on its original heading
+					// afterwards.
+					case 0:
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayBullet, 0f);
+						break;
+					case 1:
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles - new Vector3(0f, angle3WayBullet * 2f, 0f);
+						break;
+					case 2:
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayBullet, 0f);
+						break;
+					}
+					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
+					num++;
+					continue;
+				}
+				isFiring = false;
+				break;
+			}
+		}
+	}
+
+	private void Bullet3WayTurrets(_BulletTypes bulletType)
+	{
+		int num = 0;
+		for (int i = 0; i < bulletObjEnemyList.size; i++)
+		{
+			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
+			{
+				if (num < 3)
+				{
+					switch (num)
+					{
+					case 0:
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayTurrets, 0f);
+						break;
+					case 1:
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles - new Vector3(0f, angle3WayTurrets * 2f, 0f);
+						break;
+					case 2:
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayTurrets, 0f);
+						break;
+					}
+					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
+					num++;
+					continue;
+				}
+				isFiring = false;
+				break;
+			}
+		}
+	}
+
+	private void Bullet3WayBoss(_BulletTypes bulletType)
+	{
+		int num = 0;
+		for (int i = 0; i < bossesBulletsList.size; i++)
+		{
+			if (bossesBulletsList[i].BulletType == bulletType && bossesBulletsList[i].isBulletReadyToShoot())
+			{
+				if (num < 3)
+				{
+					switch (num)
+					{
+					case 0:
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayBossBullet, 0f);
+						break;
+					case 1:
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles - new Vector3(0f, angle3WayBossBullet * 2f, 0f);
+						break;
+					case 2:
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayBossBullet, 0f);
+						break;
+					}
+					bossesBulletsList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
+					// Boss bullets are tracked in an alive list. Plain enemy bullets are not,
+					// since Update scans their whole pool.
+					bossesBulletsAliveList.Add(bossesBulletsList[i]);
+					num++;
+					continue;
+				}
+				isFiring = false;
+				break;
+			}
+		}
+	}
+
+	private void CircleBullet(_BulletTypes bulletType)
+	{
+		int num = 0;
+		for (int i = 0; i < bulletObjEnemyList.size; i++)
+		{
+			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
+			{
+				// 36 steps of angleCircleBullet. At the default 10 degrees they make a full
+				// 360-degree ring. The turret is rotated before each shot, so it ends where it
+				// started only when the angle times 36 is a multiple of 360.
+				if (num < 36)
+				{
+					finalBulletPosition.x = 0f;
+					finalBulletPosition.y = angleCircleBullet;
+					finalBulletPosition.z = 0f;
+					turretTransform.localEulerAngles += finalBulletPosition;
+					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
+					num++;
+					continue;
+				}
+				isFiring = false;
+				break;
+			}
+		}
+	}
+
+	private void SlideBullet(_BulletTypes bulletType)
+	{
+		for (int i = 0; i < bulletObjEnemyList.size; i++)
+		{
+			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
+			{
+				// A sweep fires one bullet per call, and totalBulletsFiredSlide carries the count
+				// across calls. There are 54 shots in all. With section1 = 13 and section2 = 26,
+				// shots 0 to 12 turn the turret one way by angleForSlideBullet, shots 14 to 25
+				// turn it back by that angle plus 3, and shots 27 and on turn it forward again. At
+				// exactly 13 or 26 the turret is not rotated.
+				if (totalBulletsFiredSlide < 54)
+				{
+					if (totalBulletsFiredSlide < section1)
+					{
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angleForSlideBullet, 0f);
+					}
+					else if (totalBulletsFiredSlide > section1 && totalBulletsFiredSlide < section2)
+					{
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles - new Vector3(0f, angleForSlideBullet + 3f, 0f);
+					}
+					else if (totalBulletsFiredSlide > section2)
+					{
+						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angleForSlideBullet, 0f);
+					}
+					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
+					totalBulletsFiredSlide++;
+				}
+				else
+				{
+					// The 55th call fires nothing. It ends the sweep and resets the count so the
+					// next sweep starts at the first section.
+					isFiring = false;
+					totalBulletsFiredSlide = 0;
+				}
+				break;
+			}
+		}
+	}
+
+	private bool BombEnemyBullets(_BulletTypes bulletType)
+	{
+		for (int i = 0; i < bombsBulletList.size; i++)
+		{
+			if (bombsBulletList[i].BulletType == bulletType && bombsBulletList[i].isBulletReadyToShoot())
+			{
+				bombsBulletList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
+				// After one shot the extra speed goes back to the value set by
+				// SetExtraBulletSpeed, replacing the per-shot speed.
+				bulletExtraSpeed = initialExtraSpeed;
+				isFiring = false;
+				bombsAndShipsAliveList.Add(bombsBulletList[i]);
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private bool GreenshipEnemyBullets(_BulletTypes bulletType)
+	{
+		for (int i = 0; i < bombsBulletList.size; i++)
+		{
+			if (bombsBulletList[i].BulletType == bulletType && bombsBulletList[i].isBulletReadyToShoot())
+			{
+				bombsBulletList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
+				bulletExtraSpeed = initialExtraSpeed;
+				isFiring = false;
+				bombsAndShipsAliveList.Add(bombsBulletList[i]);
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private bool NormalEnemyBullets(_BulletTypes bulletType)
+	{
+		for (int i = 0; i < bulletObjEnemyList.size; i++)
+		{
+			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
+			{
+				bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
+				bulletExtraSpeed = initialExtraSpeed;
+				isFiring = false;
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private bool NormalBossEnemyBullets(_BulletTypes bulletType)
+	{
+		for (int i = 0; i < bossesBulletsList.size; i++)
+		{
+			if (bossesBulletsList[i].BulletType == bulletType && bossesBulletsList[i].isBulletReadyToShoot())
+			{
+				bossesBulletsList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
+				bulletExtraSpeed = initialExtraSpeed;
+				isFiring = false;
+				bossesBulletsAliveList.Add(bossesBulletsList[i]);
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Form with a single turret that passes no second turret.
+	/// </summary>
+	public bool ShootBullet(float extraSpeed, bool aimtarget, Transform turretPosBullet, _BulletTypes thisBulletType)
+	{
+		return ShootBullet(extraSpeed, aimtarget, turretPosBullet, null, thisBulletType);
+	}
+
+	public bool ShootBullet(float extraSpeed, bool aimtarget, Transform turretPosBullet, Transform turretPosBullet2, _BulletTypes thisBulletType)
+	{
+		// isFiring stays true until a pattern reports that it is finished. The spread and circle
+		// patterns clear it only once they find a ready bullet past their last shot.
+		isFiring = true;
+		if (extraSpeed != 0f)
+		{
+			bulletExtraSpeed = extraSpeed;
+		}
+		else
+		{
+			bulletExtraSpeed = 0f;
+		}
+		// All pattern methods read and rotate this shared transform. The caller's turret is
+		// therefore left rotated by sweeps and circles.
+		turretTransform = turretPosBullet;
+		if (turretPosBullet2 != null)
+		{
+			turretTransform2 = turretPosBullet2;
+		}
+		if (aimtarget)
+		{
+			// Aims the turret at the player before any pattern offsets are added.
+			turretTransform.LookAt(thePlayer.transform);
+		}
+		switch (thisBulletType)
+		{
+		case _BulletTypes._3wayBulletBoss:
+			Bullet3WayBoss(thisBulletType);
+			return true;
+		case _BulletTypes._3wayManta:
+			Bullet3WayBoss(thisBulletType);
+			return true;
+		case _BulletTypes._3wayBulletTurret:
+			Bullet3WayTurrets(thisBulletType);
+			return true;
+		case _BulletTypes._3wayBullet:
+			Bullet3WayEnemy(thisBulletType);
+			return true;
+		case _BulletTypes._slideBullet:
+			SlideBullet(thisBulletType);
+			return true;
+		case _BulletTypes._enemyBossBullet:
+        case _BulletTypes._showerBulletHell:
+			if (NormalBossEnemyBullets(thisBulletType))
+			{
+				return true;
+			}
+			break;
+		case _BulletTypes._bombWorm:
+		case _BulletTypes._bombBrainBug:
+			if (BombEnemyBullets(thisBulletType))
+			{
+				return true;
+			}
+			break;
+		case _BulletTypes._greenShip:
+			if (GreenshipEnemyBullets(thisBulletType))
+			{
+				return true;
+			}
+			break;
+		// Enemy missiles are not fired here and always return false.
+		case _BulletTypes._missileEnemy:
+			break;
+		default:
+			if (NormalEnemyBullets(thisBulletType))
+			{
+				return true;
+			}
+			break;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Kills all enemy-side bullets. The alive lists are cleared afterwards as well, so nothing is
+	/// left tracked even if a death callback did not remove an entry.
+	/// </summary>
+	public void RemoveBulletsFromScreen()
+	{
+		for (int i = 0; i < bulletObjEnemyList.size; i++)
+		{
+			if (bulletObjEnemyList[i].GetBulletAlive())
+			{
+				bulletObjEnemyList[i].BulletDead();
+			}
+		}
+		for (int j = 0; j < bossesBulletsList.size; j++)
+		{
+			if (bossesBulletsList[j].GetBulletAlive())
+			{
+				bossesBulletsList[j].BulletDead();
+			}
+		}
+		for (int k = 0; k < bombsBulletList.size; k++)
+		{
+			if (bombsBulletList[k].GetBulletAlive())
+			{
+				bombsBulletList[k].BulletDead();
+			}
+		}
+		bombsAndShipsAliveList.Clear();
+		bossesBulletsAliveList.Clear();
+	}
+
+	/// <summary>
+	/// Nothing moves or collides while paused.
+	/// </summary>
+	private void Update()
+	{
+		if (gameInPause)
+		{
+			return;
+		}
+		if (missileActive)
+		{
+			BetterList<BaseEnemy> sortedEnemiesAlive = waveManager.ReturnEnemiesSortedAlive();
+			BetterList<BaseEnemy> sortedEnemiesAlive2 = groundEnemyManager.ReturnEnemiesSortedAlive();
+			for (int i = 0; i < missileObjList.size; i++)
+			{
+				if (missileObjList[i].GetBulletAlive())
+				{
+					missileObjList[i].UpdateBulletMissile(ref sortedEnemiesAlive, ref sortedEnemiesAlive2);
+				}
+			}
+			// Missiles are checked after all of them have moved, against air enemies with hit
+			// boxes and ground enemies without.
+			CheckForCollisionEnemies(missileObjList, ref sortedEnemiesAlive);
+			CheckForCollisionEnemyGround(missileObjList, ref sortedEnemiesAlive2);
+		}
+		if (bulletsAliveList.size >= 1)
+		{
+			for (int j = 0; j < bulletsAliveList.size; j++)
+			{
+				bulletsAliveList[j].UpdateBullet();
+			}
+			BetterList<BaseEnemy> sortedEnemiesAlive3 = waveManager.ReturnEnemiesSortedAlive();
+			BetterList<BaseEnemy> sortedEnemiesAlive4 = groundEnemyManager.ReturnEnemiesSortedAlive();
+			CheckForCollisionEnemies(bulletsAliveList, ref sortedEnemiesAlive3);
+			// Player bullets use the hit-box test against ground enemies too. Only missiles use
+			// the ground test without a hit box.
+			CheckForCollisionEnemies(bulletsAliveList, ref sortedEnemiesAlive4);
+		}
+		if (bombsAndShipsAliveList.size >= 1)
+		{
+			// Each bomb moves and is checked against the player before the player's bullets can
+			// shoot it down in the same frame.
+			for (int k = 0; k < bombsAndShipsAliveList.size; k++)
+			{
+				BulletObject bulletObject = bombsAndShipsAliveList[k];
+				bulletObject.UpdateBullet();
+				CheckBombsCollisionAgainstPlayer(bulletObject);
+				CheckBulletCollisionWithBombsAndShips(bulletsAliveList, bulletObject);
+			}
+		}
+		if (bossesBulletsAliveList.size >= 1)
+		{
+			for (int l = 0; l < bossesBulletsAliveList.size; l++)
+			{
+				BulletObject bulletObject2 = bossesBulletsAliveList[l];
+				bulletObject2.UpdateBullet();
+				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject2);
+			}
+		}
+		// The whole enemy pool is scanned every frame, since these bullets have no alive list.
+		for (int m = 0; m < bulletObjEnemyList.size; m++)
+		{
+			if (bulletObjEnemyList[m].GetBulletAlive())
+			{
+				BulletObject bulletObject3 = bulletObjEnemyList[m];
+				bulletObject3.UpdateBullet();
+				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject3);
+			}
+		}
+		if (!maxQualitySettings)
+		{
+			return;
+		}
+		for (int n = 0; n < bulletCaseList.size; n++)
+		{
+			BulletCase bulletCase = bulletCaseList[n];
+			if (bulletCase.GetAlive())
+			{
+				bulletCase.UpdateBulletCase();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Walks bullets and enemies with a single loop over two indices. On a hit it moves to the next
+	/// bullet and also the next enemy. On a miss it tries the next enemy, and only after wrapping
+	/// past the last enemy does it move to the next bullet. A bullet that is dead or dying is
+	/// stepped over. The first null bullet or null enemy entry ends the whole scan. The bullet list
+	/// is read at index 0 before any size check, so it must not be empty.
+	/// </summary>
+	private void CheckForCollisionEnemies(BetterList<BulletObject> theListOfBullets, ref BetterList<BaseEnemy> aEnemiesList)
+	{
+		int num = 0;
+		int num2 = 0;
+		if (aEnemiesList == null)
+		{
+			return;
+		}
+		do
+		{
+			BulletObject bulletObject = theListOfBullets[num];
+			if (bulletObject != null)
+			{
+				if (!bulletObject.BulletIsDeadWithDelay())
+				{
+					BaseEnemy baseEnemy = aEnemiesList[num2];
+					if (!(baseEnemy != null))
+					{
+						break;
+					}
+					if (CheckEnemy(baseEnemy, bulletObject))
+					{
+						num++;
+						num2++;
+						if (num2 >= aEnemiesList.size)
+						{
+							num2 = 0;
+						}
+					}
+					else
+					{
+						num2++;
+						if (num2 >= aEnemiesList.size)
+						{
+							num2 = 0;
+							num++;
+						}
+					}
+				}
+				else
+				{
+					num++;
+				}
+				continue;
+			}
+			break;
+		}
+		while (num < theListOfBullets.size && theListOfBullets != null);
+	}
+
+	/// <summary>
+	/// The same walk as CheckForCollisionEnemies, but it tests ground enemies with
+	/// CheckBulletCollisionNohitBox.
+	/// </summary>
+	private void CheckForCollisionEnemyGround(BetterList<BulletObject> theListOfBullets, ref BetterList<BaseEnemy> aEnemiesList)
+	{
+		int num = 0;
+		int num2 = 0;
+		if (aEnemiesList == null)
+		{
+			return;
+		}
+		do
+		{
+			BulletObject bulletObject = theListOfBullets[num];
+			if (bulletObject != null)
+			{
+				if (!bulletObject.BulletIsDeadWithDelay())
+				{
+					BaseEnemy baseEnemy = aEnemiesList[num2];
+					if (!(baseEnemy != null))
+					{
+						break;
+					}
+					if (CheckEnemyGround(baseEnemy, bulletObject))
+					{
+						num++;
+						num2++;
+						if (num2 >= aEnemiesList.size)
+						{
+							num2 = 0;
+						}
+					}
+					else
+					{
+						num2++;
+						if (num2 >= aEnemiesList.size)
+						{
+							num2 = 0;
+							num++;
+						}
+					}
+				}
+				else
+				{
+					num++;
+				}
+				continue;
+			}
+			break;
+		}
+		while (num < theListOfBullets.size && theListOfBullets != null);
+	}
+
+	private bool CheckEnemy(BaseEnemy aEnemy, BulletObject aBullet)
+	{
+		_BulletImpactType bulletImpactType = _BulletImpactType.None;
+		// The enemy's answer decides how the bullet dies: at once, or with a long or short delay.
+		// A bullet dying with a delay is then skipped by BulletIsDeadWithDelay in later scans.
+		bulletImpactType = (_BulletImpactType)aEnemy.CheckBulletCollision(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
+		switch (bulletImpactType)
+		{
+		case _BulletImpactType._normal:
+			aBullet.BulletDead(aBullet.ReturnBulletPosition());
+			break;
+		case _BulletImpactType._delayed:
+			aBullet.BulletDeadDelayed(aBullet.ReturnBulletPosition());
+			break;
+		case _BulletImpactType._delayedShort:
+			aBullet.BulletDeadDelayedShort(aBullet.ReturnBulletPosition());
+			break;
+		}
+		// Any impact kind other than None counts as a hit. The caller then moves on to the next
+		// bullet.
+		if (bulletImpactType != 0)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	private bool CheckEnemyGround(BaseEnemy aEnemy, BulletObject aBullet)
+	{
+		_BulletImpactType bulletImpactType = _BulletImpactType.None;
+		bulletImpactType = (_BulletImpactType)aEnemy.CheckBulletCollisionNohitBox(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
+		switch (bulletImpactType)
+		{
+		case _BulletImpactType._normal:
+			aBullet.BulletDead(aBullet.ReturnBulletPosition());
+			break;
+		case _BulletImpactType._delayed:
+			aBullet.BulletDeadDelayed(aBullet.ReturnBulletPosition());
+			break;
+		case _BulletImpactType._delayedShort:
+			aBullet.BulletDeadDelayedShort(aBullet.ReturnBulletPosition());
+			break;
+		}
+		if (bulletImpactType != 0)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Tests one bomb or ship against every live player bullet. The scan stops as soon as the bomb
+	/// is no longer alive, so a bomb destroyed by one bullet does not take hits from the rest.
+	/// </summary>
+	private void CheckBulletCollisionWithBombsAndShips(BetterList<BulletObject> theListOfPlayerBullets, BulletObject aBombBullet)
+	{
+		if (theListOfPlayerBullets == null || theListOfPlayerBullets.size < 1 || !aBombBullet.GetBulletAlive())
+		{
+			return;
+		}
+		int num = 0;
+		do
+		{
+			BulletObject bulletObject = theListOfPlayerBullets[num];
+			if (bulletObject != null)
+			{
+				if (!aBombBullet.GetBulletAlive())
+				{
+					num++;
+					break;
+				}
+				CheckBulletPlayerAndBulletEnemy(aBombBullet, bulletObject);
+				num++;
+			}
+			else
+			{
+				num++;
+			}
+		}
+		while (num < theListOfPlayerBullets.size && theListOfPlayerBullets != null);
+	}
+
+	private bool CheckBulletPlayerAndBulletEnemy(BulletObject aBulletEnemy, BulletObject aBullet)
+	{
+		if (CheckCollisionBomb(aBullet.ReturnBulletPosition(), aBulletEnemy.ReturnBulletPosition()))
+		{
+			// The bomb takes the bullet's damage through its hit effect, which may or may not kill
+			// it. The player bullet always dies at the bomb's position.
+			aBulletEnemy.EnableHitEffect(aBullet.damagePerHit, aBullet.ReturnBulletPosition(), aBullet.BulletType);
+			aBullet.BulletDead(aBulletEnemy.ReturnBulletPosition());
+			return true;
+		}
+		return false;
+	}
+
+	private void CheckEnemiesBulletCollisionAgainstPlayer(BulletObject theBullet)
+	{
+		// The player's hit centre is moved 0.35 back in x, and the radius is 0.85.
+		if (!thePlayer.GetPlayerDead() && theBullet != null && CheckCollisionDistanceBosses(theBullet.ReturnBulletPosition(), new Vector3(thePlayer.GetPlayerPosition().x - 0.35f, thePlayer.GetPlayerPosition().y, thePlayer.GetPlayerPosition().z), 0.85f))
+		{
+			thePlayer.EnableHitEffect(theBullet);
+			theBullet.BulletDead(thePlayer.GetPlayerPosition());
+		}
+	}
+
+	private void CheckEnemiesGroundBulletCollisionAgainstPlayer(BulletObject theBullet)
+	{
+		// Like the player check above, but the test point takes the bullet's x shifted by the
+		// height difference, in the same way as the bomb checks.
+		if (!thePlayer.GetPlayerDead() && theBullet != null && CheckCollisionDistanceBosses(theBullet.ReturnBulletPosition(), new Vector3(theBullet.ReturnBulletPosition().x - (thePlayer.GetPlayerPosition().y - theBullet.ReturnBulletPosition().y), thePlayer.GetPlayerPosition().y, thePlayer.GetPlayerPosition().z), 0.85f))
+		{
+			thePlayer.EnableHitEffect(theBullet);
+			theBullet.BulletDead(thePlayer.GetPlayerPosition());
+		}
+	}
+
+	private void CheckBombsCollisionAgainstPlayer(BulletObject theBullet)
+	{
+		if (!thePlayer.GetPlayerDead() && theBullet != null && CheckCollisionBombsWithRadius(theBullet.ReturnBulletPosition(), thePlayer.GetPlayerPosition(), 1.2f))
+		{
+			thePlayer.EnableHitEffect(theBullet);
+			theBullet.BulletDead(thePlayer.GetPlayerPosition());
+		}
+	}
+
+	public void CheckCollisionsWithEnemies(Vector3 objPositionToCheck, float radiusToCheck, int damageDone)
+	{
+		for (int i = 0; i < waveManager.ReturnEnemiesPool().size; i++)
+		{
+			if (waveManager.ReturnEnemiesPool()[i].GetEnemyAlive() && CheckCollisionDistanceBosses(objPositionToCheck, waveManager.ReturnEnemiesPool()[i].GetEnemyPosition(), radiusToCheck))
+			{
+				waveManager.ReturnEnemiesPool()[i].EnableHitEffect(damageDone);
+			}
+		}
+		for (int j = 0; j < groundEnemyManager.ReturnGroundTargetsList().size; j++)
+		{
+			if (groundEnemyManager.ReturnGroundTargetsList()[j].GetEnemyAlive() && CheckCollisionDistanceBosses(objPositionToCheck, groundEnemyManager.ReturnGroundTargetsList()[j].GetEnemyPosition(), radiusToCheck))
+			{
+				groundEnemyManager.ReturnGroundTargetsList()[j].EnableHitEffect(damageDone);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Tests a bomb against the player on the ground plane. Before flattening, the bomb's x is
+	/// shifted by the player's height minus the bomb's height, so a higher or lower bomb is
+	/// compared where it lines up with the player. Example: player y 5 and bomb (3, 2, 1) gives x 3
+	/// - (5 - 2) = 0, so the test point is (0, 0, 1).
+	/// </summary>
+	private bool CheckCollisionBombsWithRadius(Vector3 bulletPos, Vector3 objPosition, float radius)
+	{
+		// Squared radius, so no square root is needed. With the 1.2 used by
+		// CheckBombsCollisionAgainstPlayer this is 1.44.
+		float num = radius * radius;
+		bulletPos.x -= thePlayer.GetPlayerPosition().y - bulletPos.y;
+		objPosition.y = 0f;
+		bulletPos.y = 0f;
+		Vector3 vector = bulletPos - objPosition;
+		if (vector.sqrMagnitude < num)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Player bullet against bomb or ship. The same height shift as CheckCollisionBombsWithRadius
+	/// is applied, but here to the enemy side (objPosition), not to the bullet. The radius is
+	/// detectionBulletRadius, pre-squared in Start.
+	/// </summary>
+	private bool CheckCollisionBomb(Vector3 bulletPos, Vector3 objPosition)
+	{
+		bulletPos.y = 0f;
+		objPosition.x -= thePlayer.GetPlayerPosition().y - objPosition.y;
+		objPosition.y = 0f;
+		Vector3 vector = bulletPos - objPosition;
+		if (vector.sqrMagnitude < sqrDetectionRadius)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Plain distance test on the XZ plane, because y is zeroed on both sides. Despite the name it
+	/// is also used for ordinary enemy bullets and for area damage. Example: radius 0.85 becomes a
+	/// squared limit of 0.7225.
+	/// </summary>
+	private bool CheckCollisionDistanceBosses(Vector3 bulletPos, Vector3 objPosition, float radius)
+	{
+		float num = radius * radius;
+		bulletPos.y = 0f;
+		objPosition.y = 0f;
+		Vector3 vector = bulletPos - objPosition;
+		if (vector.sqrMagnitude < num)
+		{
+			return true;
+		}
+		return false;
+	}
+}

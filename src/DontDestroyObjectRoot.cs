@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DontDestroyObjectRoot : MonoBehaviour 
+{
+	void Awake()
+	{
+		DontDestroyOnLoad (this);
+	}
+}

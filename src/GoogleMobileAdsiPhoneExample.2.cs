@@ -1,0 +1,100 @@
+using UnityEngine;
+#if (UNITY_ANDROID || UNITY_IOS)
+using GoogleMobileAds;
+using GoogleMobileAds.Api;
+#endif
+
+public class GoogleMobileAdsiPhoneExample : MonoBehaviour
+{
+#if (UNITY_ANDROID || UNITY_IOS)
+
+    private BannerView _smallGameBanner;
+    public GameObject smallGameBannerGO;
+    private BannerView _bannerViewLoad;
+    public GameObject bannerViewLoadGO;
+    private BannerView _bannerViewLoad2;
+    public GameObject bannerViewLoad2GO;
+    private BannerView _bannerViewGameOver;
+    public GameObject bannerViewGameOverGO;
+
+    private string bannerSmallGameId;
+    private string bannerLoadingId;
+    private string bannerLoading2Id;
+    private string bannerGameoverId;
+    
+
+    // Use this for initialization
+    void Start()
+    {
+        bannerSmallGameId = "YOUR_AD_UNIT_ID_1";
+        bannerLoadingId = "YOUR_AD_UNIT_ID_2";
+        bannerLoading2Id = "YOUR_AD_UNIT_ID_3";
+        bannerGameoverId = "YOUR_AD_UNIT_ID_3";
+
+        bool shouldAddBanners = true;
+
+        if(!RootGameManager.instance.shouldShowAds)
+        {
+            shouldAddBanners = false;
+        }
+
+        if(shouldAddBanners)
+        {
+            // Small ad game for gameplay
+            _smallGameBanner = new BannerView(bannerSmallGameId, AdSize.SmartBanner, AdPosition.Bottom);
+            _smallGameBanner.OnAdLoaded += this.HandleInterstitialAdLoaded;
+
+            AdRequest requestBanner = new AdRequest.Builder().Build();
+            _smallGameBanner.LoadAd(requestBanner);
+
+            smallGameBannerGO.SetActive(false);
+
+            // Banner loading level screen
+            _bannerViewLoad = new BannerView(bannerLoadingId, AdSize.SmartBanner, AdPosition.Bottom);
+            _bannerViewLoad.OnAdLoaded += this.HandleInterstitialAdLoaded;
+            AdRequest requestBannerLoad = new AdRequest.Builder().Build();
+            _bannerViewLoad.LoadAd(requestBannerLoad);
+            bannerViewLoadGO.SetActive(false);
+
+            // Banner loading other level screen
+            _bannerViewLoad2 = new BannerView(bannerLoading2Id, AdSize.SmartBanner, AdPosition.Bottom);
+            _bannerViewLoad2.OnAdLoaded += this.HandleInterstitialAdLoaded;
+            AdRequest requestBannerLoad2 = new AdRequest.Builder().Build();
+            _bannerViewLoad2.LoadAd(requestBannerLoad2);
+            bannerViewLoad2GO.SetActive(false);
+
+            // Banner game over screen
+            _bannerViewGameOver = new BannerView(bannerGameoverId, AdSize.Banner, AdPosition.Bottom);
+            _bannerViewGameOver.OnAdLoaded += this.HandleInterstitialAdLoadedGameOverScreen;
+            AdRequest requestBannerGameOver = new AdRequest.Builder().Build();
+            _bannerViewGameOver.LoadAd(requestBannerGameOver);
+            bannerViewGameOverGO.SetActive(false);
+        }
+        else
+        {
+            smallGameBannerGO.GetComponent<UITexture>().enabled = false;
+        }
+    }
+
+    #region HANDLER METHODS
+
+    private void HandleInterstitialAdLoaded(object sender, AdEventArgs args)
+    {
+        smallGameBannerGO.SetActive(true);
+
+        TimerManager.StartTimer(0.5f, TurnOn);
+    }
+
+    private void TurnOn()
+    {
+        _smallGameBanner.Hide();
+    }
+
+    private void HandleInterstitialAdLoadedGameOverScreen(object sender, AdEventArgs args)
+    {
+        bannerViewGameOverGO.SetActive(true);
+    }
+    #endregion
+
+#endif
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class LockShootingPointRotation : MonoBehaviour {
+
+	/// <summary>
+	/// Private ransform to cache it
+	/// </summary>
+	private Transform tr;
+	
+	/// <summary>
+	/// Init
+	/// </summary>
+	private void Awake () {
+		tr = transform;
+	}
+	
+	/// <summary>
+	/// Update this instance.
+	/// </summary>
+	private void Update () {
+        // Force rotation
+        // Based on frames
+        int i = Time.frameCount % 10;
+        if (i == 0)
+        {
+            // Points the shooting point along world Z whatever the parent's rotation.
+            tr.forward = Vector3.forward;
+        }
+    }
+}

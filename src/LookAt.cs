@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Faces the main camera only while a camera renders this object.
+/// </summary>
+public class LookAt : MonoBehaviour
+{
+    private Transform thisTransform;
+
+    private Transform _target;
+
+    private bool _enabled = false;
+
+
+    void Awake()
+    {
+        thisTransform = transform;
+        // Camera.main is read once, so a later camera change is not followed.
+        _target = Camera.main.transform;
+    }
+
+    void OnBecameVisible()
+    {
+        _enabled = true;
+    }
+
+    void OnBecameInvisible()
+    {
+        _enabled = false;
+    }
+	
+	void Update ()
+    {
+        if(_enabled)
+            thisTransform.LookAt(_target);
+	}
+}
