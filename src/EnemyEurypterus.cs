@@ -201,6 +201,7 @@ public class EnemyEurypterus : BaseEnemy
 	{
 		base.UpdateEnemy();
 		if(isAlive && !gameInPause){
+			movements.UpdateMovements(tr.position, tr, renderMesh);
 		}
 	}
 	

@@ -115,7 +115,7 @@ public enum _BulletTypes{
 		_greenShip = 20,
 		_bombBrainBug = 21,
 		_3wayManta = 22,	
-		_enemySemiBossBullet = 23}
+		_enemySemiBossBullet = 23, _standard = 24}
 
 public enum _BulletImpactType{ 
 			None=0,

@@ -1,9 +1,13 @@
 using UnityEngine;
+#if (UNITY_ANDROID || UNITY_IOS)
 using GoogleMobileAds;
 using GoogleMobileAds.Api;
+#endif
 
 public class GoogleMobileAdsiPhoneExample : MonoBehaviour
 {
+#if (UNITY_ANDROID || UNITY_IOS)
+
     private BannerView _smallGameBanner;
     public GameObject smallGameBannerGO;
     private BannerView _bannerViewLoad;
@@ -91,4 +95,6 @@ public class GoogleMobileAdsiPhoneExample : MonoBehaviour
         bannerViewGameOverGO.SetActive(true);
     }
     #endregion
+
+#endif
 }

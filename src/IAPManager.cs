@@ -26,6 +26,7 @@ public class IAPManager
 	
 	public bool AllowPurchases() { return allowPurchases; }
 	private bool initWasCalled = false;
+	private bool restoreRequested = false;
 
 	public bool PurchasesInitiated() { return initWasCalled; }
 
@@ -140,6 +141,12 @@ public class IAPManager
 	//----REST----
 	public void RestorePurchases()
 	{
+		if( allowPurchases == true )
+		{
+			restoreRequested = true;
+			GoogleIAB.queryInventory( new string[] { ITEM_FULL_BLAST } );
+		}
+		else if( EvntPurchaseNotRestored != null ) EvntPurchaseNotRestored( string.Empty );
 	}
 	
 	//-------------------IAP INVENTORY RESPONSES--------------------------
@@ -193,12 +200,27 @@ public class IAPManager
 		}
 		
 		if (EvntGetInventoryDone != null) EvntGetInventoryDone();
+
+		if( restoreRequested == true )
+		{
+			restoreRequested = false;
+			if( aPurchase != null && aPurchase.purchaseState == GooglePurchase.GooglePurchaseState.Purchased )
+			{
+				if( EvntPurchaseRestored != null ) EvntPurchaseRestored();
+			}
+			else if( EvntPurchaseNotRestored != null ) EvntPurchaseNotRestored( string.Empty );
+		}
 	}
 	
 	private void queryInventoryFailedEvent( string error )
 	{
 		allowPurchases = false;
 
+		if( restoreRequested == true )
+		{
+			restoreRequested = false;
+			if( EvntPurchaseNotRestored != null ) EvntPurchaseNotRestored( error );
+		}
 		if (EvntPurchasesNotAllowed != null) EvntPurchasesNotAllowed();
 	}
 	

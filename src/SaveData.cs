@@ -18,7 +18,7 @@ public static class SaveData
 			TripleDESCryptoServiceProvider DES=new TripleDESCryptoServiceProvider();
 			DES.IV=iv;
 			DES.Key=serialNumber;
-			DES.Padding=PaddingMode.Zeros;
+			DES.Padding=PaddingMode.PKCS7;
 		
 			using(CryptoStream cs=new CryptoStream(sw, DES.CreateEncryptor(), CryptoStreamMode.Write)) 
 			{ 
@@ -60,7 +60,7 @@ public static class SaveData
 		TripleDESCryptoServiceProvider DES=new TripleDESCryptoServiceProvider();
 		DES.IV=iv;
 		DES.Key=serialNumber;
-		DES.Padding=PaddingMode.Zeros;
+		DES.Padding=PaddingMode.PKCS7;
 		
 		if (Application.isEditor)
 		{

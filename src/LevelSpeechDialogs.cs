@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the dialogs GameUI shows (LevelSpeech or CinematicsSpeech, read by gameDialogs).
+/// </summary>
+public class LevelSpeechDialogs
+{
+	public SpeechDialogs gameDialogs = new SpeechDialogs();
+}

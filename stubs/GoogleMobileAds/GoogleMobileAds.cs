@@ -1,0 +1,59 @@
+// Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): banners load at once (OnAdLoaded is raised
+// inside LoadAd) and are never shown.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+	public enum AdPosition { Top, Bottom }
+
+	public class AdSize
+	{
+		public static readonly AdSize Banner = new AdSize(320, 50);
+		public static readonly AdSize SmartBanner = new AdSize(0, 0);
+
+		public int width, height;
+
+		public AdSize (int width, int height) { this.width = width; this.height = height; }
+	}
+
+	public class AdRequest
+	{
+		public class Builder
+		{
+			public AdRequest Build () { return new AdRequest(); }
+		}
+	}
+
+	public class AdEventArgs : EventArgs
+	{
+	}
+
+	public class BannerView
+	{
+		public event EventHandler<AdEventArgs> OnAdLoaded;
+
+		public string adUnitId;
+		public AdSize size;
+		public AdPosition position;
+		public bool loaded, hidden;
+
+		public BannerView (string adUnitId, AdSize size, AdPosition position)
+		{
+			this.adUnitId = adUnitId;
+			this.size = size;
+			this.position = position;
+		}
+
+		public void LoadAd (AdRequest request)
+		{
+			loaded = true;
+			if (OnAdLoaded != null) OnAdLoaded(this, new AdEventArgs());
+		}
+
+		public void Hide () { hidden = true; }
+	}
+}
+
+namespace GoogleMobileAdsSample
+{
+}

@@ -1,0 +1,81 @@
+// Stand-in for UnityEngine.Input (+ Touch, TouchPhase, KeyCode): keys, touches and acceleration the host sets for the next frame.
+// Host: PressKey (down for one frame), SetKey (held), TouchDown/TouchUp (phases Began, Moved/Stationary, Ended are derived), acceleration.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319
+	}
+
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position, deltaPosition;
+		public TouchPhase phase;
+	}
+
+	public static class Input
+	{
+		sealed class Finger { public int id; public Vector2 pos, last; public bool began, up, done; }
+
+		static readonly List<Finger> fingers = new List<Finger>();
+		static readonly List<KeyCode> pending = new List<KeyCode>(), down = new List<KeyCode>();
+		static readonly HashSet<string> held = new HashSet<string>();
+		static Touch[] touches = new Touch[4];
+		static int count;
+
+		public static Vector3 acceleration { get; set; }
+		public static int touchCount { get { return count; } }
+		public static Touch GetTouch(int index) { return touches[index]; }
+		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+		public static bool GetKey(string name)
+		{
+			if (held.Contains(name)) return true;
+			foreach (KeyCode k in down) if (k.ToString().ToLowerInvariant() == name) return true;
+			return false;
+		}
+
+		/// <summary>The key goes down for the next frame only.</summary>
+		public static void PressKey(KeyCode key) { pending.Add(key); }
+		/// <summary>Holds (or releases) a key by Unity's name ("a", "d", ...).</summary>
+		public static void SetKey(string name, bool isHeld) { if (isHeld) held.Add(name); else held.Remove(name); }
+		/// <summary>Finger down (or moved) at screen pixels from the next frame on.</summary>
+		public static void TouchDown(int fingerId, Vector2 screenPos)
+		{
+			foreach (Finger f in fingers) if (f.id == fingerId && !f.up) { f.pos = screenPos; return; }
+			fingers.Add(new Finger { id = fingerId, pos = screenPos, last = screenPos });
+		}
+		/// <summary>The finger reports Ended on the next frame, then is gone.</summary>
+		public static void TouchUp(int fingerId) { foreach (Finger f in fingers) if (f.id == fingerId) f.up = true; }
+
+		internal static void BeginFrame()
+		{
+			down.Clear(); down.AddRange(pending); pending.Clear();
+			if (touches.Length < fingers.Count) touches = new Touch[fingers.Count];
+			count = 0;
+			foreach (Finger f in fingers)
+			{
+				TouchPhase ph = !f.began ? TouchPhase.Began : f.up ? TouchPhase.Ended : f.pos.x != f.last.x || f.pos.y != f.last.y ? TouchPhase.Moved : TouchPhase.Stationary;
+				f.done = ph == TouchPhase.Ended;
+				touches[count++] = new Touch { fingerId = f.id, position = f.pos, deltaPosition = new Vector2(f.pos.x - f.last.x, f.pos.y - f.last.y), phase = ph };
+				f.began = true;
+				f.last = f.pos;
+			}
+		}
+
+		internal static void EndFrame()
+		{
+			down.Clear();
+			fingers.RemoveAll(f => f.done);
+		}
+
+		internal static void Reset() { fingers.Clear(); pending.Clear(); down.Clear(); held.Clear(); count = 0; acceleration = default(Vector3); }
+	}
+}

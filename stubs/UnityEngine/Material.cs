@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.Material: keeps the colours and texture scales/offsets set on it.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Material : Object
+	{
+		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
+		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+
+		public Material() { }
+
+		public Material(Material source)
+		{
+			name = source.name;
+			foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
+			foreach (var kv in source.scales) scales[kv.Key] = kv.Value;
+			foreach (var kv in source.offsets) offsets[kv.Key] = kv.Value;
+		}
+
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+
+		public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
+		public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
+
+		public void SetTextureScale(string propertyName, Vector2 scale) { scales[propertyName] = scale; }
+		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return scales.TryGetValue(propertyName, out v) ? v : new Vector2(1, 1); }
+
+		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
+		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; offsets.TryGetValue(propertyName, out v); return v; }
+	}
+}

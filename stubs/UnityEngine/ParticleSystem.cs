@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.ParticleSystem: keeps playing and emission state (nothing is emitted).
+namespace UnityEngine
+{
+	public class ParticleSystem : Component
+	{
+		public bool isPlaying { get; private set; }
+		public bool enableEmission { get; set; } = true;
+
+		public void Play(bool withChildren = true) { Apply(transform, true, withChildren); }
+
+		public void Stop(bool withChildren = true) { Apply(transform, false, withChildren); }
+
+		static void Apply(Transform t, bool play, bool withChildren)
+		{
+			var ps = t.GetComponent<ParticleSystem>();
+			if (ps != null) ps.isPlaying = play;
+			if (withChildren) for (int i = 0; i < t.childCount; i++) Apply(t.GetChild(i), play, true);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Texture2D: a 2D texture (size only).
+namespace UnityEngine
+{
+	public class Texture2D : Texture
+	{
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+	}
+}

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Rules of PlayerManager, BaseEnemy (through EnemyEurypterus) and Movements on engine objects.
+public class PlayerAndEnemyTests
+{
+	public PlayerAndEnemyTests()
+	{
+		EngineLoop.Reset();
+		TimerManager.DestroyAndCleanUp();
+		string dir = Path.Combine(Path.GetTempPath(), "pe-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		RootGameManager.instance = null;
+		SoundManager.instance = null;
+		new GameObject("Root").AddComponent<RootGameManager>();
+		new GameObject("Sound").AddComponent<SoundManager>();
+		GameObject sfx = new GameObject("Sfx");
+		sfx.SetActive(false);
+		SoundsGame sounds = sfx.AddComponent<SoundsGame>();
+		foreach (FieldInfo f in typeof(SoundsGame).GetFields())
+			if (f.FieldType == typeof(AudioClip)) f.SetValue(sounds, new AudioClip());
+		sfx.SetActive(true);
+	}
+
+	static Transform Child(GameObject parent, string name, Vector3 pos)
+	{
+		Transform t = new GameObject(name).transform;
+		t.parent = parent.transform;
+		t.position = pos;
+		return t;
+	}
+
+	static PlayerManager MakePlayer()
+	{
+		GameObject go = new GameObject("Player");
+		go.SetActive(false);
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<Health>();
+		PlayerManager p = go.AddComponent<PlayerManager>();
+		p.childMesh = Child(go, "Mesh", Vector3.zero);
+		p.shootingPoint = Child(go, "Gun", Vector3.zero);
+		p.shieldGO = Child(go, "Shield", Vector3.zero).gameObject;
+		p.contactHitInterval = 0;
+		go.SetActive(true);
+		RootGameManager.instance.thePlayer = p;
+		return p;
+	}
+
+	static WaypointsManager MakePath(params Vector3[] points)
+	{
+		GameObject go = new GameObject("Path");
+		go.SetActive(false);
+		foreach (Vector3 v in points) Child(go, "wp", v).gameObject.AddComponent<Waypoint>();
+		WaypointsManager path = go.AddComponent<WaypointsManager>();
+		go.SetActive(true);
+		return path;
+	}
+
+	[Fact]
+	public void PlayerLosesHealthThenLivesThenTheGame()
+	{
+		PlayerManager p = MakePlayer();
+		List<string> events = new List<string>();
+		p.E_EvntPlayerDamaged += (v, heal) => events.Add("damaged " + v + " " + heal);
+		p.E_EvntPlayerIsDead += () => events.Add("dead lives=" + p.lives);
+		p.E_EvntPlayerGameOver += () => events.Add("gameover lives=" + p.lives);
+
+		p.ActivateIntro();
+		p.EnableHitEffect(50);
+		Assert.Empty(events);
+
+		p.DeActivateIntro();
+		p.EnableHitEffect(60);
+		p.EnableHitEffect(60);
+		p.EnableHitEffect(60);
+		Assert.Equal(new[] { "damaged 60 False", "damaged 60 False", "dead lives=2" }, events);
+		Assert.True(p.GetPlayerDead());
+
+		// Respawn after respawnTime, then a short invulnerability.
+		p.ActivateIntro();
+		EngineLoop.Run(p.respawnTime + 0.2f);
+		Assert.False(p.GetPlayerDead());
+		p.DeActivateIntro();
+		p.EnableHitEffect(100);
+		Assert.Equal(3, events.Count);
+
+		for (int life = 2; life > 0; life--)
+		{
+			p.ActivateIntro();
+			EngineLoop.Run(p.invulnerableTimeAfterRespawn + p.respawnTime + 0.2f);
+			p.DeActivateIntro();
+			p.EnableHitEffect(100);
+		}
+		Assert.Equal(new[] { "damaged 100 False", "dead lives=1", "damaged 100 False", "gameover lives=0" }, events.GetRange(3, 4));
+		p.ActivateIntro();
+		EngineLoop.Run(p.respawnTime + 0.5f);
+		Assert.True(p.GetPlayerDead());
+
+		p.RestartLevel();
+		Assert.Equal(3, p.lives);
+		Assert.False(p.GetPlayerDead());
+		Assert.Equal(100, p.GetComponent<Health>().GetHealth());
+	}
+
+	static EnemyEurypterus MakeEnemy(List<string> owner, WaypointsManager path)
+	{
+		GameObject go = new GameObject("Eurypterus");
+		go.SetActive(false);
+		go.AddComponent<Movements>().initialSpeed = 30;
+		go.AddComponent<Health>();
+		EnemyEurypterus e = go.AddComponent<EnemyEurypterus>();
+		e.renderMesh = Child(go, "Mesh", Vector3.zero);
+		e.scoreEnemy = 250;
+		go.SetActive(true);
+		e.setDelegateEnemyDead(x => owner.Add((x == e) + " killed=" + x.GetWasKilled() + " score=" + x.scoreEnemy + " alive=" + x.GetEnemyAlive()));
+		e.AssignPath(path, 0);
+		return e;
+	}
+
+	[Fact]
+	public void EnemyKilledNotifiesItsOwnerOnceWithScoreAndEscapedOnesScoreNothing()
+	{
+		WaypointsManager path = MakePath(new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(20, 0, 0));
+		List<string> owner = new List<string>();
+		EnemyEurypterus e = MakeEnemy(owner, path);
+
+		e.ActivateEnemy();
+		Assert.True(e.GetEnemyAlive());
+		Assert.Equal(Vector3.zero, e.GetEnemyPosition());
+		e.SetDeadEnemy();
+		Assert.False(e.GetEnemyAlive());
+		Assert.True(e.GetWasKilled());
+		Assert.Empty(owner);
+
+		e.RemoveDeadEnemy();
+		e.RemoveDeadEnemy();
+		e.PathCompleted(true);
+		Assert.Equal(new[] { "True killed=True score=250 alive=False" }, owner);
+
+		// Reused from the pool: it walks the path to its end and leaves without score.
+		owner.Clear();
+		e.ActivateEnemy();
+		for (int i = 0; i < 60 && e.GetEnemyAlive(); i++) e.UpdateEnemy();
+		Assert.Equal(new[] { "True killed=False score=250 alive=False" }, owner);
+		Assert.Equal(new Vector3(20, 0, 0), e.GetEnemyPosition());
+	}
+
+	[Fact]
+	public void MovementsFollowsThePathAppliesWaypointFlagsAndSaysWhenItEnds()
+	{
+		WaypointsManager path = MakePath(new Vector3(0, 0, 0), new Vector3(3, 0, 0), new Vector3(3, 0, 3), new Vector3(6, 0, 3));
+		Waypoint wp1 = path.GetWaypointByID(1).GetComponent<Waypoint>();
+		wp1.canFire = true;
+		wp1.pause = true;
+		wp1.pausedTime = 0.5f;
+		Transform mesh = Child(new GameObject("Walker"), "Mesh", Vector3.zero);
+		Transform tr = mesh.parent;
+		Movements m = tr.gameObject.AddComponent<Movements>();
+		m.initialSpeed = 6;
+		m.SetMovementValues(path, Quaternion.identity);
+		m.ResetValues();
+		Assert.Equal(4, m.wayPointCount);
+
+		List<string> said = new List<string>();
+		m.EvntShootProcess += () => said.Add("shoot@" + m.currentWaypoint);
+		m.EvntChangeAnimationIdle += () => said.Add("idle");
+		m.EvntChangeAnimationWalk += () => said.Add("walk");
+		m.EvntPathCompleted += end => said.Add("end " + end);
+
+		// 9 units at 6 u/s is 1.5 s plus the 0.5 s pause: 60 frames; it stays done afterwards.
+		int frames = 0;
+		while (!said.Contains("end True") && frames < 200) { m.UpdateMovements(tr.position, tr, mesh); frames++; }
+		for (int i = 0; i < 30; i++) m.UpdateMovements(tr.position, tr, mesh);
+
+		Assert.Equal(new[] { "shoot@1", "idle", "walk", "end True" }, said);
+		Assert.InRange(frames, 58, 64);
+		Assert.Equal(3, m.currentWaypoint);
+		Assert.Equal(new Vector3(6, 0, 3), tr.position);
+
+		m.ResetValues();
+		Assert.Equal(0, m.currentWaypoint);
+		Assert.Equal(6f, m.movementSpeed);
+	}
+}
