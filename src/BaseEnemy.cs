@@ -107,7 +107,7 @@ public class BaseEnemy : MonoBehaviour
 	/// </summary>
 	public void DelegateSendScoreEnemyDead()
 	{
-		if(false)
+		if(deathSent)
 			return;
 		deathSent = true;
 		if(E_EvntEnemyDead != null)

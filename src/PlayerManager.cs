@@ -279,6 +279,8 @@ public class PlayerManager : MonoBehaviour
 		if(doubleScoreTimer > 0)
 			DisableDoubleScore();
 		ResetRotation();
+		// The ship comes back by tween; GameplayManager releases it afterwards.
+		ActivateIntro();
 	}
 
 	void ResetWeapons()
