@@ -84,14 +84,14 @@ public static class HostProgram
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	// ---- what is on screen: active, enabled, not transparent, inside the 960x640 screen around the UI root
+	// ---- what is on screen: active, not transparent, inside the 960x640 screen around its root (the UI root)
 
 	public static bool Visible(GameObject g)
 	{
 		if (g == null || !g.activeInHierarchy) return false;
 		for (Transform t = g.transform; t != null; t = t.parent)
 		{
-			Vector3 p = t.position;
+			Vector3 p = t.position - g.transform.root.position;
 			if (Mathf.Abs(p.x) > Screen.width / 2 || Mathf.Abs(p.y) > Screen.height / 2) return false;
 			foreach (UIRect r in t.GetComponents<UIRect>()) if (r.enabled && r.alpha <= 0.01f && (r is UIPanel || t == g.transform)) return false;
 		}
@@ -130,8 +130,15 @@ public static class HostProgram
 		var l = new List<MonoBehaviour>();
 		foreach (Type t in Controls)
 			foreach (MonoBehaviour c in Object.FindObjectsOfType(t))
-				if (c.enabled && Visible(c.gameObject) && !l.Exists(o => o.gameObject == c.gameObject)) l.Add(c);
+				if (c.enabled && Wired(c) && Visible(c.gameObject) && !l.Exists(o => o.gameObject == c.gameObject)) l.Add(c);
 		return l;
+	}
+
+	// a control counts when a handler is wired to it (a life bar is a slider nobody drags)
+	static bool Wired(MonoBehaviour c)
+	{
+		var f = c.GetType().GetField("onClick") ?? c.GetType().GetField("onChange");
+		return ((List<EventDelegate>)f.GetValue(c)).Count > 0;
 	}
 
 	static string Describe(MonoBehaviour c)

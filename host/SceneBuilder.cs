@@ -99,21 +99,19 @@ public class SceneBuilder
 		return false;
 	}
 
-	/// <summary>Fills the game components under root (inactive ones too).</summary>
-	public static void FillBlanks(GameObject root)
+	/// <summary>Fills the game components under root (inactive ones too), except the fields named in skip (left empty on purpose).</summary>
+	public static void FillBlanks(GameObject root, params string[] skip)
 	{
 		foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
-		{
-			if (mb.GetType().Namespace != "UnityEngine" && !Ngui.Contains(mb.GetType())) Fill(mb);
-		}
+			if (mb.GetType().Namespace != "UnityEngine" && !Ngui.Contains(mb.GetType())) Fill(mb, skip);
 	}
 
-	public static void Fill(MonoBehaviour mb)
+	public static void Fill(MonoBehaviour mb, params string[] skip)
 	{
 		for (Type t = mb.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
 			{
-				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly) continue;
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly || Array.IndexOf(skip, f.Name) >= 0) continue;
 				Type ft = f.FieldType;
 				if (ft.IsArray && ft.GetElementType() != null && IsEngineOrUi(ft.GetElementType()))
 				{
@@ -125,7 +123,7 @@ public class SceneBuilder
 			}
 	}
 
-	/// <summary>A blank object of type t; a GameObject or component lives on a child of owner far off screen.</summary>
+	/// <summary>A blank object of type t; a GameObject or component lives on a child of owner (a widget far off screen).</summary>
 	public static Object Blank(Type t, string name, GameObject owner)
 	{
 		if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
@@ -140,7 +138,7 @@ public class SceneBuilder
 		}
 		var g = new GameObject(name);
 		g.transform.parent = owner.transform;
-		g.transform.localPosition = new Vector3(10000, 10000, 0);
+		g.transform.localPosition = typeof(UIWidget).IsAssignableFrom(t) ? new Vector3(10000, 10000, 0) : Vector3.zero;
 		if (t == typeof(GameObject)) return g;
 		if (t == typeof(Transform)) return g.transform;
 		Component c = g.AddComponent(t);

@@ -1,7 +1,9 @@
 // Stand-in for Prime31's Google Play in-app billing plug-in (GoogleIAB): billing is supported, nothing is bought and
 // every purchase answers unpaid. Only a test may set answerPaidForTests to make purchases succeed.
+// The store answers on the next frame (the plug-in's events come back through its manager object), not inside the call.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class GoogleIAB
 {
@@ -9,10 +11,29 @@ public static class GoogleIAB
 	public static bool answerPaidForTests;
 
 	static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
+	static readonly List<Action> answers = new List<Action>();
+	static Answers pump;
+
+	static void Answer (Action a)
+	{
+		if (pump == null)
+		{
+			answers.Clear();
+			GameObject go = new GameObject("GoogleIABManager");
+			UnityEngine.Object.DontDestroyOnLoad(go);
+			pump = go.AddComponent<Answers>();
+		}
+		answers.Add(a);
+	}
+
+	class Answers : MonoBehaviour
+	{
+		void Update () { Action[] a = answers.ToArray(); answers.Clear(); foreach (Action x in a) x(); }
+	}
 
 	public static void init (string publicKey)
 	{
-		GoogleIABManager.billingSupported();
+		Answer(GoogleIABManager.billingSupported);
 	}
 
 	public static void queryInventory (string[] skus)
@@ -25,7 +46,7 @@ public static class GoogleIAB
 			infos.Add(new GoogleSkuInfo(sku, "Unlock full game (Shooter)", "Unlocks all the levels of the game.", "0,99 €", "990000", "EUR"));
 			purchases.AddRange(owned.FindAll(p => p.productId == sku));
 		}
-		GoogleIABManager.queryInventorySucceeded(purchases, infos);
+		Answer(() => GoogleIABManager.queryInventorySucceeded(purchases, infos));
 	}
 
 	public static void purchaseProduct (string sku, string developerPayload)
@@ -33,12 +54,12 @@ public static class GoogleIAB
 		if (!answerPaidForTests)
 		{
 			owned.Clear();
-			GoogleIABManager.purchaseFailed("Purchase not completed: payment not made");
+			Answer(() => GoogleIABManager.purchaseFailed("Purchase not completed: payment not made"));
 			return;
 		}
 		GooglePurchase purchase = new GooglePurchase(sku, GooglePurchase.GooglePurchaseState.Purchased, Guid.NewGuid().ToString("N"), DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), "test-signature");
 		owned.Add(purchase);
-		GoogleIABManager.purchaseSucceeded(purchase);
+		Answer(() => GoogleIABManager.purchaseSucceeded(purchase));
 	}
 }
 
