@@ -65,7 +65,6 @@ public static class GameScene
 			b["planeExplosion"].AddComponent<AnimationFrames>();
 		}
 
-		// enemy paths: four flying paths, a semi-boss path and the two boss paths the wave data names
 		Hud(b, gm);
 		var bullets = gp.AddComponent<BulletRootManager>();
 		var ground = gp.AddComponent<GroundEnemyManager>();
@@ -74,9 +73,10 @@ public static class GameScene
 		ground.levelManager = gm.levelManager;
 		waves.enemyGroupObj = b["Enemies"];
 		bullets.bulletRootContainer = b["Bullets"];
-		bullets.bulletCasePrefab = EngineLoop.BuildPrefab(null, () => { var c = new GameObject("BulletCase"); c.AddComponent<Renderer>(); return c; });
+		bullets.bulletCasePrefab = Prefabs.BulletCase;
 
-		// (x, z) pairs at the flight height; the player's guns fire along +x at z 1. Bosses stop 2 s at each point.
+		// enemy paths, (x, z) pairs at the flight height: four flying paths, a semi-boss path and the two boss paths the
+		// wave data names. The player's guns fire along +x at z 0..1; bosses stop 2 s at each point.
 		Path(b, "Path1", 0, 30, -12, 10, -6, -5, 6, -35, 10);
 		Path(b, "Path2", 0, 30, 12, 10, 6, -5, -6, -35, -10);
 		Path(b, "Path3", 0, 30, 0.5f, 10, 0.5f, -5, 0.5f, -35, 0.5f);

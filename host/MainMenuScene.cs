@@ -94,9 +94,8 @@ public static class MainMenuScene
 		ui.listLevelsGO = new GameObject[12];
 		for (int i = 0; i < 12; i++)
 		{
-			GameObject l = b.Obj("Level" + (i + 1), b["LevelsList"], -250 + (i % 4) * 165, 120 - (i / 4) * 80);
-			l.AddComponent<BoxCollider>();
-			SceneBuilder.Wire(l.AddComponent<UIButtons>(), ui, "StartGame");
+			b.Build("Level" + (i + 1) + " LevelsList " + (-250 + (i % 4) * 165) + " " + (120 - (i / 4) * 80) + " BoxCollider UIButtons>StartGame");
+			GameObject l = b["Level" + (i + 1)];
 			b.Obj("Label", l).AddComponent<UILabel>();
 			b.Obj("LockSprite", l).AddComponent<UISprite>();
 			ui.listLevelsGO[i] = l;

@@ -61,9 +61,13 @@ public static class Prefabs
 		"Bullet3WayBoss", "BulletGround", "BulletAcid", "BulletAcid2", "Bullet3WayManta", "BulletSemiBoss", "BombWorm", "GreenShip",
 		"BombBrainBug", "BulletSpritePlayer", "BulletSpritePlayer3Way", "BulletSpritePlayer3Way1" };
 
+	/// <summary>The shell case BulletRootManager.bulletCasePrefab points at (a template, not in Resources).</summary>
+	public static GameObject BulletCase { get; private set; }
+
 	public static void Register()
 	{
 		clips.Clear();
+		BulletCase = EngineLoop.BuildPrefab(null, () => { var c = new GameObject("BulletCase"); c.AddComponent<Renderer>(); return c; });
 		for (int i = 1; i <= 12; i++) EngineLoop.RegisterResource("UITextures/level" + i, new Texture2D(960, 640) { name = "level" + i });
 		foreach (string row in Enemies)
 		{
@@ -130,15 +134,15 @@ public static class Prefabs
 	}
 
 
-	// child "shot"; missiles and ships an AnimatedMesh; bombs and green ships "Hit" and "Explosion/planeExplosion"
+	// child "shot"; missiles, bombs and green ships an AnimatedMesh; bombs and green ships "Hit" and "Explosion/planeExplosion"
 	static GameObject Bullet(string name)
 	{
 		var b = new SceneBuilder();
 		GameObject root = b.Obj(name);
 		b.Build("shot @ 0 0 Renderer".Replace("@", name));
-		if (name == "Missile" || name == "GreenShip") b.Build("AnimatedMesh @ 0 0 Animation".Replace("@", name));
+		if (name == "Missile") b.Build("AnimatedMesh @ 0 0 Animation".Replace("@", name));
 		if (name == "BombWorm" || name == "BombBrainBug" || name == "GreenShip")
-			b.Build("Hit @ 0 0 ParticleSystem".Replace("@", name), "Explosion @ 0 0".Replace("@", name), "planeExplosion Explosion 0 0 Renderer AnimationFrames");
+			b.Build("AnimatedMesh @ 0 0 Animation".Replace("@", name), "Hit @ 0 0 ParticleSystem".Replace("@", name), "Explosion @ 0 0".Replace("@", name), "planeExplosion Explosion 0 0 Renderer AnimationFrames");
 		return root;
 	}
 

@@ -54,7 +54,15 @@ public class SceneBuilder
 			value = g.GetComponent(t) ?? g.AddComponent(t);
 		}
 		if (field != null) SetField(target, field, value);
-		if (handler != null) Wire((Component)value, target, handler);
+		if (handler == null) return;
+		if (value is UIButton || value is UIButtons)
+		{
+			// a button clicks audibly first, as the scenes' buttons do
+			PlaySound click = g.GetComponent<PlaySound>() ?? g.AddComponent<PlaySound>();
+			click.audioClip = Prefabs.Clip("buttonClick");
+			Wire((Component)value, click, "PlayTheSound");
+		}
+		Wire((Component)value, target, handler);
 	}
 
 	public static Type FindType(string name)
@@ -111,7 +119,7 @@ public class SceneBuilder
 		for (Type t = mb.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
 			{
-				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly || Array.IndexOf(skip, f.Name) >= 0) continue;
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || Array.IndexOf(skip, f.Name) >= 0) continue;
 				Type ft = f.FieldType;
 				if (ft.IsArray && ft.GetElementType() != null && IsEngineOrUi(ft.GetElementType()))
 				{
