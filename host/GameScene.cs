@@ -40,6 +40,7 @@ public static class GameScene
 		b["MainCamera"].tag = "MainCamera";
 		b["MainCamera"].transform.rotation = Quaternion.LookRotation(Vector3.down, Vector3.right);
 		b["TouchPlane"].layer = 14;
+		gm.levelManager.levelScrollSpeed = 11f; // the scroll speed LevelGroundTargetsLoaded resets to
 		b.Get<BoxCollider>("TouchPlane").size = new Vector3(400, 0.1f, 400);
 
 		PlayerManager player = gm.thePlayer;
@@ -48,7 +49,7 @@ public static class GameScene
 		player.shootingPoint = b["ShootingPoint"].transform;
 		player.shootingPoint.localRotation = Quaternion.Euler(0, 90, 0);
 		player.shieldGO = b["Shield"];
-		b.Get<Rigidbody>("Player").isKinematic = true;
+		b.Get<Rigidbody>("Player").drag = 4f; // not kinematic: the gravity control type moves the ship by forces
 		b.Get<TweenPosition>("Player").enabled = false;
 		b.Get<BoxCollider>("Player").isTrigger = true;
 		b.Get<BoxCollider>("Player").size = new Vector3(2, 2, 2);
@@ -77,10 +78,11 @@ public static class GameScene
 
 		// enemy paths, (x, z) pairs at the flight height: four flying paths, a semi-boss path and the two boss paths the
 		// wave data names. The player's guns fire along +x at z 0..1; bosses stop 2 s at each point.
-		Path(b, "Path1", 0, 30, -12, 10, -6, -5, 6, -35, 10);
-		Path(b, "Path2", 0, 30, 12, 10, 6, -5, -6, -35, -10);
-		Path(b, "Path3", 0, 30, 0.5f, 10, 0.5f, -5, 0.5f, -35, 0.5f);
-		Path(b, "Path4", 0, 30, -5, 5, 10, -5, 10, -35, -12);
+		// (the second point lies on the first leg: a Eurypterus takes hits once past waypoint 1, i.e. from the screen's top)
+		Path(b, "Path1", 0, 30, -12, 20, -9, 10, -6, -5, 6, -35, 10);
+		Path(b, "Path2", 0, 30, 12, 20, 9, 10, 6, -5, -6, -35, -10);
+		Path(b, "Path3", 0, 30, 0.5f, 20, 0.5f, 10, 0.5f, -5, 0.5f, -35, 0.5f);
+		Path(b, "Path4", 0, 30, -5, 17.5f, 2.5f, 5, 10, -5, 10, -35, -12);
 		Path(b, "SemiBossPath1", 2, 30, 0.5f, 4, 0.5f, 3, 8, 3, -6, 4, 0.5f, -35, 0.5f);
 		Path(b, "BossPath1", 2, 30, 0.5f, 3, 0.5f, 2, 8, 3, 0.5f, 2, -6, 3, 0.5f, 2, 8, 3, 0.5f, 2, -6, 3, 0.5f, 2, 8, 3, 0.5f, -35, 0.5f);
 		Path(b, "BossPath2", 2, 30, -6, 4, -6, 3, 0.5f, 4, 6, 3, 0.5f, 4, -6, 3, 0.5f, 4, 6, 3, 0.5f, 4, -6, 3, 0.5f, -35, -6);
@@ -139,14 +141,13 @@ public static class GameScene
 		b.target = ui;
 		b.Build(
 			"UICamera         UIRoot           0    0    Camera UICamera",
-			"Skip             UIRoot           0    0    UIButton",
 			"Transition       UIRoot           0    0    UIPanel=transitionPanel TweenAlpha=transitionAlphaObject UISprite",
 			"Fade             UIRoot           0    0    UISprite TweenAlpha=fadeAlphaPanel",
 			"LoadingScreenGame UIRoot          0    0    UISprite =loadingScreen",
 			"HUD              UIRoot           7500 3000 =HudGO",
 			"LifeBar          HUD              -350 290  UISlider=lifeBar",
-			"Lives            HUD              -200 290  UILabel=livesLabel TweenScale=livesTextScaleTW",
-			"Missiles         HUD              380  -240 UILabel=missileLabel TweenScale=missileTextScaleTW",
+			"Lives            HUD              -200 290  UILabel=livesLabel TweenScale=livesTextScaleTW>IncreaseLifeValue",
+			"Missiles         HUD              380  -240 UILabel=missileLabel TweenScale=missileTextScaleTW>IncreaseMissileValue",
 			"MegaBombButton   HUD              420  -280 UIButton>LaunchSpecialAttack",
 			"Score7           HUD              0    290  UISprite=score7",
 			"Score6           HUD              20   290  UISprite=score6",
@@ -168,6 +169,7 @@ public static class GameScene
 			"MessageExtraLife PowerUpMessages  0    0    UILabel=messageExtraLife",
 			"PauseButton      UIRoot           430  290  =pauseBtnGO UIButton>PauseGame",
 			"Speech           UIRoot           7500 3000 =SpeechGO",
+			"Skip             Speech           0    0    UIButton",
 			"Portrait         Speech           -380 -200 UISprite=portraitImg",
 			"SpeechTitle      Speech           0    -170 UILabel=titleSpeechLabel",
 			"SpeechText       Speech           0    -220 UILabel=descriptionSpeechLabel",
@@ -207,11 +209,18 @@ public static class GameScene
 			"BuyExit          BuyScreen        0    -150 UIButton>ExitGame",
 			"BuyPopup         UIRoot           7500 3000 =buyFullGamePopupInfoGO",
 			"BuyPopupLabel    BuyPopup         0    0    UILabel=popupbuyFullGameLabel");
+		// the skip area covers the screen under the speech box, so it is clickable only while a dialog shows
 		SceneBuilder.Wire(b.Get<UIButton>("Skip"), gm, "SkipDialogs");
 		foreach (string t in new[] { "Transition", "Fade" }) { b.Get<TweenAlpha>(t).enabled = false; b[t].SetActive(false); }
 		foreach (TweenScale t in root.GetComponentsInChildren<TweenScale>(true)) t.enabled = false;
 		MainMenuScene.Slide(ui.achievementsTween, 0, 250, 0, 500);
 		b.Get<UISlider>("LifeBar").value = 1f;
+		// the power-up messages' texts are set in the scene (GameUI only enables one)
+		foreach (string m in new[] { "SlowFire:Slow fire", "FastFire:Rapid fire!", "Shield:Shield!", "Weapon:Weapon upgraded!", "DoubleScore:Double score!",
+			"MegaBomb:Mega bomb +1", "HealthRestored:Health restored", "WeaponChanged:Weapon changed", "ExtraLife:Extra life!" })
+			b.Get<UILabel>("Message" + m.Split(':')[0]).text = m.Split(':')[1];
+		b.Get<UILabel>("DoubleScoreMarker").text = "x2";
+		b.Get<UILabel>("GameOverText").text = "GAME OVER";
 		foreach (UISprite d in new[] { ui.score1, ui.score2, ui.score3, ui.score4, ui.score5, ui.score6, ui.score7 }) d.spriteName = "0";
 		ui.soundAchievements = Prefabs.Clip("soundAchievements");
 	}

@@ -89,7 +89,8 @@ public static class Prefabs
 		var b = new SceneBuilder();
 		GameObject root = b.Obj(name);
 		if (cls == "EnemyDragonFly" || cls == "EnemyEurypterus" || cls == "EnemyGround" || cls == "EnemiesInGroup")
-			root.AddComponent<Movements>().destroyAtEndPath = !boss && cls != "EnemyGround";
+			// (a flyer at its path's end is hidden by its PathCompleted, a boss too: it must report, or the level waits for it)
+			root.AddComponent<Movements>().destroyAtEndPath = cls != "EnemyGround";
 		var e = (BaseEnemy)root.AddComponent(SceneBuilder.FindType(cls));
 		root.AddComponent<Health>();
 		root.AddComponent<PrimaryShoot>().bulletType = (_BulletTypes)Enum.Parse(typeof(_BulletTypes), bullet);

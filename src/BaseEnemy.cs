@@ -220,7 +220,16 @@ public class BaseEnemy : MonoBehaviour
 	public virtual void UpdateEnemy() { }
 	public virtual void EnableHitEffect(int _valueHit) { }
 	public virtual void EnableHitEffect(int _valueHit, Vector3 theHitPoint, _BulletTypes bulletType) { EnableHitEffect(_valueHit); }
-	public virtual int CheckBulletCollision(Vector3 bulletPos, int hitValue, _BulletTypes bulletType) { return 0; }
+	// An enemy without hit points of its own is hit within detectionBulletRadius of its position (on the flight plane).
+	public virtual int CheckBulletCollision(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
+	{
+		Vector3 dir = bulletPos - tr.position;
+		dir.y = 0;
+		if(!isAlive || dir.sqrMagnitude >= sqrDetectionRadius)
+			return 0;
+		EnableHitEffect(hitValue, bulletPos, bulletType);
+		return 1;
+	}
 	public virtual int CheckBulletCollisionNohitBox(Vector3 bulletPos, int hitValue, _BulletTypes bulletType) { return 0; }
 	public virtual void ShootProcess() { }
 	public virtual void HandleE_EvntPrimaryShootFired() { }

@@ -1192,6 +1192,8 @@ public class GameUI : MonoBehaviour {
 	private void LoadNextLevelStep1()
 	{
 		_megaAttackOnUse = false;
+        // Under the black screen: the buy screen of an in-game purchase goes with the level.
+        buyFullGameScreenGO.transform.localPosition = new Vector3(7500, 3000, 0);
         EventDelegate.Set(transitionAlphaObject.onFinished, NullDelegateTween);
 
         if (E_EvntLoadNewLevelStep1 != null)

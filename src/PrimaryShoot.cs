@@ -61,6 +61,8 @@ public class PrimaryShoot : MonoBehaviour {
 
     private void OnDestroy()
     {
+        // Shots still queued would fire after the enemy is gone (ground targets are destroyed between levels).
+        TimerManager.StopTimer(Shoot);
         bulletManager = null;
     }
 

@@ -1,6 +1,7 @@
-// Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): banners load at once (OnAdLoaded is raised
-// inside LoadAd) and are never shown.
+// Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): banners load on the next frame (OnAdLoaded)
+// and are never shown.
 using System;
+using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
@@ -46,8 +47,19 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd (AdRequest request)
 		{
-			loaded = true;
-			if (OnAdLoaded != null) OnAdLoaded(this, new AdEventArgs());
+			new GameObject("AdRequest").AddComponent<Loader>().banner = this;
+		}
+
+		class Loader : MonoBehaviour
+		{
+			public BannerView banner;
+
+			void Update ()
+			{
+				Destroy(gameObject);
+				banner.loaded = true;
+				if (banner.OnAdLoaded != null) banner.OnAdLoaded(banner, new AdEventArgs());
+			}
 		}
 
 		public void Hide () { hidden = true; }
