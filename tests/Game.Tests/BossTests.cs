@@ -76,6 +76,8 @@ public class BossTests
 		Assert.True(Mathf.Abs(rot.rotation.w) > 0.99f);
 		Assert.InRange(spawned.Last(), 3, 5);
 		Assert.True(lm.levelScrollSpeed > 1);
+		// tiles out of play wait off screen
+		Assert.All(lm.ReturnLevelTilesList().L().Where(t => !t.isActive), t => Assert.Equal(new Vector3(4000, -3000, -3000), t.theGo.transform.position));
 	}
 
 	[Fact]

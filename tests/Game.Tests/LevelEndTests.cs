@@ -86,6 +86,13 @@ public class LevelEndTests
 
 	static string PickUp() { return Until(() => Item() == null, 30, () => Item() == null ? (Vector3?)null : new Vector3(Player.GetPlayerPosition().x, 0, Item().transform.position.z)); }
 
+	// the ship flown into the boss until the last life is gone
+	static string GameOver()
+	{
+		string o = Until(() => Bosses().Any(), 150);
+		return o + Until(() => Can("Restart"), 60, () => Bosses().Select(e => (Vector3?)e.GetEnemyPosition()).FirstOrDefault());
+	}
+
 	static string Score() { return string.Concat(new[] { UI.score7, UI.score6, UI.score5, UI.score4, UI.score3, UI.score2, UI.score1 }.Select(s => s.spriteName)); }
 
 	[Fact]
@@ -281,22 +288,13 @@ public class LevelEndTests
 		Assert.Contains(score.ToString(), o);
 	}
 
-	// the ship flown into the boss until the last life is gone
-	static string GameOver()
-	{
-		string o = Until(() => Bosses().Any(), 150);
-		return o + Until(() => Can("Restart"), 60, () => Bosses().Select(e => (Vector3?)e.GetEnemyPosition()).FirstOrDefault());
-	}
-
-
 	[Fact]
 	public void All_bonuses_of_a_level_unlock_their_achievement_and_game_over_posts_the_score()
 	{
 		Start();
 		Play();
 		ShootWave(2);
-		PickUp();
-		Run("wait 1.5");
+		Assert.DoesNotContain("GetAllpowerUps", PickUp() + Run("wait 1.5"));
 		Until(() => Alive().Any(e => e.GetWaveID() == 4 && e.GetEnemyPosition().x < 10), 30);
 		foreach (BaseEnemy e in Alive().Where(e => e.GetWaveID() == 4).ToList()) Kill(e);
 		Assert.Equal(BonusType.rapidFire, Item().GetBonusType());
