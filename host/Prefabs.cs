@@ -134,7 +134,6 @@ public static class Prefabs
 		return root;
 	}
 
-
 	// child "shot"; missiles, bombs and green ships an AnimatedMesh; bombs and green ships "Hit" and "Explosion/planeExplosion"
 	static GameObject Bullet(string name)
 	{

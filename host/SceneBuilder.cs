@@ -11,8 +11,6 @@ public class SceneBuilder
 	public readonly Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
 	public MonoBehaviour target;
 
-	public SceneBuilder(MonoBehaviour target = null) { this.target = target; }
-
 	public GameObject this[string name] { get { return objects[name]; } }
 	public T Get<T>(string name) where T : Component { return objects[name].GetComponent<T>(); }
 

@@ -101,10 +101,7 @@ public class BaseEnemy : MonoBehaviour
 	public bool GetIsBoss() { return isBoss; }
 	public Vector3 GetEnemyPosition() { return tr.position; }
 
-	/// <summary>
-	/// Tells the owner once per life that this enemy is gone; the owner reads GetWasKilled and
-	/// scoreEnemy.
-	/// </summary>
+	// Once per life: the owner reads GetWasKilled and scoreEnemy.
 	public void DelegateSendScoreEnemyDead()
 	{
 		if(deathSent)
@@ -116,18 +113,13 @@ public class BaseEnemy : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Killed: marks the enemy dead and killed and notifies the owner.
-	/// </summary>
 	public void EnemyDead()
 	{
 		SetDeadEnemy();
 		DelegateSendScoreEnemyDead();
 	}
 
-	/// <summary>
-	/// Marks the enemy dead and killed without notifying; RemoveDeadEnemy notifies later.
-	/// </summary>
+	// Without notifying: RemoveDeadEnemy does that later.
 	public void SetDeadEnemy()
 	{
 		isAlive = false;
@@ -182,9 +174,7 @@ public class BaseEnemy : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// End of the path: an escaped enemy leaves without score.
-	/// </summary>
+	// An enemy that escaped leaves without score.
 	public virtual void PathCompleted(bool destroyAtendpath)
 	{
 		if(destroyAtendpath)

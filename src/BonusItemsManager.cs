@@ -31,12 +31,6 @@ public class BonusItemsManager : MonoBehaviour
 		waveManager.E_EvntSpawnItem -= SpawnItem;
 	}
 
-	void OnDestroy()
-	{
-		itemsPool = null;
-		waveManager = null;
-	}
-
 	/// <summary>
 	/// Takes the first item not on screen; with all of them in use the bonus is lost.
 	/// </summary>

@@ -26,28 +26,13 @@ public class EnemiesInGroup : BaseEnemy
 		movements.EvntPathCompleted += PathCompleted;
 	}
 
-	void OnDestroy()
-	{
-		movements.EvntShootProcess -= ShootProcess;
-		movements.EvntPathCompleted -= PathCompleted;
-		childEnemies.Clear();
-	}
-
 	public override void ActivateEnemy()
 	{
 		for(int i = 0; i < childEnemies.size; i++)
 		{
 			childEnemies[i].RestoreEnemy();
 		}
-
 		base.ActivateEnemy();
-
-		tr.position = movements.assignedPathWP.GetWaypointByID(0).position;
-		if(movements.wayPointCount > 1)
-		{
-			tr.rotation = Quaternion.LookRotation(movements.assignedPathWP.GetWaypointByID(1).position - tr.position);
-		}
-		movements.ResetValues();
 	}
 
 	public override void UpdateEnemy()

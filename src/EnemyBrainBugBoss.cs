@@ -112,10 +112,8 @@ public class EnemyBrainBugBoss : BaseEnemy, IGroundBrainBug
 	public override void EnableHitEffect(int _valueHit, Vector3 theHitPoint, _BulletTypes bulletType)
 	{
 		if(isAlive)
-		{
-			healthEnemy.RemoveHealth(_valueHit);
 			SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyHitOrganic2);
-		}
+		EnableHitEffect(_valueHit);
 	}
 
 	public override int CheckBulletCollision(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)

@@ -180,10 +180,8 @@ public class EnemyWorm : BaseEnemy
 	public override void EnableHitEffect(int _valueHit, Vector3 theHitPoint, _BulletTypes bulletType)
 	{
 		if(isAlive)
-		{
-			healthEnemy.RemoveHealth(_valueHit);
 			SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyHitOrganic2);
-		}
+		EnableHitEffect(_valueHit);
 	}
 
 	/// <summary>

@@ -113,8 +113,6 @@ public class GroundEnemyManager : MonoBehaviour
 					continue;
 
 				string prefabName = names[Mathf.Clamp(markers[m].objectTileID, 0, names.size-1)];
-				if(prefabName == "None")
-					continue;
 
 				// Boss points are fixed world points: where the marker is while its tile sits at the origin.
 				if(IsBossTarget(markers[m].thisTargetType))
@@ -138,7 +136,7 @@ public class GroundEnemyManager : MonoBehaviour
 
 				// Small tentacles only report through their own event.
 				if(enemy is EnemyFinalTentacles)
-					(enemy as EnemyFinalTentacles).setDelegateTentacleDead(TentacleDead);
+					(enemy as EnemyFinalTentacles).setDelegateTentacleDead(GroundEnemyDead);
 
 				if(IsBossTarget(markers[m].thisTargetType))
 				{
@@ -250,11 +248,6 @@ public class GroundEnemyManager : MonoBehaviour
 			CheckBossDestroyed();
 	}
 
-	private void TentacleDead(EnemyFinalTentacles theEnemy)
-	{
-		GroundEnemyDead(theEnemy);
-	}
-
 	private void CheckBossDestroyed()
 	{
 		for(int i=0; i<bossTargets.size; ++i)
@@ -312,7 +305,10 @@ public class GroundEnemyManager : MonoBehaviour
 
 	public void ActivateBossGround()
 	{
-		ActivateBosses();
+		for(int i=0; i<bossTargets.size; ++i)
+		{
+			bossTargets[i].ActivateEnemy();
+		}
 	}
 
 	/// <summary>
@@ -342,7 +338,7 @@ public class GroundEnemyManager : MonoBehaviour
 
 	public void ActivateBossFightFromGameplay()
 	{
-		ActivateBosses();
+		ActivateBossGround();
 
 		if(E_EvntActivateScroll != null)
 			E_EvntActivateScroll();
@@ -354,14 +350,6 @@ public class GroundEnemyManager : MonoBehaviour
 		{
 			if(bossTargets[i] is IGroundFinalTentacles)
 				(bossTargets[i] as IGroundFinalTentacles).ActiveObject();
-		}
-	}
-
-	private void ActivateBosses()
-	{
-		for(int i=0; i<bossTargets.size; ++i)
-		{
-			bossTargets[i].ActivateEnemy();
 		}
 	}
 
@@ -449,12 +437,7 @@ public class GroundEnemyManager : MonoBehaviour
 		targetSections.Clear();
 		bossTargets.Clear();
 		holePositions.Clear();
-		theEnemiesAliveSorted.Clear();
-
-		placeFirstTile 		= false;
-		bossSequenceOn 		= false;
-		bossDestroyed 		= false;
-		waitingFinalBoss 	= false;
+		RestartAllGroundTargets();
 	}
 
 	/// <summary>

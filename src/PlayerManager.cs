@@ -71,12 +71,6 @@ public class PlayerManager : MonoBehaviour
 		controls.SetCamera(Camera.main);
 	}
 
-	void OnDestroy()
-	{
-		health.setDelegateNoHealth(null);
-		bulletManager = null;
-	}
-
 	void Update()
 	{
 		if(RootGameManager.instance.gameinPause)
@@ -241,11 +235,9 @@ public class PlayerManager : MonoBehaviour
 			if(E_EvntPlayerIsDead != null)
 				E_EvntPlayerIsDead();
 		}
-		else
+		else if(E_EvntPlayerGameOver != null)
 		{
-			lives = 0;
-			if(E_EvntPlayerGameOver != null)
-				E_EvntPlayerGameOver();
+			E_EvntPlayerGameOver();
 		}
 	}
 

@@ -5,16 +5,11 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Bottom }
 
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(320, 50);
-		public static readonly AdSize SmartBanner = new AdSize(0, 0);
-
-		public int width, height;
-
-		public AdSize (int width, int height) { this.width = width; this.height = height; }
+		public static readonly AdSize Banner = new AdSize(), SmartBanner = new AdSize();
 	}
 
 	public class AdRequest
@@ -33,17 +28,9 @@ namespace GoogleMobileAds.Api
 	{
 		public event EventHandler<AdEventArgs> OnAdLoaded;
 
-		public string adUnitId;
-		public AdSize size;
-		public AdPosition position;
 		public bool loaded, hidden;
 
-		public BannerView (string adUnitId, AdSize size, AdPosition position)
-		{
-			this.adUnitId = adUnitId;
-			this.size = size;
-			this.position = position;
-		}
+		public BannerView (string adUnitId, AdSize size, AdPosition position) { }
 
 		public void LoadAd (AdRequest request)
 		{

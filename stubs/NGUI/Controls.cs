@@ -7,15 +7,11 @@ public class UIButton : MonoBehaviour
 	static public UIButton current;
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	[SerializeField] Color mDefaultColor = Color.white;
-
-	// Like NGUI, the colour is shown on the widget of the button's object.
+	// shown on the widget of the button's object
 	public Color defaultColor
 	{
-		get { return mDefaultColor; }
 		set
 		{
-			mDefaultColor = value;
 			UIWidget w = GetComponent<UIWidget>();
 			if (w != null) w.color = value;
 		}

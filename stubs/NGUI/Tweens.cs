@@ -17,11 +17,7 @@ public abstract class UITweener : MonoBehaviour
 	bool mStarted = false;
 	float mWait = 0f;
 
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); OnUpdate(mFactor); }
-	}
+	public float tweenFactor { set { mFactor = Mathf.Clamp01(value); OnUpdate(mFactor); } }
 
 	void Update ()
 	{
@@ -79,7 +75,6 @@ public class TweenScale : UITweener
 	protected override void OnUpdate (float f) { transform.localScale = from * (1f - f) + to * f; }
 }
 
-// Acts on the UIPanel or UIWidget on its own object.
 public class TweenAlpha : UITweener
 {
 	public float from = 1f;

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 public class TypewriterEffect : MonoBehaviour
 {
-	static public TypewriterEffect current;
-
 	public int charsPerSecond = 20;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -62,8 +60,6 @@ public class TypewriterEffect : MonoBehaviour
 	void Done ()
 	{
 		mActive = false;
-		current = this;
 		EventDelegate.Execute(onFinished);
-		current = null;
 	}
 }

@@ -5,7 +5,6 @@ public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch
 	{
-		public GameObject pressed;
 		public bool dragStarted;
 	}
 
@@ -24,10 +23,9 @@ public class UICamera : MonoBehaviour
 		hit.point = worldPoint;
 		lastHit = hit;
 		currentTouch = new MouseOrTouch();
-		currentTouch.pressed = go;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 }

@@ -1,13 +1,13 @@
 // Stand-in for Prime31's GooglePurchase and GoogleSkuInfo: plain records of a purchase and of a product.
 public class GooglePurchase
 {
-	public enum GooglePurchaseState { Purchased, Canceled, Refunded }
+	public enum GooglePurchaseState { Purchased, Canceled }
 
-	public string productId { get; private set; }
-	public GooglePurchaseState purchaseState { get; private set; }
-	public string purchaseToken { get; private set; }
-	public long purchaseTime { get; private set; }
-	public string signature { get; private set; }
+	public string productId { get; }
+	public GooglePurchaseState purchaseState { get; }
+	public string purchaseToken { get; }
+	public long purchaseTime { get; }
+	public string signature { get; }
 
 	public GooglePurchase (string productId, GooglePurchaseState purchaseState, string purchaseToken, long purchaseTime, string signature)
 	{
@@ -21,12 +21,12 @@ public class GooglePurchase
 
 public class GoogleSkuInfo
 {
-	public string productId { get; private set; }
-	public string title { get; private set; }
-	public string description { get; private set; }
-	public string price { get; private set; }
-	public string priceAmountMicros { get; private set; }
-	public string priceCurrencyCode { get; private set; }
+	public string productId { get; }
+	public string title { get; }
+	public string description { get; }
+	public string price { get; }
+	public string priceAmountMicros { get; }
+	public string priceCurrencyCode { get; }
 
 	public GoogleSkuInfo (string productId, string title, string description, string price, string priceAmountMicros, string priceCurrencyCode)
 	{

@@ -7,7 +7,7 @@ namespace UnityEngine
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
 
-		// the default clip that Play() plays; when null, the first state
+		// played by Play(); when null, the first state
 		public AnimationClip clip { get; set; }
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -16,7 +16,7 @@ namespace UnityEngine
 			states.Add(new AnimationState(newName, clip));
 		}
 
-		// a state missing from the host's setup is made on demand with a 1 s clip
+		// a state the host did not set up is made on demand with a 1 s clip
 		public AnimationState this[string name]
 		{
 			get
@@ -32,8 +32,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get { foreach (var s in states) if (s.enabled) return true; return false; } }
 
-		public bool IsPlaying(string name) { foreach (var s in states) if (s.name == name) return s.enabled; return false; }
-
 		public bool Play()
 		{
 			if (clip != null) return Play(clip.name);
@@ -41,7 +39,7 @@ namespace UnityEngine
 			return Play(states[0].name);
 		}
 
-		// plays the named clip (not rewinding it when already playing) and stops the others
+		// not rewinding the clip when already playing; stops the others
 		public bool Play(string animation)
 		{
 			var st = this[animation];
@@ -50,12 +48,10 @@ namespace UnityEngine
 			return true;
 		}
 
-		// the fade is instant here
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
 		public void Stop() { foreach (var s in states) s.Stop(); }
 
-		// a clone gets its own states for the original's clips
 		internal override void OnCloned(Component original)
 		{
 			foreach (var s in ((Animation)original).states) states.Add(new AnimationState(s.name, s.clip));

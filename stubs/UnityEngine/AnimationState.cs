@@ -12,19 +12,9 @@ namespace UnityEngine
 
 		public float length { get { return clip.length; } }
 
-		public float speed
-		{
-			get { return spd; }
-			set { t0 = time; startAt = Time.time; spd = value; }
-		}
+		public float speed { set { t0 = time; startAt = Time.time; spd = value; } }
 
-		public float time
-		{
-			get { return Running() ? t0 + (Time.time - startAt) * spd : t0; }
-			set { t0 = value; startAt = Time.time; }
-		}
-
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
+		float time { get { return Running() ? t0 + (Time.time - startAt) * spd : t0; } }
 
 		public bool enabled
 		{

@@ -3,9 +3,7 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		float len = 1f;
-
-		// seconds; settable here so the host can give clips their lengths
-		public float length { get { return len; } set { len = value; } }
+		// seconds; the host sets it
+		public float length { get; set; } = 1f;
 	}
 }

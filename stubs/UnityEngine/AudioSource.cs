@@ -7,56 +7,22 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 
-		bool on, paused;
-		float pos, startAt, oneShotEnd = float.MinValue;
-
-		// seconds into the clip
-		public float time
-		{
-			get
-			{
-				if (!on || paused || clip == null) return pos;
-				float t = pos + (Time.realtimeSinceStartup - startAt) * pitch;
-				return loop ? t % clip.length : t;
-			}
-			set { pos = value; startAt = Time.realtimeSinceStartup; }
-		}
+		bool on;
+		float startAt, oneShotEnd = float.MinValue;
 
 		public bool isPlaying
 		{
 			get
 			{
 				if (Time.realtimeSinceStartup < oneShotEnd) return true;
-				if (!on || paused || clip == null) return false;
-				if (!loop && time >= clip.length) { on = false; pos = 0f; }
-				return on;
+				if (on && clip != null && !loop && (Time.realtimeSinceStartup - startAt) * pitch >= clip.length) on = false;
+				return on && clip != null;
 			}
 		}
 
-		// resumes when paused, else starts the clip from the beginning
-		public void Play()
-		{
-			if (!paused) pos = 0f;
-			paused = false;
-			on = true;
-			startAt = Time.realtimeSinceStartup;
-		}
-
-		public void Pause()
-		{
-			if (!on || paused) return;
-			pos = time;
-			paused = true;
-		}
-
-		public void Stop()
-		{
-			on = paused = false;
-			pos = 0f;
-			oneShotEnd = float.MinValue;
-		}
+		public void Play() { on = true; startAt = Time.realtimeSinceStartup; }
+		public void Stop() { on = false; oneShotEnd = float.MinValue; }
 
 		internal override void OnCloned(Component original) { Stop(); }
 

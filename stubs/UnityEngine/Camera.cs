@@ -6,10 +6,8 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		// the first enabled camera on an active object tagged MainCamera
 		public static Camera main
@@ -54,10 +52,10 @@ namespace UnityEngine
 			return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
 		}
 
-		// from the near plane, through the screen point
+		// from the near plane (0.3), through the screen point
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			Vector3 p = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+			Vector3 p = ScreenToWorldPoint(new Vector3(position.x, position.y, 0.3f));
 			return new Ray(p, p - transform.position);
 		}
 	}

@@ -10,25 +10,17 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 
 		public Renderer renderer { get { return go.GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return go.GetComponent<AudioSource>(); } }
-		public Collider collider { get { return go.GetComponent<Collider>(); } }
 		public ParticleSystem particleSystem { get { return go.GetComponent<ParticleSystem>(); } }
 
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-
-		// stand-in components may fix up private state after Instantiate copied their fields from the original
+		// after Instantiate copied the fields
 		internal virtual void OnCloned(Component original) { }
 	}
 
@@ -45,6 +37,6 @@ namespace UnityEngine
 		internal virtual void EnabledChanged() { }
 	}
 
-	// non-MonoBehaviour stand-in components that need a per-frame step (called each frame while their object is active)
+	// engine components stepped each frame while their object is active
 	internal interface IFrameTick { void FrameTick(float dt); }
 }

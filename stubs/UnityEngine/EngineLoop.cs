@@ -28,20 +28,16 @@ namespace UnityEngine
 		static bool loading, dirty;
 		internal static bool inFrame;
 
-		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested;
-		/// <summary>The name of the scene built last.</summary>
-		public static string LoadedLevel { get; private set; }
-		/// <summary>Every live scene GameObject (inactive ones too), in creation order. Do not keep it across frames.</summary>
+		internal static string LoadedLevel;
+		// live scene objects, inactive ones too, in creation order
 		public static IReadOnlyList<GameObject> SceneObjects { get { return scene; } }
 		internal static bool BuildingTemplate { get { return templateDepth > 0; } }
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-		/// <summary>Resources.Load(path) answers obj (a prefab, texture, clip...).</summary>
 		public static void RegisterResource(string path, Object obj) { resources[path] = obj; }
 
-		/// <summary>Runs build with every GameObject it creates (and every Instantiate) made as a template: not in the scene, no
-		/// messages. Registers the returned root under path (unless null) for Resources.Load and returns it.</summary>
+		// objects made by build are templates (not in the scene, no messages); the root is registered under path unless null
 		public static GameObject BuildPrefab(string path, Func<GameObject> build)
 		{
 			GameObject g;
@@ -51,13 +47,12 @@ namespace UnityEngine
 			return g;
 		}
 
-		/// <summary>Loads a scene now (outside a frame): destroys the non-persistent roots, runs the builder, then Awake/OnEnable.</summary>
+		// loads now, outside a frame
 		public static void LoadLevel(string name) { ProcessDestroy(); DoLoad(name); ProcessDestroy(); Compact(); }
 		internal static void RequestLevel(string name) { pendingLevel = name; }
 
 		public static void Run(float seconds) { for (int n = (int)Math.Round(seconds / FrameTime); n > 0; n--) Step(); }
 
-		/// <summary>One frame: physics (ticks, triggers), Start, Update, Invoke, coroutines, LateUpdate, Destroy, pending level load.</summary>
 		public static void Step()
 		{
 			inFrame = true;
@@ -94,7 +89,7 @@ namespace UnityEngine
 			inFrame = false;
 		}
 
-		/// <summary>Forgets everything (no messages): objects, registrations, time, input, prefs cache, reachability.</summary>
+		// forgets everything, sending no messages
 		public static void Reset()
 		{
 			foreach (GameObject g in scene) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
@@ -118,8 +113,6 @@ namespace UnityEngine
 			while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
 			Console.WriteLine("Exception: " + e.GetType().FullName + ": " + e.Message + Environment.NewLine + e.StackTrace);
 		}
-
-		// ---- scene membership and activation
 
 		internal static void EnterScene(GameObject g)
 		{
@@ -258,8 +251,6 @@ namespace UnityEngine
 			scene.RemoveAll(deadGo); behaviours.RemoveAll(deadMb); ticking.RemoveAll(deadC); Physics.colliders.RemoveAll(deadCol);
 		}
 
-		// ---- levels
-
 		static void DoLoad(string name)
 		{
 			foreach (GameObject g in scene.ToArray())
@@ -273,8 +264,6 @@ namespace UnityEngine
 			deferred.Clear();
 			foreach (MonoBehaviour mb in woken) if (mb.go.activeH) Wake(mb);
 		}
-
-		// ---- Instantiate
 
 		internal static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
@@ -323,8 +312,6 @@ namespace UnityEngine
 			return g;
 		}
 
-		// ---- coroutines
-
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) return null;
@@ -346,14 +333,10 @@ namespace UnityEngine
 		static void Advance(Coroutine c)
 		{
 			c.frame = Time.frameCount;
-			c.waitFor = null;
 			bool more;
 			try { more = c.routine.MoveNext(); } catch (Exception e) { Report(e); more = false; }
 			if (!more) { c.done = true; c.owner.routines?.Remove(c); return; }
-			object y = c.routine.Current;
-			if (y is WaitForSeconds w) c.wakeTime = Time.now + w.seconds;
-			else if (y is Coroutine co) c.waitFor = co;
-			else if (y is IEnumerator e) c.waitFor = StartCoroutine(c.owner, e);
+			if (c.routine.Current is WaitForSeconds w) c.wakeTime = Time.now + w.seconds;
 		}
 
 		static void RunCoroutines()
@@ -362,7 +345,7 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++)
 			{
 				Coroutine c = coroutines[i];
-				if (c.done || c.frame == Time.frameCount || (c.waitFor != null && !c.waitFor.done) || c.wakeTime > Time.now) continue;
+				if (c.done || c.frame == Time.frameCount || c.wakeTime > Time.now) continue;
 				Advance(c);
 			}
 		}

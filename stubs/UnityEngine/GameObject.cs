@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public sealed class GameObject : Object
 	{
@@ -27,7 +27,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return tr; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy { get { return activeH && !destroyed; } }
@@ -85,38 +84,22 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;
-			bool got = false;
 			for (int i = 0; i < components.Count; i++)
-				if (components[i] is MonoBehaviour mb && !mb.destroyed) got |= Messages.Send(mb, methodName, value);
-			if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				if (components[i] is MonoBehaviour mb && !mb.destroyed) Messages.Send(mb, methodName, value);
 		}
 
-		// active scene objects only; "a/b" matches b whose parent is a, "/a" a root
+		// active scene objects only
 		public static GameObject Find(string name)
 		{
-			string[] parts = name.TrimStart('/').Split('/');
-			bool rootOnly = name.StartsWith("/");
-			foreach (GameObject g in EngineLoop.SceneObjects)
-			{
-				if (g.destroyed || !g.activeH || g.name != parts[parts.Length - 1]) continue;
-				Transform t = g.tr;
-				int i = parts.Length - 1;
-				while (i > 0 && !ReferenceEquals(t.parent, null) && t.parent.name == parts[i - 1]) { t = t.parent; i--; }
-				if (i == 0 && (!rootOnly || ReferenceEquals(t.parent, null))) return g;
-			}
+			foreach (GameObject g in EngineLoop.SceneObjects) if (!g.destroyed && g.activeH && g.name == name) return g;
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
+		public static GameObject FindWithTag(string tag)
 		{
 			List<GameObject> l = EngineLoop.Tagged(tag);
 			if (l != null) foreach (GameObject g in l) if (!g.destroyed && g.activeH) return g;

@@ -1,18 +1,12 @@
 // Stand-in for UnityEngine.Input (+ Touch, TouchPhase, KeyCode): keys, touches and acceleration the host sets for the next frame.
-// Host: PressKey (down for one frame), SetKey (held), TouchDown/TouchUp (phases Began, Moved/Stationary, Ended are derived), acceleration.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319
-	}
+	// Escape is read; A and D through GetKey("a"/"d")
+	public enum KeyCode { Escape = 27, A = 97, D = 100 }
 
 	public struct Touch
 	{
@@ -27,7 +21,6 @@ namespace UnityEngine
 
 		static readonly List<Finger> fingers = new List<Finger>();
 		static readonly List<KeyCode> pending = new List<KeyCode>(), down = new List<KeyCode>();
-		static readonly HashSet<string> held = new HashSet<string>();
 		static Touch[] touches = new Touch[4];
 		static int count;
 
@@ -37,22 +30,19 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKey(string name)
 		{
-			if (held.Contains(name)) return true;
 			foreach (KeyCode k in down) if (k.ToString().ToLowerInvariant() == name) return true;
 			return false;
 		}
 
-		/// <summary>The key goes down for the next frame only.</summary>
+		// down for the next frame only
 		public static void PressKey(KeyCode key) { pending.Add(key); }
-		/// <summary>Holds (or releases) a key by Unity's name ("a", "d", ...).</summary>
-		public static void SetKey(string name, bool isHeld) { if (isHeld) held.Add(name); else held.Remove(name); }
-		/// <summary>Finger down (or moved) at screen pixels from the next frame on.</summary>
+		// finger down (or moved) at screen pixels from the next frame on
 		public static void TouchDown(int fingerId, Vector2 screenPos)
 		{
 			foreach (Finger f in fingers) if (f.id == fingerId && !f.up) { f.pos = screenPos; return; }
 			fingers.Add(new Finger { id = fingerId, pos = screenPos, last = screenPos });
 		}
-		/// <summary>The finger reports Ended on the next frame, then is gone.</summary>
+		// Ended on the next frame, then gone
 		public static void TouchUp(int fingerId) { foreach (Finger f in fingers) if (f.id == fingerId) f.up = true; }
 
 		internal static void BeginFrame()
@@ -76,6 +66,6 @@ namespace UnityEngine
 			fingers.RemoveAll(f => f.done);
 		}
 
-		internal static void Reset() { fingers.Clear(); pending.Clear(); down.Clear(); held.Clear(); count = 0; acceleration = default(Vector3); }
+		internal static void Reset() { fingers.Clear(); pending.Clear(); down.Clear(); count = 0; acceleration = default(Vector3); }
 	}
 }

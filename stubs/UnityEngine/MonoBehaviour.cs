@@ -35,7 +35,6 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
 		internal double wakeTime;
-		internal Coroutine waitFor;
 		internal int frame;
 		internal bool done;
 	}
@@ -91,7 +90,6 @@ namespace UnityEngine
 		static Action<MonoBehaviour> Wrap0<T>(MethodInfo m) where T : MonoBehaviour
 		{
 			if (m.ReturnType == typeof(void)) { var d = m.CreateDelegate<Action<T>>(); return b => d((T)b); }
-			if (m.ReturnType == typeof(IEnumerator)) { var f = m.CreateDelegate<Func<T, IEnumerator>>(); return b => b.StartCoroutine(f((T)b)); }
 			return b => m.Invoke(b, null);
 		}
 
@@ -101,15 +99,14 @@ namespace UnityEngine
 			return (b, c) => m.Invoke(b, new object[] { c });
 		}
 
-		// SendMessage: a method of that name with no parameter or one; false when the type has none
-		internal static bool Send(MonoBehaviour mb, string name, object value)
+		// SendMessage: a method of that name with one parameter or none
+		internal static void Send(MonoBehaviour mb, string name, object value)
 		{
 			Messages ms = mb.msgs ?? For(mb.GetType());
 			if (!ms.sendable.TryGetValue(name, out MethodInfo m)) ms.sendable[name] = m = Find(ms.type, name, 1) ?? Find(ms.type, name, 0);
-			if (m == null) return false;
+			if (m == null) return;
 			try { m.Invoke(mb, m.GetParameters().Length == 1 ? new object[] { value } : null); }
 			catch (TargetInvocationException e) { EngineLoop.Report(e.InnerException ?? e); }
-			return true;
 		}
 	}
 }

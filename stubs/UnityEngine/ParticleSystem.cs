@@ -6,15 +6,15 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public bool enableEmission { get; set; } = true;
 
-		public void Play(bool withChildren = true) { Apply(transform, true, withChildren); }
+		// the game always includes the children
+		public void Play(bool withChildren = true) { Apply(transform, true); }
+		public void Stop(bool withChildren = true) { Apply(transform, false); }
 
-		public void Stop(bool withChildren = true) { Apply(transform, false, withChildren); }
-
-		static void Apply(Transform t, bool play, bool withChildren)
+		static void Apply(Transform t, bool play)
 		{
 			var ps = t.GetComponent<ParticleSystem>();
 			if (ps != null) ps.isPlaying = play;
-			if (withChildren) for (int i = 0; i < t.childCount; i++) Apply(t.GetChild(i), play, true);
+			for (int i = 0; i < t.childCount; i++) Apply(t.GetChild(i), play);
 		}
 	}
 }

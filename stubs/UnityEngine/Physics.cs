@@ -17,15 +17,14 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = new Vector3(1, 1, 1);
 
 		// the axis-aligned world box around the scaled, rotated box
 		internal override void WorldBounds(out Vector3 min, out Vector3 max)
 		{
 			Transform t = transform;
-			Vector3 c = t.TransformPoint(center), h = size * 0.5f;
-			Vector3 ax = t.TransformPoint(center + new Vector3(h.x, 0, 0)) - c, ay = t.TransformPoint(center + new Vector3(0, h.y, 0)) - c, az = t.TransformPoint(center + new Vector3(0, 0, h.z)) - c;
+			Vector3 c = t.TransformPoint(Vector3.zero), h = size * 0.5f;
+			Vector3 ax = t.TransformPoint(new Vector3(h.x, 0, 0)) - c, ay = t.TransformPoint(new Vector3(0, h.y, 0)) - c, az = t.TransformPoint(new Vector3(0, 0, h.z)) - c;
 			var e = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
 			min = c - e; max = c + e;
 		}
@@ -37,16 +36,16 @@ namespace UnityEngine
 			Vector3 o = t.InverseTransformPoint(origin), d = t.InverseTransformPoint(origin + dir) - o, h = size * 0.5f;
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
 			distance = 0;
-			if (!Slab(o.x, d.x, center.x, Math.Abs(h.x), ref tmin, ref tmax) || !Slab(o.y, d.y, center.y, Math.Abs(h.y), ref tmin, ref tmax)
-				|| !Slab(o.z, d.z, center.z, Math.Abs(h.z), ref tmin, ref tmax) || tmin < 0) return false;
+			if (!Slab(o.x, d.x, Math.Abs(h.x), ref tmin, ref tmax) || !Slab(o.y, d.y, Math.Abs(h.y), ref tmin, ref tmax)
+				|| !Slab(o.z, d.z, Math.Abs(h.z), ref tmin, ref tmax) || tmin < 0) return false;
 			distance = tmin;
 			return true;
 		}
 
-		static bool Slab(float o, float d, float c, float h, ref float tmin, ref float tmax)
+		static bool Slab(float o, float d, float h, ref float tmin, ref float tmax)
 		{
-			if (Math.Abs(d) < 1e-9f) return o >= c - h && o <= c + h;
-			float t1 = (c - h - o) / d, t2 = (c + h - o) / d;
+			if (Math.Abs(d) < 1e-9f) return o >= -h && o <= h;
+			float t1 = (-h - o) / d, t2 = (h - o) / d;
 			if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
 			tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
 			return tmin <= tmax;
@@ -57,14 +56,11 @@ namespace UnityEngine
 	{
 		public Vector3 point;
 		public float distance;
-		internal Collider hitCollider;
-		public Collider collider { get { return hitCollider; } }
-		public Transform transform { get { return ReferenceEquals(hitCollider, null) ? null : hitCollider.transform; } }
 	}
 
 	public struct LayerMask
 	{
-		// Unity's built-in layers plus the project's: Terrain (AdjustShadowHeight); PlayerControls' touch plane is layer 14 (mask 16384)
+		// Unity's built-in layers and the project's Terrain
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Terrain" };
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
@@ -88,7 +84,6 @@ namespace UnityEngine
 			if (ReferenceEquals(best, null)) return false;
 			hitInfo.point = origin + d * bestDist;
 			hitInfo.distance = bestDist;
-			hitInfo.hitCollider = best;
 			return true;
 		}
 

@@ -4,13 +4,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		static int currentSeed;
 
-		public static int seed
-		{
-			get { return currentSeed; }
-			set { currentSeed = value; rng = new System.Random(value); }
-		}
+		public static int seed { set { rng = new System.Random(value); } }
 
 		// max is inclusive for floats
 		public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }

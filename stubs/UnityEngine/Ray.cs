@@ -3,13 +3,8 @@ namespace UnityEngine
 {
 	public struct Ray
 	{
-		Vector3 o, d;
+		public readonly Vector3 origin, direction;
 
-		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-
-		public Vector3 origin { get { return o; } set { o = value; } }
-		public Vector3 direction { get { return d; } set { d = value.normalized; } }
-
-		public Vector3 GetPoint(float distance) { return o + d * distance; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 }

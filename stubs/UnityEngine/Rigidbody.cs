@@ -5,19 +5,18 @@ namespace UnityEngine
 	{
 		public Vector3 velocity { get; set; }
 		public bool isKinematic { get; set; }
-		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
 
 		Vector3 force;
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Vector3 position { set { transform.position = value; } }
 
 		public void AddForce(Vector3 f) { force += f; }
 
 		void IFrameTick.FrameTick(float dt)
 		{
 			if (isKinematic) { force = Vector3.zero; return; }
-			Vector3 v = (velocity + force * (dt / mass)) * Mathf.Max(0f, 1f - drag * dt);
+			Vector3 v = (velocity + force * dt) * Mathf.Max(0f, 1f - drag * dt);
 			velocity = v;
 			force = Vector3.zero;
 			transform.position += v * dt;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -13,28 +11,17 @@ static class BetterListItems
 }
 
 /// <summary>Scrolling tiles, ground enemies and bosses, played through the host's game scene.</summary>
-public class BossTests
+public class BossTests : GameTest
 {
 	// a bought game started on the given level index from the menu's level list
-	static void Start(int level)
+	void Start(int level)
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "boss-" + Guid.NewGuid());
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		EngineLoop.Reset();
-		TimerManager.DestroyAndCleanUp();
-		UnityEngine.Random.seed = 7;
-		GoogleIAB.answerPaidForTests = false;
-		SocialServices.Reset();
-		foreach (FieldInfo f in typeof(GoogleIABManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) f.SetValue(null, null);
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		HostProgram.Boot();
-		RootGameManager.instance.gamePurchased = true;
-		RootGameManager.instance.dataSaved.levelUnlocked = level;
+		Start();
+		R.gamePurchased = true;
+		R.dataSaved.levelUnlocked = level;
 		Run("wait 1", "click TapToPlay", "wait 1", "click Level" + (level + 1));
 	}
 
-	static string Run(params string[] commands) { return string.Concat(commands.Select(HostProgram.Run)); }
 	static T Find<T>() where T : Object { return (T)Object.FindObjectsOfType(typeof(T))[0]; }
 	static bool Shows(string text) { return Run("show").Contains(text); }
 	// runs half seconds until the condition holds (at most the given game time); false if it never did
@@ -124,7 +111,7 @@ public class BossTests
 		Assert.True(Until(() => Shows("SpeechText: Something big is coming in fast behind the swarm!"), 90));
 		Assert.Null(FlyingBoss());
 		Assert.Contains("- SpeechText", Run("click Skip"));
-		Assert.True(Until(() => FlyingBoss() != null, 1));
+		Assert.True(Until(() => FlyingBoss() != null, 0.5f));
 		Assert.Contains("HUD: score", Run("show"));
 		EnemyDragonFly boss = (EnemyDragonFly)FlyingBoss();
 
@@ -177,9 +164,12 @@ public class BossTests
 		Assert.True(Until(() => Shows("SpeechText: The ground is shaking under the landing site!"), 120));
 		LevelManager lm = Find<LevelManager>();
 		EnemyWorm worm = GroundBoss<EnemyWorm>();
-		// the prior-boss speech and the cinematic go on whatever the taps
-		Run("click Skip");
+		Assert.True(SoundManager.instance.IsAudioPlaying(SoundsGame.instance.gameMusic1));
+		// the prior-boss speech and the cinematic go on whatever the taps; the boss music fades in
+		Assert.DoesNotContain("- SpeechText", Run("wait 0.5", "click Skip", "wait 1.5"));
 		Assert.True(RootGameManager.instance.gameinDialogs);
+		Assert.False(SoundManager.instance.IsAudioPlaying(SoundsGame.instance.gameMusic1));
+		Assert.True(SoundManager.instance.IsAudioPlaying(SoundsGame.instance.gameMusicBoss));
 		Assert.True(Until(() => Shows("SpeechText: This is Alpha Leader! We are pinned down under the dunes!"), 20));
 		Run("click Skip");
 		Assert.True(Until(() => Shows("SpeechText: A giant worm! It swallowed two of our ships!"), 10));

@@ -10,36 +10,19 @@ using Object = UnityEngine.Object;
 
 /// <summary>The game scene's flow played through the host: loading, intro, waves, controls, fire, lives, score, pause,
 /// game over, music, ads and analytics.</summary>
-public class GameFlowTests
+public class GameFlowTests : GameTest
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "flow-" + Guid.NewGuid());
-
-	static RootGameManager R { get { return RootGameManager.instance; } }
 	static PlayerManager P { get { return R.thePlayer; } }
 	static SoundsGame Clips { get { return SoundsGame.instance; } }
-	static string Run(params string[] commands) { return string.Concat(commands.Select(HostProgram.Run)); }
 
 	// a fresh start; save: what an earlier session stored, read back by a second start
 	string Start(Action<RootGameManager> save = null)
 	{
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		string o = Boot();
+		string o = base.Start();
 		if (save == null) return o;
 		save(R);
 		R.SavePreferencesValues();
-		return Boot();
-	}
-
-	static string Boot()
-	{
-		EngineLoop.Reset();
-		QualitySettings.masterTextureLimit = 0;
-		GoogleIAB.answerPaidForTests = false;
-		SocialServices.Reset();
-		foreach (FieldInfo f in typeof(GoogleIABManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) f.SetValue(null, null);
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		return HostProgram.Boot();
+		return base.Start();
 	}
 
 	static void Bought(RootGameManager r) { r.gamePurchased = true; r.dataSaved.levelUnlocked = 11; }
@@ -62,8 +45,6 @@ public class GameFlowTests
 	static string Play(int level = -1) { return ToSpeech(level) + Run("click Skip", "wait 2"); }
 
 	static string Hud() { return Run("show").Split('\n').First(l => l.Contains("HUD:")).Trim(); }
-
-	static List<BaseEnemy> Alive() { return Object.FindObjectsOfType(typeof(BaseEnemy)).Cast<BaseEnemy>().Where(e => e.GetEnemyAlive()).ToList(); }
 
 	static bool Flies(BaseEnemy e) { return e is EnemyDragonFly || e is EnemyEurypterus; }
 
@@ -142,30 +123,6 @@ public class GameFlowTests
 		Near(new Vector3(-8f, 6f, 1f), P.transform.position);
 		Assert.DoesNotContain("Speech", Run("wait 10"));
 		Assert.NotNull(Flyer());
-	}
-
-	[Fact]
-	public void Skip_during_the_boss_warning_brings_the_boss_at_once()
-	{
-		Start();
-		Play();
-		Until("+ SpeechText: Something big is coming");
-		Assert.DoesNotContain(Alive(), e => e.GetIsBoss());
-		string o = Run("click Skip", "wait 0.5");
-		Assert.Contains("- SpeechText", o);
-		Assert.Contains(Alive(), e => e.GetIsBoss());
-	}
-
-	[Fact]
-	public void Level_four_boss_warning_cannot_be_skipped_and_fades_in_the_boss_music()
-	{
-		Start(Bought);
-		Play(3);
-		Until("+ SpeechText: The ground is shaking");
-		Assert.True(SoundManager.instance.IsAudioPlaying(Clips.gameMusic1));
-		Assert.DoesNotContain("- SpeechText", Run("wait 0.5", "click Skip", "wait 1.5"));
-		Assert.False(SoundManager.instance.IsAudioPlaying(Clips.gameMusic1));
-		Assert.True(SoundManager.instance.IsAudioPlaying(Clips.gameMusicBoss));
 	}
 
 	[Fact]

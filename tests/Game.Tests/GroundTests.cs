@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,7 +7,7 @@ using Xunit;
 /// GroundEnemyManager's lists and events, on engine objects: a LevelManager holding hand-made tiles with
 /// markers, and plain BaseEnemy prefabs (bosses with their own classes) under the level's ground-set names.
 /// </summary>
-public class GroundTests
+public class GroundTests : GameTest
 {
 	GroundEnemyManager gem;
 	LevelManager lm;
@@ -18,11 +17,6 @@ public class GroundTests
 
 	GameObject Setup(int level, string bossName = null, Func<GameObject> bossPrefab = null)
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "ground-" + Guid.NewGuid());
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		EngineLoop.Reset();
-		TimerManager.DestroyAndCleanUp();
 		new GameObject("Root").AddComponent<RootGameManager>();
 		RootGameManager.instance.currentLevelNumber = level;
 

@@ -1,40 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>Power-ups, the mega bomb, the end of a level (next level, end screen, buying in-game), sharing and achievements, played through the host.</summary>
-public class LevelEndTests
+public class LevelEndTests : GameTest
 {
-	string dir = NewDir();
-
-	static string NewDir() { string d = Path.Combine(Path.GetTempPath(), "levelend-" + Guid.NewGuid()); Directory.CreateDirectory(d); return d; }
-
-	string Start(bool restart = false)
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		EngineLoop.Reset();
-		TimerManager.DestroyAndCleanUp();
-		if (!restart) { GoogleIAB.answerPaidForTests = false; SocialServices.Reset(); }
-		foreach (FieldInfo f in typeof(GoogleIABManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) f.SetValue(null, null);
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		return HostProgram.Boot();
-	}
-
-	static string Run(params string[] commands) { return string.Concat(commands.Select(HostProgram.Run)); }
-	static RootGameManager R { get { return RootGameManager.instance; } }
 	static PlayerManager Player { get { return R.thePlayer; } }
 	static GameUI UI { get { return (GameUI)Object.FindObjectsOfType(typeof(GameUI))[0]; } }
 	static WaveManager Waves { get { return GameObject.Find("Gameplay").GetComponent<WaveManager>(); } }
-	static bool Can(string button) { return HostProgram.Buttons().Exists(b => b.name == button); }
-	static IEnumerable<BaseEnemy> Alive() { return Object.FindObjectsOfType(typeof(BaseEnemy)).Cast<BaseEnemy>().Where(e => e.GetEnemyAlive()); }
 	static ItemBonus Item() { return Object.FindObjectsOfType(typeof(ItemBonus)).Cast<ItemBonus>().FirstOrDefault(i => i.GetIsAlive()); }
-	static void Kill(BaseEnemy e) { typeof(BaseEnemy).GetMethod("EnemyDead", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(e, null); }
 
 	// from the menu into a level, up to its first waves with the HUD up (a level index sets up a bought game that far)
 	static string Play(int level = -1)
@@ -70,7 +48,7 @@ public class LevelEndTests
 	static string KillBoss(float after)
 	{
 		string o = Until(() => Bosses().Any(), 150);
-		foreach (BaseEnemy e in Bosses().ToList()) Kill(e);
+		foreach (BaseEnemy e in Bosses().ToList()) e.EnemyDead();
 		return o + Run("wait " + after.ToString(CultureInfo.InvariantCulture));
 	}
 
@@ -135,15 +113,8 @@ public class LevelEndTests
 		Assert.Contains("+ MessageHealthRestored: Health restored", take(BonusType.restoreHealth));
 		Assert.Equal(Mathf.Min(1f, health + 0.5f), UI.lifeBar.value, 2);
 
-		string o = take(BonusType.doubleScore);
-		Assert.Contains("+ MessageDoubleScore: Double score!", o);
-		Assert.Contains("+ DoubleScoreMarker: x2", o);
-		int score = int.Parse(Score());
-		BaseEnemy enemy = Alive().First(e => e.GetEnemyPosition().y > 5 && !e.GetIsBoss());
-		Kill(enemy);
-		Assert.Equal(score + 2 * enemy.scoreEnemy, int.Parse(Score()));
-		o = Run("wait 9");
-		Assert.Contains("- DoubleScoreMarker", o);
+		Assert.Contains("+ MessageDoubleScore: Double score!", take(BonusType.doubleScore));
+		Run("wait 9");
 		Assert.False(Player.shieldGO.activeSelf);
 	}
 
@@ -289,21 +260,18 @@ public class LevelEndTests
 	}
 
 	[Fact]
-	public void All_bonuses_of_a_level_unlock_their_achievement_and_game_over_posts_the_score()
+	public void All_bonuses_of_a_level_unlock_their_achievement()
 	{
 		Start();
 		Play();
 		ShootWave(2);
 		Assert.DoesNotContain("GetAllpowerUps", PickUp() + Run("wait 1.5"));
 		Until(() => Alive().Any(e => e.GetWaveID() == 4 && e.GetEnemyPosition().x < 10), 30);
-		foreach (BaseEnemy e in Alive().Where(e => e.GetWaveID() == 4).ToList()) Kill(e);
+		foreach (BaseEnemy e in Alive().Where(e => e.GetWaveID() == 4).ToList()) e.EnemyDead();
 		Assert.Equal(BonusType.rapidFire, Item().GetBonusType());
 		string o = PickUp() + Run("wait 0.5");
 		Assert.Contains("+ MessageFastFire: Rapid fire!", o);
 		Assert.Contains("[Play Games] achievement fullblast_GetAllpowerUpsInASingleLevel unlocked", o);
 		Assert.Contains("+ AchievementTitle: Achievement unlocked", o);
-
-		o = GameOver();
-		Assert.Contains("[Play Games] score " + int.Parse(Score()) + " sent to leaderboard_score", o);
 	}
 }

@@ -1,38 +1,14 @@
-using System;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>The main menu's jobs, played through the host's MainMenu scene with typed commands.</summary>
-public class MenuTests
+public class MenuTests : GameTest
 {
-	string dir = NewDir();
-
-	static string NewDir() { string d = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid()); Directory.CreateDirectory(d); return d; }
-
-	// a fresh start; restart = the next start on the same saved data, the services keeping their state
-	string Start(bool restart = false, bool online = true)
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		EngineLoop.Reset();
-		QualitySettings.masterTextureLimit = 0;
-		if (!restart) { GoogleIAB.answerPaidForTests = false; SocialServices.Reset(); }
-		// a new process: the billing events forget the IAPManagers of earlier starts
-		foreach (FieldInfo f in typeof(GoogleIABManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) f.SetValue(null, null);
-		Online(online);
-		return HostProgram.Boot();
-	}
-
-	static string Run(params string[] commands) { return string.Concat(commands.Select(HostProgram.Run)); }
 	static string LevelSelection() { return Run("wait 1", "click TapToPlay", "wait 1"); }
 	static string Options() { return LevelSelection() + Run("click Options", "wait 1"); }
-	static bool Can(string button) { return HostProgram.Buttons().Exists(b => b.name == button); }
 	static MainMenuUI UI { get { return (MainMenuUI)Object.FindObjectsOfType(typeof(MainMenuUI))[0]; } }
-	static RootGameManager R { get { return RootGameManager.instance; } }
-	static void Online(bool on) { Application.internetReachability = on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
 
 	[Fact]
 	public void Menu_opens_with_its_labels_in_English()

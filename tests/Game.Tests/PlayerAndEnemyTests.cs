@@ -1,22 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Rules of PlayerManager, BaseEnemy (through EnemyEurypterus) and Movements on engine objects.
-public class PlayerAndEnemyTests
+public class PlayerAndEnemyTests : GameTest
 {
 	public PlayerAndEnemyTests()
 	{
-		EngineLoop.Reset();
-		TimerManager.DestroyAndCleanUp();
-		string dir = Path.Combine(Path.GetTempPath(), "pe-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		RootGameManager.instance = null;
-		SoundManager.instance = null;
 		new GameObject("Root").AddComponent<RootGameManager>();
 		new GameObject("Sound").AddComponent<SoundManager>();
 		GameObject sfx = new GameObject("Sfx");

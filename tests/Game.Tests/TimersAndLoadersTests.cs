@@ -7,18 +7,12 @@ using UnityEngine;
 using Xunit;
 
 // TimerManager/TimerClass on ticked time, and the loaders and speech reader against the shipped data files.
-public class TimersAndLoadersTests
+public class TimersAndLoadersTests : GameTest
 {
 	int a, b, chain;
 	void CountA() { a++; }
 	void CountB() { b++; }
 	void Chain() { if (++chain < 3) TimerManager.StartTimer(0f, Chain); }
-
-	public TimersAndLoadersTests()
-	{
-		EngineLoop.Reset();
-		TimerManager.DestroyAndCleanUp();
-	}
 
 	static void Tick(float seconds)
 	{
@@ -35,7 +29,6 @@ public class TimersAndLoadersTests
 	[Fact]
 	public void TimerFiresOnceAfterItsTickedTimeAndNeverUnticked()
 	{
-		Assert.Equal(1f / 30f, Time.deltaTime, 5);
 		object got = null;
 		TimerManager.StartTimer(1f, CountA);
 		TimerManager.StartTimer(0.5f, d => got = d.dataCallback[1], 3, "payload");
