@@ -61,8 +61,6 @@ public class PrimaryShoot : MonoBehaviour {
 
     private void OnDestroy()
     {
-        // Shots still queued would fire after the enemy is gone (ground targets are destroyed between levels).
-        TimerManager.StopTimer(Shoot);
         bulletManager = null;
     }
 

@@ -56,7 +56,12 @@ public static class TimerManager
 	{
 		ticking.AddRange(timers);
 		for(int i = 0; i < ticking.Count; ++i)
-			ticking[i].UpdateTimer();
+		{
+			if(OwnerDestroyed(ticking[i]))
+				ticking[i].StopTimer();
+			else
+				ticking[i].UpdateTimer();
+		}
 		ticking.Clear();
 
 		// finished and stopped timers go back to the pool
@@ -68,6 +73,14 @@ public static class TimerManager
 				timers.RemoveAt(i);
 			}
 		}
+	}
+
+	// The callback of an object destroyed meanwhile (ground targets cleared between levels...) is dropped.
+	private static bool OwnerDestroyed(TimerClass timer)
+	{
+		Delegate callback = (Delegate)timer.E_EvntTimerCompleted ?? timer.E_EvntTimerCompletedData;
+		UnityEngine.Object owner = callback == null ? null : callback.Target as UnityEngine.Object;
+		return !ReferenceEquals(owner, null) && owner == null;
 	}
 
 	public static void DestroyAndCleanUp()

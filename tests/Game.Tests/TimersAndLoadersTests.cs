@@ -78,7 +78,17 @@ public class TimersAndLoadersTests : GameTest
 		TimerManager.StartTimer(0.1f, CountA); // works again after a clean-up
 		Tick(1f);
 		Assert.Equal(1, a);
+
+		// the timers of an object destroyed meanwhile are dropped
+		var owner = new GameObject("Owner").AddComponent<Owner>();
+		TimerManager.StartTimer(0.5f, owner.Fire);
+		UnityEngine.Object.Destroy(owner.gameObject);
+		EngineLoop.Step();
+		Tick(1f);
+		Assert.Equal(0, owner.fired);
 	}
+
+	class Owner : MonoBehaviour { public int fired; public void Fire() { fired++; } }
 
 	[Fact]
 	public void CallbacksMayStartAndStopTimersWhileTimersFire()
