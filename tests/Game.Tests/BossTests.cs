@@ -17,9 +17,9 @@ public class BossTests : GameTest
 	void Start(int level)
 	{
 		Start();
-		R.gamePurchased = true;
+		Buy();
 		R.dataSaved.levelUnlocked = level;
-		Run("wait 1", "click TapToPlay", "wait 1", "click Level" + (level + 1));
+		Run("click Level" + (level + 1));
 	}
 
 	static T Find<T>() where T : Object { return (T)Object.FindObjectsOfType(typeof(T))[0]; }

@@ -25,7 +25,7 @@ public class GameFlowTests : GameTest
 		return base.Start();
 	}
 
-	static void Bought(RootGameManager r) { r.gamePurchased = true; r.dataSaved.levelUnlocked = 11; }
+	static void Bought(RootGameManager r) { Buy(); r.dataSaved.levelUnlocked = 11; }
 
 	// waits half a second at a time until the output holds text
 	static string Until(string text, float seconds = 90)

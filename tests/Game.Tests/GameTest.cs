@@ -36,6 +36,14 @@ public abstract class GameTest
 		return HostProgram.Boot();
 	}
 
+	// the full game bought as a player buys it: the store answers paid, the menu's buy button and OK (the game saves it);
+	// ends on the level selection
+	protected static string Buy()
+	{
+		GoogleIAB.answerPaidForTests = true;
+		return Run("wait 1", "click TapToPlay", "wait 1", "click BuyFullGame", "click BuyOK", "wait 0.1");
+	}
+
 	protected static void Online(bool on) { Application.internetReachability = on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
 	protected static string Run(params string[] commands) { return string.Concat(commands.Select(HostProgram.Run)); }
 	protected static bool Can(string button) { return HostProgram.Buttons().Exists(b => b.name == button); }

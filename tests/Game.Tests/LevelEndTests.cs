@@ -14,11 +14,13 @@ public class LevelEndTests : GameTest
 	static WaveManager Waves { get { return GameObject.Find("Gameplay").GetComponent<WaveManager>(); } }
 	static ItemBonus Item() { return Object.FindObjectsOfType(typeof(ItemBonus)).Cast<ItemBonus>().FirstOrDefault(i => i.GetIsAlive()); }
 
-	// from the menu into a level, up to its first waves with the HUD up (a level index sets up a bought game that far)
+	// from the menu into a level, up to its first waves with the HUD up (a level index buys the game and unlocks that far)
 	static string Play(int level = -1)
 	{
-		if (level >= 0) { R.gamePurchased = true; R.dataSaved.levelUnlocked = level; }
-		return Run("wait 1", "click TapToPlay", "wait 1", level < 0 ? "click Level1Free" : "click Level" + (level + 1), "wait 26");
+		if (level < 0) return Run("wait 1", "click TapToPlay", "wait 1", "click Level1Free", "wait 26");
+		Buy();
+		R.dataSaved.levelUnlocked = level;
+		return Run("click Level" + (level + 1), "wait 26");
 	}
 
 	// runs frames (steering the ship each step when asked) until the condition holds or the time is up

@@ -57,7 +57,7 @@ public class MenuTests : GameTest
 	public void Bought_level_list_unlocks_up_to_levelUnlocked_and_a_locked_level_asks_for_the_previous_ones()
 	{
 		Start();
-		R.gamePurchased = true;
+		Buy();
 		R.dataSaved.levelUnlocked = 2;
 		R.SavePreferencesValues();
 		Start(restart: true);
@@ -107,10 +107,7 @@ public class MenuTests : GameTest
 	public void Paid_purchase_unlocks_the_level_list_and_is_saved()
 	{
 		Start();
-		GoogleIAB.answerPaidForTests = true;
-		LevelSelection();
-		Run("click BuyFullGame");
-		string o = Run("click BuyOK", "wait 0.1");
+		string o = Buy();
 		Assert.Contains("+ PopupInfoLabel: Thank you! All levels unlocked.", o);
 		Assert.True(Can("Level1") && !Can("BuyFullGame") && !Can("Level1Free"));
 
@@ -148,9 +145,7 @@ public class MenuTests : GameTest
 	public void Restore_after_a_reinstall_gets_the_purchase_back_from_the_store()
 	{
 		Start();
-		GoogleIAB.answerPaidForTests = true;
-		LevelSelection();
-		Run("click BuyFullGame", "click BuyOK");
+		Buy();
 		dir = NewDir();
 		Start(restart: true, online: false);
 		LevelSelection();
