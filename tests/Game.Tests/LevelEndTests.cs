@@ -186,7 +186,7 @@ public class LevelEndTests : GameTest
 		Start();
 		Play(11);
 		string o = KillBoss(20);
-		Assert.Contains("+ EndGameLabel: Congratulations! You have completed every area.", o);
+		Assert.Contains("+ EndGameLabel: Congratulations! Area cleared.", o);
 		Assert.DoesNotContain("fullblast_completeTheGame", o);
 		Assert.Equal(12, R.dataSaved.levelUnlocked);
 		Assert.True(Can("EndGameButton"));
@@ -202,7 +202,7 @@ public class LevelEndTests : GameTest
 		Start();
 		Play();
 		string o = KillBoss(25);
-		Assert.Contains("+ EndGameLabel: Congratulations! You have completed every area.", o);
+		Assert.Contains("+ EndGameLabel: Congratulations! Area cleared.", o);
 		Assert.Equal(1, R.dataSaved.levelUnlocked);
 		Assert.False(R.gamePurchased);
 		Assert.Contains("+ BuyLabel: Unlock all the levels for 0,99 €", Run("click EndGameButton"));
