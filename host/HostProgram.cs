@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 /// <summary>The start: registers the scenes and prefabs, loads MainMenu, then runs typed commands (one a line).</summary>
 public static class HostProgram
 {
-	const string Commands = "commands: wait SECONDS | click NAME [VALUE] | key NAME | touch X Y | release | tilt X Y | show | help | quit";
+	const string Commands = "commands: wait SECONDS | click NAME [VALUE] | key NAME | touch X Y | release | show | help | quit";
 
 	public static bool Quit { get; private set; }
 
@@ -66,7 +66,6 @@ public static class HostProgram
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), p[1], true)); EngineLoop.Step(); break;
 			case "touch": Input.TouchDown(0, new Vector2(F(p[1]), F(p[2]))); EngineLoop.Step(); break;
 			case "release": Input.TouchUp(0); EngineLoop.Step(); break;
-			case "tilt": Input.acceleration = new Vector3(F(p[1]), F(p[2]), -1f); EngineLoop.Step(); break;
 			case "show": Show(); return;
 			case "help": Help(); return;
 			case "quit": Quit = true; return;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input (+ Touch, TouchPhase, KeyCode): keys, touches and acceleration the host sets for the next frame.
+// Stand-in for UnityEngine.Input (+ Touch, TouchPhase, KeyCode): keys and touches the host sets for the next frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -24,7 +24,6 @@ namespace UnityEngine
 		static Touch[] touches = new Touch[4];
 		static int count;
 
-		public static Vector3 acceleration { get; set; }
 		public static int touchCount { get { return count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -66,6 +65,6 @@ namespace UnityEngine
 			fingers.RemoveAll(f => f.done);
 		}
 
-		internal static void Reset() { fingers.Clear(); pending.Clear(); down.Clear(); count = 0; acceleration = default(Vector3); }
+		internal static void Reset() { fingers.Clear(); pending.Clear(); down.Clear(); count = 0; }
 	}
 }
