@@ -23,9 +23,8 @@ public class UICamera : MonoBehaviour
 		hit.point = worldPoint;
 		lastHit = hit;
 		currentTouch = new MouseOrTouch();
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+			if (!mb.destroyed) EngineLoop.Call(Messages.For(mb.GetType()).Named("OnClick"), mb);
 		return true;
 	}
 }

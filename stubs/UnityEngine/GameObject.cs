@@ -1,11 +1,9 @@
-// Stand-in for UnityEngine.GameObject: components, active state, tag, layer; Find/FindWithTag over the live scene; SendMessage.
+// Stand-in for UnityEngine.GameObject: components, active state, tag, layer; Find/FindWithTag over the live scene.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { DontRequireReceiver }
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
@@ -84,13 +82,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!activeInHierarchy) return;
-			for (int i = 0; i < components.Count; i++)
-				if (components[i] is MonoBehaviour mb && !mb.destroyed) Messages.Send(mb, methodName, value);
-		}
 
 		// active scene objects only
 		public static GameObject Find(string name)

@@ -1,12 +1,8 @@
-// Stand-in for UnityEngine.MaterialPropertyBlock: keeps per-renderer colour overrides.
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine.MaterialPropertyBlock: per-renderer colour overrides; nothing is drawn.
 namespace UnityEngine
 {
 	public class MaterialPropertyBlock
 	{
-		internal readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
-
-		public void AddColor(int nameID, Color value) { colors[nameID] = value; }
+		public void AddColor(int nameID, Color value) { }
 	}
 }

@@ -47,7 +47,6 @@ namespace UnityEngine
 
 		readonly Type type;
 		readonly Dictionary<string, Action<MonoBehaviour>> named = new Dictionary<string, Action<MonoBehaviour>>();
-		readonly Dictionary<string, MethodInfo> sendable = new Dictionary<string, MethodInfo>();
 		internal readonly Action<MonoBehaviour> awake, onEnable, start, update, lateUpdate, onDisable, onDestroy;
 		internal readonly Action<MonoBehaviour, Collider> trigger;
 
@@ -97,16 +96,6 @@ namespace UnityEngine
 		{
 			if (m.ReturnType == typeof(void)) { var d = m.CreateDelegate<Action<T, Collider>>(); return (b, c) => d((T)b, c); }
 			return (b, c) => m.Invoke(b, new object[] { c });
-		}
-
-		// SendMessage: a method of that name with one parameter or none
-		internal static void Send(MonoBehaviour mb, string name, object value)
-		{
-			Messages ms = mb.msgs ?? For(mb.GetType());
-			if (!ms.sendable.TryGetValue(name, out MethodInfo m)) ms.sendable[name] = m = Find(ms.type, name, 1) ?? Find(ms.type, name, 0);
-			if (m == null) return;
-			try { m.Invoke(mb, m.GetParameters().Length == 1 ? new object[] { value } : null); }
-			catch (TargetInvocationException e) { EngineLoop.Report(e.InnerException ?? e); }
 		}
 	}
 }
