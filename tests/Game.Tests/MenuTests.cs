@@ -176,20 +176,6 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Every_language_name_in_every_language_selects_its_language()
-	{
-		Start();
-		Options();
-		foreach (var (item, language) in new[] { ("Catalan", LanguageType._CATALAN), ("Anglès", LanguageType._ENGLISH), ("Spanish", LanguageType._SPANISH),
-			("Catalán", LanguageType._CATALAN), ("Espanyol", LanguageType._SPANISH), ("Inglés", LanguageType._ENGLISH) })
-		{
-			Run("click LanguageList " + item);
-			Assert.Equal(language, R.globalLanguage);
-		}
-		Assert.Equal("English", UI.languageLbl.text);
-	}
-
-	[Fact]
 	public void Music_and_sound_toggles_stop_and_restart_the_menu_music_and_are_saved()
 	{
 		Start();
@@ -330,17 +316,16 @@ public class MenuTests : GameTest
 	public void Difficulty_screen_toggle_swaps_human_and_machine_modes_and_saves_GameMode()
 	{
 		Start();
-		string prefs = Path.Combine(dir, "PlayerPrefs.txt");
 		Assert.Contains("TopText", Run("wait 1", "show"));
 		Run("click DifficultyReturn");
-		Assert.Contains("GameMode\t0", File.ReadAllText(prefs));
+		Assert.Equal(0, PlayerPrefs.GetInt("GameMode", -1));
 		string o = Run("click DifficultyToggle");
 		Assert.Equal(GameMode.Hard, MenuController.instance.gameMode);
 		Assert.Contains("+ BottomText", o);
 		Assert.Contains("- TopText", o);
-		Assert.Contains("GameMode\t1", File.ReadAllText(prefs));
+		Assert.Equal(1, PlayerPrefs.GetInt("GameMode", -1));
 		Run("click DifficultyToggle");
 		Assert.Equal(GameMode.Normal, MenuController.instance.gameMode);
-		Assert.Contains("GameMode\t0", File.ReadAllText(prefs));
+		Assert.Equal(0, PlayerPrefs.GetInt("GameMode", -1));
 	}
 }

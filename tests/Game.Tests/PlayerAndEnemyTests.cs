@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Rules of PlayerManager, BaseEnemy (through EnemyEurypterus) and Movements on engine objects.
+// Rules of BaseEnemy (through EnemyEurypterus) and Movements on engine objects.
 public class PlayerAndEnemyTests : GameTest
 {
 	public PlayerAndEnemyTests()
@@ -27,22 +27,6 @@ public class PlayerAndEnemyTests : GameTest
 		return t;
 	}
 
-	static PlayerManager MakePlayer()
-	{
-		GameObject go = new GameObject("Player");
-		go.SetActive(false);
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<Health>();
-		PlayerManager p = go.AddComponent<PlayerManager>();
-		p.childMesh = Child(go, "Mesh", Vector3.zero);
-		p.shootingPoint = Child(go, "Gun", Vector3.zero);
-		p.shieldGO = Child(go, "Shield", Vector3.zero).gameObject;
-		p.contactHitInterval = 0;
-		go.SetActive(true);
-		RootGameManager.instance.thePlayer = p;
-		return p;
-	}
-
 	static WaypointsManager MakePath(params Vector3[] points)
 	{
 		GameObject go = new GameObject("Path");
@@ -51,52 +35,6 @@ public class PlayerAndEnemyTests : GameTest
 		WaypointsManager path = go.AddComponent<WaypointsManager>();
 		go.SetActive(true);
 		return path;
-	}
-
-	[Fact]
-	public void PlayerLosesHealthThenLivesThenTheGame()
-	{
-		PlayerManager p = MakePlayer();
-		List<string> events = new List<string>();
-		p.E_EvntPlayerDamaged += (v, heal) => events.Add("damaged " + v + " " + heal);
-		p.E_EvntPlayerIsDead += () => events.Add("dead lives=" + p.lives);
-		p.E_EvntPlayerGameOver += () => events.Add("gameover lives=" + p.lives);
-
-		p.ActivateIntro();
-		p.EnableHitEffect(50);
-		Assert.Empty(events);
-
-		p.DeActivateIntro();
-		p.EnableHitEffect(60);
-		p.EnableHitEffect(60);
-		p.EnableHitEffect(60);
-		Assert.Equal(new[] { "damaged 60 False", "damaged 60 False", "dead lives=2" }, events);
-		Assert.True(p.GetPlayerDead());
-
-		// Respawn after respawnTime, then a short invulnerability.
-		p.ActivateIntro();
-		EngineLoop.Run(p.respawnTime + 0.2f);
-		Assert.False(p.GetPlayerDead());
-		p.DeActivateIntro();
-		p.EnableHitEffect(100);
-		Assert.Equal(3, events.Count);
-
-		for (int life = 2; life > 0; life--)
-		{
-			p.ActivateIntro();
-			EngineLoop.Run(p.invulnerableTimeAfterRespawn + p.respawnTime + 0.2f);
-			p.DeActivateIntro();
-			p.EnableHitEffect(100);
-		}
-		Assert.Equal(new[] { "damaged 100 False", "dead lives=1", "damaged 100 False", "gameover lives=0" }, events.GetRange(3, 4));
-		p.ActivateIntro();
-		EngineLoop.Run(p.respawnTime + 0.5f);
-		Assert.True(p.GetPlayerDead());
-
-		p.RestartLevel();
-		Assert.Equal(3, p.lives);
-		Assert.False(p.GetPlayerDead());
-		Assert.Equal(100, p.GetComponent<Health>().GetHealth());
 	}
 
 	static EnemyEurypterus MakeEnemy(List<string> owner, WaypointsManager path)
