@@ -108,6 +108,7 @@ public static class MainMenuScene
 		ui.buttonStartTweenAlpha.enabled = false;
 		foreach (string t in new[] { "ToggleRelative", "ToggleGravity", "ToggleTouches", "ToggleICade" }) b.Get<UIToggle>(t).group = 1;
 		ui.infoLabel.text = "[url=https://unity3d.com]Made with Unity[/url]\nUser interface: NGUI\nThanks for playing!";
+		ui.antiAliasList.items.AddRange(new[] { "0", "2", "4", "8" });
 		ui.enableMusicToggle.objectWhenOn = b["MusicOn"];
 		ui.enableMusicToggle.objectWhenOff = b["MusicOff"];
 		ui.menuMusic = Prefabs.Clip("menuMusic", 120f);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Calls SetQuality on Awake; the method has no body.
+/// Applies the saved anti-aliasing level on Awake.
 /// </summary>
 public class ChangeAntiAlias : MonoBehaviour
 {
@@ -12,5 +12,6 @@ public class ChangeAntiAlias : MonoBehaviour
 
     void SetQuality()
     {
+        QualitySettings.antiAliasing = RootGameManager.instance.dataSaved.antiAliasValue;
     }
 }

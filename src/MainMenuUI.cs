@@ -1267,6 +1267,14 @@ public class MainMenuUI : MonoBehaviour {
 	}
 	
 	public void OnAntiAliasChange(){
+		int level = int.Parse(antiAliasList.value);
+		QualitySettings.antiAliasing = level;
+		RootGameManager.instance.dataSaved.antiAliasValue = level;
+		if (level > 0){
+			CancelInvoke("RemovePopupAntiAlias");
+			warningAntiAliasGO.transform.localPosition = Vector3.zero;
+			Invoke("RemovePopupAntiAlias",3f);
+		}
 	}
 	
 	private void RemovePopupAntiAlias(){

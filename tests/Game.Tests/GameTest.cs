@@ -23,6 +23,7 @@ public abstract class GameTest
 		TimerManager.DestroyAndCleanUp();
 		UnityEngine.Random.seed = 7;
 		QualitySettings.masterTextureLimit = 0;
+		QualitySettings.antiAliasing = 0;
 	}
 
 	// a fresh start; restart = the next start on the same saved data, the store and the services keeping their state

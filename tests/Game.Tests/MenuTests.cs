@@ -348,4 +348,19 @@ public class MenuTests : GameTest
 		Assert.Equal(GameMode.Normal, MenuController.instance.gameMode);
 		Assert.Contains("GameMode\t0", File.ReadAllText(prefs));
 	}
+
+	[Fact]
+	public void Anti_alias_list_sets_the_level_warns_for_3_seconds_and_a_restart_applies_it()
+	{
+		Start();
+		Options();
+		Assert.Contains("+ WarningAliasLabel: Anti-aliasing can slow down older devices.", Run("click AntiAliasList 4"));
+		Assert.Equal(4, QualitySettings.antiAliasing);
+		Assert.DoesNotContain("- WarningAliasLabel", Run("wait 2.9"));
+		Assert.Contains("- WarningAliasLabel", Run("wait 0.2"));
+		Run("click CloseOptions", "wait 1");
+
+		Start(restart: true);
+		Assert.Equal(4, QualitySettings.antiAliasing);
+	}
 }
