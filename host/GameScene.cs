@@ -77,15 +77,16 @@ public static class GameScene
 		bullets.bulletCasePrefab = Prefabs.BulletCase;
 
 		// enemy paths, (x, z) pairs at the flight height: four flying paths, a semi-boss path and the two boss paths the
-		// wave data names. The player's guns fire along +x at z 0..1; bosses stop 2 s at each point.
+		// wave data names. The player's guns fire along +x at z 0..1; bosses stop 2 s at each point and fly
+		// their path round (from its second point) until they die.
 		// (the second point lies on the first leg: a Eurypterus takes hits once past waypoint 1, i.e. from the screen's top)
 		Path(b, "Path1", 0, 30, -12, 20, -9, 10, -6, -5, 6, -35, 10);
 		Path(b, "Path2", 0, 30, 12, 20, 9, 10, 6, -5, -6, -35, -10);
 		Path(b, "Path3", 0, 30, 0.5f, 20, 0.5f, 10, 0.5f, -5, 0.5f, -35, 0.5f);
 		Path(b, "Path4", 0, 30, -5, 17.5f, 2.5f, 5, 10, -5, 10, -35, -12);
 		Path(b, "SemiBossPath1", 2, 30, 0.5f, 4, 0.5f, 3, 8, 3, -6, 4, 0.5f, -35, 0.5f);
-		Path(b, "BossPath1", 2, 30, 0.5f, 3, 0.5f, 2, 8, 3, 0.5f, 2, -6, 3, 0.5f, 2, 8, 3, 0.5f, 2, -6, 3, 0.5f, 2, 8, 3, 0.5f, -35, 0.5f);
-		Path(b, "BossPath2", 2, 30, -6, 4, -6, 3, 0.5f, 4, 6, 3, 0.5f, 4, -6, 3, 0.5f, 4, 6, 3, 0.5f, 4, -6, 3, 0.5f, -35, -6);
+		Path(b, "BossPath1", 2, 30, 0.5f, 3, 0.5f, 2, 8, 3, 0.5f, 2, -6, 3, 0.5f, 2, 8, 3, 0.5f, 2, -6, 3, 0.5f, 2, 8, 3, 0.5f);
+		Path(b, "BossPath2", 2, 30, -6, 4, -6, 3, 0.5f, 4, 6, 3, 0.5f, 4, -6, 3, 0.5f, 4, 6, 3, 0.5f, 4, -6, 3, 0.5f);
 		for (int i = 1; i <= 4; i++)
 			waves.pathList.Add(new PathWaveData { pathID = i, nextPathID = i % 4 + 1, PathWaypoints = b.Get<WaypointsManager>("Path" + i) });
 		waves.semiBossespathList.Add(new PathWaveData { pathID = 1, PathWaypoints = b.Get<WaypointsManager>("SemiBossPath1") });

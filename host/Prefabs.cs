@@ -49,7 +49,8 @@ public static class Prefabs
 			"Explosion @ 0 0 Animation=explosionAnimation", "HitBody @ 0 0", "HitWing1 @ 0 0", "HitWing2 @ 0 0", "Body @ 0 0 Renderer =body",
 			"BodyPart1 @ 0 0 Renderer =bodyPart1", "BodyPart2 @ 0 0 Renderer =bodyPart2", "BodyTail @ 0 0 Renderer =bodyTail" } },
 		{ "EnemyEurypterus", new[] { "Muzzle1 @ 0 0 Renderer MuzzleFlash=muzzleFlash1", "Muzzle2 @ 0 0 Renderer MuzzleFlash=muzzleFlash2",
-			"Explosion @ 0 0 Animation=explosionAnimation", "ShootingPoint2 @ 0 0 Transform=ShootingPoint2", "BodyMesh @ 0 0 Renderer =bodyMesh" } },
+			"Explosion @ 0 0 Animation=explosionAnimation", "ShootingPoint2 @ 0 0 Transform=ShootingPoint2", "BodyMesh @ 0 0 Renderer =bodyMesh",
+			"ShootingPoint3 @ 0 0 Transform=ShootingPoint3", "ShootingPoint4 @ 0 0 Transform=ShootingPoint4" } },
 		{ "EnemyGround", new[] { "Muzzle @ 0 0 Renderer MuzzleFlash=muzzleFlash", "Turret @ 0 1 Transform=turretGun" } },
 		{ "EnemyGroundTurret", new[] { "Muzzle @ 0 0 Renderer MuzzleFlash=muzzleFlash", "Turret @ 0 1 Transform=turretGun" } },
 		{ "EnemyBrainBugBoss", new[] { "GreenShips @ 0 2 PrimaryShoot=secondaryShoot", "ShootingPoint2 @ 0 2 Transform=ShootingPoint2" } },
@@ -89,8 +90,8 @@ public static class Prefabs
 		var b = new SceneBuilder();
 		GameObject root = b.Obj(name);
 		if (cls == "EnemyDragonFly" || cls == "EnemyEurypterus" || cls == "EnemyGround" || cls == "EnemiesInGroup")
-			// (a flyer at its path's end is hidden by its PathCompleted, a boss too: it must report, or the level waits for it)
-			root.AddComponent<Movements>().destroyAtEndPath = cls != "EnemyGround";
+			// (a flyer at its path's end is hidden by its PathCompleted; a level's boss and a walker go round their path again)
+			root.AddComponent<Movements>().destroyAtEndPath = cls != "EnemyGround" && !name.StartsWith("Boss");
 		var e = (BaseEnemy)root.AddComponent(SceneBuilder.FindType(cls));
 		root.AddComponent<Health>();
 		root.AddComponent<PrimaryShoot>().bulletType = (_BulletTypes)Enum.Parse(typeof(_BulletTypes), bullet);
@@ -109,6 +110,11 @@ public static class Prefabs
 			d.hitpointsWing2 = new[] { b["HitWing2"] };
 			b["HitWing1"].transform.localPosition = new Vector3(-1.2f, 0, 0);
 			b["HitWing2"].transform.localPosition = new Vector3(1.2f, 0, 0);
+		}
+		else if (e is EnemyEurypterus u)
+		{
+			u.ShootingPoint3.localRotation = Quaternion.Euler(0, 30, 0);
+			u.ShootingPoint4.localRotation = Quaternion.Euler(0, -30, 0);
 		}
 		else if (e is EnemyBrainBugBoss bb) bb.secondaryShoot.bulletType = _BulletTypes._greenShip;
 		else if (e is EnemyWorm worm)
@@ -147,20 +153,22 @@ public static class Prefabs
 	}
 
 	// a 100-unit tile: Terrain ground, enemy markers of every kind (a level without names for a kind skips them),
-	// walker paths, and on a boss tile (world w) the boss markers (tile-local = fixed world point) and the worm's holes
+	// walker paths, and on a boss tile (world w) the boss markers (tile-local = fixed world point) and the worm's holes;
+	// level 12's small tentacles sit 72 units back, on screen where the boss tile stops (about x 67 to 80)
 	static GameObject Tile(string name, int bossWorld)
 	{
 		var b = new SceneBuilder();
 		GameObject root = b.Obj(name);
 		b.Build(Array.ConvertAll(new[] {
 			"Ground @ 0 -0.5 Renderer BoxCollider",
-			"WalkPath0 @ 0 0 WaypointsManager", "WP0a WalkPath0 5 0", "WP0b WalkPath0 -5 0", "WP0c WalkPath0 -15 0",
-			"WalkPath1 @ 0 0 WaypointsManager", "WP1a WalkPath1 35 0", "WP1b WalkPath1 25 0", "WP1c WalkPath1 15 0" }, l => l.Replace("@", name)));
+			"WalkPath0 @ 0 0 WaypointsManager", "WP0a WalkPath0 5 0", "WP0b WalkPath0 2 0", "WP0c WalkPath0 -15 0",
+			"WalkPath1 @ 0 0 WaypointsManager", "WP1a WalkPath1 35 0", "WP1b WalkPath1 32 0", "WP1c WalkPath1 15 0" }, l => l.Replace("@", name)));
 		b["Ground"].layer = LayerMask.NameToLayer("Terrain");
 		b.Get<BoxCollider>("Ground").size = new Vector3(100, 1, 60);
 		foreach (string w in new[] { "WP0a", "WP0b", "WP0c" }) b[w].transform.localPosition += new Vector3(0, 0, -14);
 		foreach (string w in new[] { "WP1a", "WP1b", "WP1c" }) b[w].transform.localPosition += new Vector3(0, 0, 8);
-		foreach (string w in new[] { "WP0a", "WP0b", "WP0c", "WP1a", "WP1b", "WP1c" }) b[w].AddComponent<Waypoint>();
+		// a walker fires on its middle waypoint, as the flyers do on theirs
+		foreach (string w in new[] { "WP0a", "WP0b", "WP0c", "WP1a", "WP1b", "WP1c" }) b[w].AddComponent<Waypoint>().canFire = w.EndsWith("b");
 		Marker(b, root, _GroundObjectTargets._Turret, 0, 20, -10);
 		Marker(b, root, _GroundObjectTargets._Turret, 1, -25, 12);
 		Marker(b, root, _GroundObjectTargets._enemy, 0, 5, -14).assignedPathWP = b.Get<WaypointsManager>("WalkPath0");
@@ -177,8 +185,8 @@ public static class Prefabs
 		if (bossWorld == 3)
 		{
 			Marker(b, root, _GroundObjectTargets._bigTentacle, 2, 2, 0);
-			Marker(b, root, _GroundObjectTargets._smallTentacle, 1, -4, 10);
-			Marker(b, root, _GroundObjectTargets._smallTentacle, 1, -4, -10);
+			Marker(b, root, _GroundObjectTargets._smallTentacle, 1, -72, 10);
+			Marker(b, root, _GroundObjectTargets._smallTentacle, 1, -72, -10);
 		}
 		SceneBuilder.FillBlanks(root);
 		return root;

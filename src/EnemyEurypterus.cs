@@ -11,7 +11,7 @@ public class EnemyEurypterus : BaseEnemy
 	public float timeToDisableExplosion = 0.8f;
 	public float animationExplosionSpeed = 0.55f;
 	public MuzzleFlash muzzleFlash1, muzzleFlash2;
-	public Transform ShootingPoint2;
+	public Transform ShootingPoint2, ShootingPoint3, ShootingPoint4;
 	public Color colorhits = new Color();
 	public float hitTime = 0.1f;
 	public Animation explosionAnimation;
@@ -178,8 +178,8 @@ public class EnemyEurypterus : BaseEnemy
 	public override void ShootProcess()
 	{		
 		if(primaryShoot.CanShoot()){	
-			// Both shooting points are passed, so one round fires the twin shots.
-			primaryShoot.SetShootValues(ShootingPoint, ShootingPoint2, movements.movementSpeed);
+			// Every shooting point is passed: one round fires the twin shots, a shower all four.
+			primaryShoot.SetShootValues(ShootingPoint, ShootingPoint2, ShootingPoint3, ShootingPoint4, movements.movementSpeed);
 			primaryShoot.ShootProcess();				
 		}
 	}
@@ -213,6 +213,7 @@ public class EnemyEurypterus : BaseEnemy
 	
 	public override void ActivateEnemy()
 	{
+		healthEnemy.RestoreHealth();
 		base.ActivateEnemy();
 	}
 }

@@ -97,6 +97,12 @@ public class Movements : MonoBehaviour
 	{
 		if(currentWaypoint >= wayPointCount - 1)
 		{
+			// An enemy that stays at the end of its path (a boss) flies it again from waypoint 1.
+			if(!destroyAtEndPath)
+			{
+				currentWaypoint = 0;
+				return;
+			}
 			pathCompleted = true;
 			if(EvntPathCompleted != null)
 				EvntPathCompleted(destroyAtEndPath);

@@ -102,6 +102,10 @@ public class BossTests : GameTest
 		Run("wait 1");
 		Assert.NotEqual(Vector3.zero, walker.transform.localPosition);
 		Assert.Single(scores);
+		// and walkers fire from their paths
+		int shots = 0;
+		foreach (EnemyGround g in all.OfType<EnemyGround>()) g.primaryShoot.E_EvntPrimaryShootFired += () => shots++;
+		Assert.True(Until(() => shots > 0, 45));
 	}
 
 	[Fact]
@@ -126,14 +130,32 @@ public class BossTests : GameTest
 	}
 
 	[Fact]
-	public void A_flying_boss_that_outlives_its_path_ends_the_level_too()
+	public void A_flying_boss_left_alone_flies_and_fires_on_past_its_path_and_falls_only_to_the_ship_s_guns()
 	{
 		Start(0);
 		Assert.True(Until(() => Shows("SpeechText: Something big is coming in fast behind the swarm!"), 90));
 		Run("click Skip", "wait 1");
-		BaseEnemy boss = FlyingBoss();
-		Assert.True(Until(() => Shows("SpeechText: Target down. The city sky is clear."), 90));
-		Assert.False(boss.GetWasKilled());
+		EnemyDragonFly boss = (EnemyDragonFly)FlyingBoss();
+		int shots = 0;
+		boss.primaryShoot.E_EvntPrimaryShootFired += () => shots++;
+
+		// its path takes some 40 s; after it the boss flies on, on screen and firing, and the level waits for it
+		Assert.DoesNotContain("Target down", Run("wait 45"));
+		shots = 0;
+		Run("wait 8");
+		Assert.True(boss.GetEnemyAlive());
+		Assert.InRange(Camera.main.WorldToViewportPoint(boss.transform.position).y, 0.1f, 0.9f);
+		Assert.True(shots > 0);
+
+		// the ship under one wing, then the other, then the body, until it falls; then the pilot's line
+		for (int i = 0; i < 240 && boss.GetEnemyAlive(); i++)
+		{
+			GameObject aim = boss.healthPartWings1.GetHealth() > 0 ? boss.hitpointsWing1[0] : boss.healthPartWings2.GetHealth() > 0 ? boss.hitpointsWing2[0] : boss.hitpointsBody[0];
+			Steer(new Vector3(R.thePlayer.GetPlayerPosition().x, 0, aim.transform.position.z));
+			Run("wait 0.25");
+		}
+		Assert.True(Until(() => Shows("SpeechText: Target down. The city sky is clear."), 5));
+		Assert.True(boss.GetWasKilled());
 	}
 
 	[Fact]
@@ -228,6 +250,10 @@ public class BossTests : GameTest
 		Assert.Contains("no active button Skip", Run("click Skip"));
 		Assert.True(Until(() => big.transform.position != hidden, 120));
 		Assert.Equal(0f, Find<LevelManager>().levelScrollSpeed);
+		// the small tentacles of the stopped boss tile are awake on screen
+		EnemyFinalTentacles[] small = Find<GroundEnemyManager>().ReturnGroundTargetsList().L().OfType<EnemyFinalTentacles>().Where(e => !e.GetIsBoss()).ToArray();
+		Assert.All(small, e => Assert.InRange(Camera.main.WorldToViewportPoint(e.transform.position).y, 0.1f, 0.9f));
+		Assert.All(small, e => Assert.True(e.GetEnemyAlive()));
 		Assert.True(Until(() => Shows("SpeechTitle: ICE KRAKEN"), 10));
 		Assert.False(big.GetEnemyAlive());
 
@@ -235,6 +261,7 @@ public class BossTests : GameTest
 		Assert.True(Until(() => big.GetEnemyAlive(), 2));
 		Run("click MegaBombButton");
 		Assert.True(Until(() => Shows("SpeechText: It is over. The invaders are gone."), 30));
+		Assert.All(small, e => Assert.True(e.GetWasKilled()));
 	}
 
 	[Fact]

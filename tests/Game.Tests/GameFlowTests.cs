@@ -211,6 +211,34 @@ public class GameFlowTests : GameTest
 	}
 
 	[Fact]
+	public void An_enemy_the_pool_sends_again_comes_back_whole_and_dies_and_scores_again()
+	{
+		Start();
+		Play();
+		// the second wave's Eurypterus, killed as they come
+		var killed = new List<BaseEnemy>();
+		for (int i = 0; i < 60 && killed.Count < 3; i++, Run("wait 0.5"))
+			foreach (BaseEnemy e in Alive().Where(e => e is EnemyEurypterus))
+			{
+				e.GetComponent<Health>().RemoveHealth(1000);
+				killed.Add(e);
+			}
+		Assert.Equal(3, killed.Count);
+		Run("wait 3");
+
+		// a later wave sends one of them again: it has its full health, dies and scores
+		BaseEnemy back = null;
+		for (int i = 0; i < 120 && back == null; i++, Run("wait 0.5")) back = killed.FirstOrDefault(e => e.GetEnemyAlive());
+		Assert.Equal(back.GetComponent<Health>().GetMaxHealth(), back.GetComponent<Health>().GetHealth());
+		int score = Score();
+		back.GetComponent<Health>().RemoveHealth(1000);
+		Run("wait 2.5");
+		Assert.False(back.GetEnemyAlive());
+		Assert.True(back.GetWasKilled());
+		Assert.True(Score() >= score + back.scoreEnemy);
+	}
+
+	[Fact]
 	public void A_ship_out_of_health_loses_a_life_and_comes_back_unhurtable_for_a_while()
 	{
 		Start();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -43,6 +44,13 @@ public abstract class GameTest
 	{
 		GoogleIAB.answerPaidForTests = true;
 		return Run("wait 1", "click TapToPlay", "wait 1", "click BuyFullGame", "click BuyOK", "wait 0.1");
+	}
+
+	// a finger put down where the ship should go (the ship flies 130 px above the finger)
+	protected static string Steer(Vector3 to)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(to.x, R.thePlayer.GetPlayerPosition().y - 1, to.z));
+		return Run("release", string.Format(CultureInfo.InvariantCulture, "touch {0} {1}", s.x, s.y - 130));
 	}
 
 	protected static void Online(bool on) { Application.internetReachability = on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }

@@ -36,13 +36,6 @@ public class LevelEndTests : GameTest
 		return o;
 	}
 
-	// a finger put down where the ship should go (the ship flies 130 px above the finger)
-	static string Steer(Vector3 to)
-	{
-		Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(to.x, Player.GetPlayerPosition().y - 1, to.z));
-		return Run("release", string.Format(CultureInfo.InvariantCulture, "touch {0} {1}", s.x, s.y - 130));
-	}
-
 	// the level's own boss (a semi-boss belongs to a later wave)
 	static IEnumerable<BaseEnemy> Bosses() { return Alive().Where(e => e.GetIsBoss() && e.GetWaveID() == 0); }
 

@@ -115,5 +115,11 @@ public class PlayerAndEnemyTests : GameTest
 		m.ResetValues();
 		Assert.Equal(0, m.currentWaypoint);
 		Assert.Equal(6f, m.movementSpeed);
+
+		// a path whose end keeps its enemy (a boss's) is flown again from waypoint 1, without end
+		m.destroyAtEndPath = false;
+		said.Clear();
+		for (int i = 0; i < 150; i++) m.UpdateMovements(tr.position, tr, mesh);
+		Assert.Equal(new[] { "shoot@1", "idle", "walk", "shoot@1", "idle", "walk" }, said);
 	}
 }
