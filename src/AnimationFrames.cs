@@ -92,9 +92,8 @@ public class AnimationFrames : MonoBehaviour
 			index = index % (uvAnimTileX * uvAnimTileY);
 			
 			int uIndex = (int)(index % uvAnimTileX); 
-			// Row index divides by uvAnimTileY, not uvAnimTileX; with one row at the defaults,
-			// index 3 gives row 3.
-			int vIndex = (int)(index / uvAnimTileY); 
+			// Each row holds uvAnimTileX frames.
+			int vIndex = (int)(index / uvAnimTileX); 
 			
 			// V offset counts rows down from the top; for one row it is always 0 minus vIndex
 			// times 1.
@@ -120,7 +119,7 @@ public class AnimationFrames : MonoBehaviour
 					index = currentFrame;
 					index = index % (uvAnimTileX * uvAnimTileY);
 					int uIndex = (int)(index % uvAnimTileX); 
-					int vIndex = (int)(index / uvAnimTileY); 
+					int vIndex = (int)(index / uvAnimTileX); 
 					
 					Vector2 offset = new Vector2(uIndex * size.x, (1 - size.y) - vIndex * size.y);
 					

@@ -74,7 +74,7 @@ public class AnimationMissiles : MonoBehaviour
 			index = index % (uvAnimTileX * uvAnimTileY);
 			
 			int uIndex = (int)(index % uvAnimTileX); 
-			int vIndex = (int)(index / uvAnimTileY); 
+			int vIndex = (int)(index / uvAnimTileX); 
 			
 			Vector2 offset = new Vector2(uIndex * size.x, (1 - size.y) - vIndex * size.y);
 			
@@ -96,7 +96,7 @@ public class AnimationMissiles : MonoBehaviour
 					index = currentFrame;
 					index = index % (uvAnimTileX * uvAnimTileY);
 					int uIndex = (int)(index % uvAnimTileX); 
-					int vIndex = (int)(index / uvAnimTileY); 
+					int vIndex = (int)(index / uvAnimTileX); 
 					
 					Vector2 offset = new Vector2(uIndex * size.x, (1 - size.y) - vIndex * size.y);
 					

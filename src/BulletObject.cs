@@ -459,7 +459,7 @@ public class BulletObject  {
 			case _BulletTypes._bombWorm:
 				
 				// Bombs slow by 0.9 units per second until stopped; at speed 10 that is about 11
-				// seconds, and no lifetime countdown runs for this type here.
+				// seconds, while their lifetime runs down.
 				if(speed >0)
 				{
 					bulletTransform.position += direction * speed * Time.deltaTime;
@@ -471,6 +471,7 @@ public class BulletObject  {
 					}
 				}
 				
+				lifeTime -= Time.deltaTime;
 				break;
 				
 				case _BulletTypes._bombBrainBug:
@@ -550,11 +551,10 @@ public class BulletObject  {
 			{
 				for(int i=0;i<groundEnemiesList.size;i++)
 				{
-					// Tests the currently tracked object, not groundEnemiesList[i]; it is null
-					// after a recycle, so the first search takes the else branch.
-					if(closestEnemyTrackedByMissileGO is IGroundEnemyParent)
+					// A ground enemy made of parts offers its parts as targets.
+					if(groundEnemiesList[i] is IGroundEnemyParent)
 					{
-						List<MonoBehaviour> childObjects = (closestEnemyTrackedByMissileGO as IGroundEnemyParent).ReturnChildList();
+						List<MonoBehaviour> childObjects = (groundEnemiesList[i] as IGroundEnemyParent).ReturnChildList();
 
 						for(int j = 0; j < childObjects.Count; j++)
 						{
@@ -759,8 +759,10 @@ public class BulletObject  {
 	/// </summary>
 	private void RemoveBulletAfterTimer()
 	{
-		// Clears any pending delayed state; a delayed RemoveBulletDead timer may still fire later
-		// and run a second reset.
+		// Clears any pending delayed state and its RemoveBulletDead timer, which would otherwise
+		// reset the bullet's next shot.
+		if(deadWithDelay)
+			TimerManager.StopTimer(RemoveBulletDead);
 		deadWithDelay = false;
 	
 				startLifeDecreasing =  false;
@@ -817,6 +819,8 @@ public class BulletObject  {
 	/// </summary>
 	private void RemoveBulletDead()
 	{
+		if(deadWithDelay)
+			TimerManager.StopTimer(RemoveBulletDead);
 		deadWithDelay = false;
 	
 				startLifeDecreasing =  false;

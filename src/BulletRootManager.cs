@@ -260,19 +260,18 @@ public class BulletRootManager : MonoBehaviour
 			}
 			bulletCaseList.Clear();
 		}
-		// The sprite entries are Transforms, so Destroy here removes the component, not the sprite
-		// GameObject.
+		// The sprite entries are Transforms, so their GameObjects are destroyed.
 		for (int num10 = bulletSpritesPlayerList.size - 1; num10 >= 0; num10--)
 		{
-			UnityEngine.Object.Destroy(bulletSpritesPlayerList[num10]);
+			UnityEngine.Object.Destroy(bulletSpritesPlayerList[num10].gameObject);
 		}
 		for (int num11 = bulletSpritesPlayer3WayList.size - 1; num11 >= 0; num11--)
 		{
-			UnityEngine.Object.Destroy(bulletSpritesPlayer3WayList[num11]);
+			UnityEngine.Object.Destroy(bulletSpritesPlayer3WayList[num11].gameObject);
 		}
 		for (int num12 = bulletSpritesPlayer3Way1List.size - 1; num12 >= 0; num12--)
 		{
-			UnityEngine.Object.Destroy(bulletSpritesPlayer3Way1List[num12]);
+			UnityEngine.Object.Destroy(bulletSpritesPlayer3Way1List[num12].gameObject);
 		}
 		// References are nulled so the destroyed pools are not reachable. Any call that uses these
 		// lists after OnDisable will fail.
@@ -564,6 +563,8 @@ public class BulletRootManager : MonoBehaviour
 			}
 			for (int num7 = 0; num7 < bulletsDefinitions.bulletDefinitionsList.size; num7++)
 			{
+				// Each definition counts its own bullets.
+				num2 = 0;
 				if (groundEnemyManager.ReturnGroundTargetsList()[num6].GetComponent<EnemyWorm>() != null)
 				{
 					EnemyWorm enemyWorm = groundEnemyManager.ReturnGroundTargetsList()[num6] as EnemyWorm;
@@ -865,7 +866,7 @@ public class BulletRootManager : MonoBehaviour
 			return true;
 		case _BulletTypes._3wayPlayer:
 			Bullet3WayPlayer(pos, _rotation, speed, id3WayDefinition, ref bulletSpritesPlayer3WayList);
-			break;
+			return true;
 		case _BulletTypes._3wayPlayer1:
 			Bullet3WayPlayer(pos, _rotation, speed, id3Way1Definition, ref bulletSpritesPlayer3Way1List);
 			return true;

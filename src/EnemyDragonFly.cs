@@ -156,8 +156,9 @@ public class EnemyDragonFly : BaseEnemy
 		isAlive = false;
 		wasKilled = false;
 
-		// Running the explosion cleanup for each part value 0 to 2 stops the wing effects and puts
-		// them back under their colliders. They were unparented when the wings exploded.
+		// Running the explosion cleanup for each part value 0 to 2 hides the body's explosion, stops
+		// the wing effects and puts them back under their colliders. They were unparented when the
+		// wings exploded.
 		for(int i = 0; i < 3; i ++)
 		{
 			partDestroyed = i;
@@ -172,7 +173,7 @@ public class EnemyDragonFly : BaseEnemy
 		healthPartWings2.RestoreHealth();
 
 		// partDestroyed must be set back to -1 after the loop, so that a pending
-		// DisableTheExplosionEffect timer does nothing.
+		// DisableTheExplosionEffectOfPart timer does nothing.
 		partDestroyed = -1;
 		totalPartsDestroyed = 0;
 
@@ -197,7 +198,7 @@ public class EnemyDragonFly : BaseEnemy
 
 		turretGun.gameObject.SetActive(false);
 
-		// The value 0 makes the delayed DisableTheExplosionEffect a no-op. The body explosion is
+		// The delayed cleanup of part 0 hides the explosion animation. The body explosion is
 		// handled by ExplosionManager with its own timeout.
 		partDestroyed = 0;	
 		
@@ -206,7 +207,7 @@ public class EnemyDragonFly : BaseEnemy
 		PlayExplosionAnimation();	
 		primaryShoot.DisableShoot();
 
-		TimerManager.StartTimer(1.3f, DisableTheExplosionEffect);		
+		TimerManager.StartTimer(1.3f, DisableTheExplosionEffectOfPart, 0);		
 	}	
 
 	void PlayExplosionAnimation()
@@ -222,8 +223,8 @@ public class EnemyDragonFly : BaseEnemy
 	//When the damage is too much to the wing, the enemy wing is destroyed
 	void PartDestroyed1()
 	{		
-		// partDestroyed holds only the most recent part. If the other wing breaks within 1.2
-		// seconds, the earlier timer will clean up the later wing's effect instead.
+		// Each cleanup timer carries its own part, so both wings breaking close together are each
+		// cleaned up.
 		partDestroyed = 1;
 		
 		EnableExplosionEffectForWing1();
@@ -232,7 +233,7 @@ public class EnemyDragonFly : BaseEnemy
 		// The wing mesh stays visible for 0.25 seconds under the explosion. It only counts toward
 		// totalPartsDestroyed once it has been hidden.
 		TimerManager.StartTimer(0.25f, RemoveDestroyedWing1);
-		TimerManager.StartTimer(1.2f, DisableTheExplosionEffect);		
+		TimerManager.StartTimer(1.2f, DisableTheExplosionEffectOfPart, 1);		
 	}
 
 	//When the damage is too much to the wing, the enemy wing is destroyed
@@ -244,7 +245,7 @@ public class EnemyDragonFly : BaseEnemy
 		colliderWings2.SetActive(false);
 
 		TimerManager.StartTimer(0.25f, RemoveDestroyedWing2);
-		TimerManager.StartTimer(1.2f, DisableTheExplosionEffect);
+		TimerManager.StartTimer(1.2f, DisableTheExplosionEffectOfPart, 2);
 	}	
 
 	void RemoveDestroyedWing1()
@@ -624,12 +625,23 @@ public class EnemyDragonFly : BaseEnemy
 		SoundManager.instance.PlaySound(SoundsGame.instance.soundExplosionEnemyBoss);
 	}	
 
+	// A pending cleanup does nothing once the enemy has been restored (-1).
+	void DisableTheExplosionEffectOfPart(TimerCallBackData data)
+	{
+		if(partDestroyed != -1)
+		{
+			partDestroyed = (int)data.dataCallback[0];
+			DisableTheExplosionEffect();
+		}
+	}
+
 	void DisableTheExplosionEffect()
 	{				
-		// Case 0 (the body) and -1 (nothing pending) deliberately do nothing.
+		// -1 (nothing pending) does nothing.
 		switch(partDestroyed)
 		{
 			case 0:
+				explosionAnimation.gameObject.SetActive(false);
 			break;
 
 			case 1:				

@@ -113,6 +113,7 @@ public class EnemyEurypterus : BaseEnemy
 	void RestoreEnemyForNextWave()
 	{
 		renderMesh.localPosition = Vector3.zero;
+		NGUITools.SetActive(explosionAnimation.gameObject, false);
 	}
 	
 	void RemoveHealth(int _valueHit)

@@ -278,7 +278,7 @@ public class EnemyFish : BaseEnemy
                 if (bulletType == _BulletTypes._missileBullet)
                 {
                     SoundManager.instance.PlaySound(SoundsGame.instance.soundExplosionPlayerMissile);
-                    ExplosionManager.instance.EnableExplosion(explosionType, this.timeToDisableExplosion, this.explosionPivotTr.TransformPoint(this.explosionPivotTr.localPosition), this.explosionPivotTr.TransformPoint(this.explosionPivotTr.localPosition), RootGameManager.instance.defaultSpeedForStaticObjects, false);
+                    ExplosionManager.instance.EnableExplosion(explosionType, this.timeToDisableExplosion, this.explosionPivotTr.position, this.explosionPivotTr.position, RootGameManager.instance.defaultSpeedForStaticObjects, false);
                 }
 
                 // Unlike the turret, the hit sound plays only when the flash starts, so rapid hits
@@ -304,7 +304,7 @@ public class EnemyFish : BaseEnemy
 
     private void EnableDeathEffect()
     {
-        ExplosionManager.instance.EnableExplosion(explosionType, this.timeToDisableExplosion, this.explosionPivotTr.TransformPoint(this.explosionPivotTr.localPosition), this.explosionPivotTr.TransformPoint(this.explosionPivotTr.localPosition), RootGameManager.instance.defaultSpeedForStaticObjects, false);
+        ExplosionManager.instance.EnableExplosion(explosionType, this.timeToDisableExplosion, this.explosionPivotTr.position, this.explosionPivotTr.position, RootGameManager.instance.defaultSpeedForStaticObjects, false);
         SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyDead);
 
         this.headGO.SetActive(false);
@@ -452,6 +452,7 @@ public class EnemyFish : BaseEnemy
         foamEffectGO.SetActive(true);
         TimerManager.StartTimer(this.fireRate, this.ShootProcess);
         isAlive = true;
+        this.enemyIsActive = !RootGameManager.instance.gameinDialogs;
     }
 
     private void CalculatePositionToActivateEnemy()

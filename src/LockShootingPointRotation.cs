@@ -19,12 +19,8 @@ public class LockShootingPointRotation : MonoBehaviour {
 	/// </summary>
 	private void Update () {
         // Force rotation
-        // Based on frames
-        int i = Time.frameCount % 10;
-        if (i == 0)
-        {
-            // Points the shooting point along world Z whatever the parent's rotation.
-            tr.forward = Vector3.forward;
-        }
+        // Every frame, so shots never turn with the parent
+        // Points the shooting point along world Z whatever the parent's rotation.
+        tr.forward = Vector3.forward;
     }
 }

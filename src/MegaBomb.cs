@@ -152,10 +152,21 @@ public class MegaBomb : MonoBehaviour {
             // Update scene
             rootExplosions.transform.Translate(-1.2f * Time.fixedDeltaTime, 0, 0);
 
-            // Only the Explosion type has stages; ExplosionHighQuality only moves the root and
-            // reschedules until StopUpdate.
+            // Only the Explosion type has stages; ExplosionHighQuality plays all its thunderbolts at
+            // launch and stops when the ships' flight ends.
             switch (megaBombTye)
             {
+                case _megaBombType.ExplosionHighQuality:
+                    if (explosionStep == 0)
+                    {
+                        explosionStep = 1;
+                        for (int i = 0; i < 36; i++)
+                        {
+                            explosionList[i].particleSystem.Play(true);
+                        }
+                        TimerManager.StartTimer(shipsTween.duration, StopUpdate);
+                    }
+                    break;
                 case _megaBombType.Explosion:
                     // Each stage fires once: it needs the previous step value and the ship inside
                     // an x window. Windows are about 3 units apart with small gaps, e.g. stage 2

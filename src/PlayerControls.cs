@@ -112,7 +112,7 @@ public class PlayerControls
 					this.rb.velocity = this.rb.velocity.normalized * this.maxVelocity;
 			//bug fixer
 			if (frame_paginate == 0)
-				if (Input.touchCount == 0 && isInMovement == true)
+				if (Input.touchCount == 0 && fingerID != -1)
 				{
 					this.moveX = 0;
 					this.moveZ = 0;
@@ -125,7 +125,7 @@ public class PlayerControls
 				break;
 			case ControlType.Touches:
 			if (frame_paginate == 0)
-				if (Input.touchCount == 0 && isInMovement == true)
+				if (Input.touchCount == 0 && fingerID != -1)
 				{
 					this.fingerID = -1;
 					this.isInMovement = false;
@@ -191,7 +191,7 @@ public class PlayerControls
 				break;
 			case ControlType.Relative:
 				if (frame_paginate == 0)
-					if (Input.touchCount == 0 && isInMovement == true)
+					if (Input.touchCount == 0 && fingerID != -1)
 					{
 						this.fingerID = -1;
 						this.isInMovement = false;

@@ -199,7 +199,7 @@ public class PrimaryShoot : MonoBehaviour {
                 if (bulletType == _BulletTypes._showerBulletHell)
                 {
                     bulletManager.ShootBullet(shootMovementSpeed, aimToTarget, shootingPoint1, bulletType);
-                    bulletManager.ShootBullet(shootMovementSpeed, aimToTarget, shootingPoint2, bulletType);
+                    bulletManager.ShootBullet(shootMovementSpeed, aimToTarget, shootingPoint1, bulletType);
                     
                     // Notify event
                     if (E_EvntPrimaryShootFired != null)

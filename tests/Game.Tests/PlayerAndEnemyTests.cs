@@ -45,6 +45,7 @@ public class PlayerAndEnemyTests : GameTest
 		go.AddComponent<Health>();
 		EnemyEurypterus e = go.AddComponent<EnemyEurypterus>();
 		e.renderMesh = Child(go, "Mesh", Vector3.zero);
+		e.explosionAnimation = Child(go, "Explosion", Vector3.zero).gameObject.AddComponent<Animation>();
 		e.scoreEnemy = 250;
 		go.SetActive(true);
 		e.setDelegateEnemyDead(x => owner.Add((x == e) + " killed=" + x.GetWasKilled() + " score=" + x.scoreEnemy + " alive=" + x.GetEnemyAlive()));
