@@ -154,7 +154,7 @@ public static class Prefabs
 
 	// a 100-unit tile: Terrain ground, enemy markers of every kind (a level without names for a kind skips them),
 	// walker paths, and on a boss tile (world w) the boss markers (tile-local = fixed world point) and the worm's holes;
-	// level 12's small tentacles sit 72 units back, on screen where the boss tile stops (about x 67 to 80)
+	// level 12's small tentacles sit 22 units back, on screen where the boss tile stops (x 26 to 29, less its slowdown)
 	static GameObject Tile(string name, int bossWorld)
 	{
 		var b = new SceneBuilder();
@@ -185,8 +185,8 @@ public static class Prefabs
 		if (bossWorld == 3)
 		{
 			Marker(b, root, _GroundObjectTargets._bigTentacle, 2, 2, 0);
-			Marker(b, root, _GroundObjectTargets._smallTentacle, 1, -72, 10);
-			Marker(b, root, _GroundObjectTargets._smallTentacle, 1, -72, -10);
+			Marker(b, root, _GroundObjectTargets._smallTentacle, 1, -22, 10);
+			Marker(b, root, _GroundObjectTargets._smallTentacle, 1, -22, -10);
 		}
 		SceneBuilder.FillBlanks(root);
 		return root;

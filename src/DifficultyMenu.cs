@@ -72,8 +72,9 @@ private string hardDescription;
 
 	private void SetGamePlayMode(UILabel difficulty1, UILabel difficulty2, UILabel difficultyLbl1, UILabel difficultyLbl2, bool difficultyModeON)
 	{
+		string previousText = difficulty1.text;
 		difficulty1.text = difficulty2.text;
-		difficulty2.text = difficulty1.text;
+		difficulty2.text = previousText;
 		
 		difficultyLbl1.text = difficulty2.text;
 		difficultyLbl2.text = difficulty1.text;

@@ -133,10 +133,17 @@ public class FadePanels : MonoBehaviour
         {
             SetValuesToFade();
 
+            // Update runs the fade while isActive.
             isActive = true;
-            // Calls are not cancelled before a new fade, so fading twice quickly leaves two
-            // repeats running until the fade ends.
-            InvokeRepeating("UpdateFadeInOut", Time.deltaTime, 0.01f);
+        }
+    }
+
+    // Update runs every frame whatever Time.timeScale is, so fades go on while the game is paused.
+    private void Update()
+    {
+        if (isActive)
+        {
+            UpdateFadeInOut();
         }
     }
 
@@ -235,7 +242,6 @@ public class FadePanels : MonoBehaviour
                 else if (alpha <= 0)
                 {
                     alpha = 0;
-                    CancelInvoke("UpdateFadeInOut");
                     UpdateAlpha();
                     isActive = false;
                     duration = initialDuration;
@@ -265,7 +271,6 @@ public class FadePanels : MonoBehaviour
                 }
                 else if (alpha >= 1)
                 {
-                    CancelInvoke("UpdateFadeInOut");
                     alpha = 1;
                     UpdateAlpha();
                     isActive = false;

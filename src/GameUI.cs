@@ -276,6 +276,9 @@ public class GameUI : MonoBehaviour {
         HudGO.transform.localPosition = new Vector3(7500, 3000, 0);
         buyFullGameScreenGO.transform.localPosition = new Vector3(7500, 3000, 0);
         buyFullGamePopupInfoGO.transform.localPosition = new Vector3(7500, 3000, 0);
+        // HideGUI runs again for the end screen: subscribed once only.
+        SocialNetworkManager.instance.E_evntTwitterPosted -= AchievementCheck;
+        SocialNetworkManager.instance.E_evntFacebookPosted -= AchievementCheck;
         SocialNetworkManager.instance.E_evntTwitterPosted += AchievementCheck;
         SocialNetworkManager.instance.E_evntFacebookPosted += AchievementCheck;
         _gameLoading = false;
@@ -436,6 +439,7 @@ public class GameUI : MonoBehaviour {
         if (numberToCheck != font1)
         {
             font1 = numberToCheck;
+            SetScoreSpriteNumber(numberToCheck, score1);
         }
         
         //divide recursively the score to get the digit for special position

@@ -493,7 +493,7 @@ public class GameplayManager : MonoBehaviour
 				// least as many levels as the game has.
 				if(!RootGameManager.instance.CheckIfWeLoadMoreLevels())
 				{
-                    RootGameManager.instance.dataSaved.levelUnlocked = currentLevelNumber;
+                    RootGameManager.instance.dataSaved.levelUnlocked = Mathf.Max(RootGameManager.instance.dataSaved.levelUnlocked, currentLevelNumber);
 					RootGameManager.instance.SavePreferencesValues();
 
 					RootGameManager.instance.gameinDialogs = false;
@@ -506,7 +506,8 @@ public class GameplayManager : MonoBehaviour
 				}
 				else
 				{
-					RootGameManager.instance.dataSaved.levelUnlocked = currentLevelNumber;
+					// A replayed earlier level keeps the unlock already reached.
+					RootGameManager.instance.dataSaved.levelUnlocked = Mathf.Max(RootGameManager.instance.dataSaved.levelUnlocked, currentLevelNumber);
 					RootGameManager.instance.SavePreferencesValues();
 
 					gameUI.TransitionToBlackScreen();
@@ -734,6 +735,7 @@ public class GameplayManager : MonoBehaviour
 		dialogFinished = false;
 		bossReady = false;
 		scrollLevel4Finished = false;
+		scrollLevelStopped = false;
 
         isStartingLevel = false;
 		isMidLevel = false;

@@ -76,6 +76,18 @@ public class GoogleMobileAdsiPhoneExample : MonoBehaviour
         }
     }
 
+    // The native banners outlive the scene unless destroyed with it.
+    void OnDestroy()
+    {
+        if (_smallGameBanner != null)
+        {
+            _smallGameBanner.Destroy();
+            _bannerViewLoad.Destroy();
+            _bannerViewLoad2.Destroy();
+            _bannerViewGameOver.Destroy();
+        }
+    }
+
     #region HANDLER METHODS
 
     private void HandleInterstitialAdLoaded(object sender, AdEventArgs args)

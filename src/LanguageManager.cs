@@ -76,6 +76,10 @@ public class LanguageManager
 			newFileName = filename + "_ES";
 			break;
 
+		case LanguageType._FRENCH:
+			newFileName = filename + "_FR";
+			break;
+
 		case LanguageType._ARABIC:
 			newFileName = filename + "_AR";
 			break;

@@ -409,6 +409,13 @@ public class LevelManager : MonoBehaviour
 	{
 		int numberObtained = 0;
 		
+		// Draws only while some middle tile may follow the active one; else the first one is used.
+		bool anyValid = false;
+		for( int i = 0; i < section2Length; i++ )
+		{
+			anyValid = anyValid || ReturnValidSection( sectionActive, i );
+		}
+		
 		do
 		{
 			numberObtained = UnityEngine.Random.Range( 0, section2Length );
@@ -418,7 +425,7 @@ public class LevelManager : MonoBehaviour
 				return numberObtained;
 			}
 		}
-		while( !ReturnValidSection( sectionActive, numberObtained ) );
+		while( anyValid && !ReturnValidSection( sectionActive, numberObtained ) );
 		
 		return 0;
 	}
@@ -502,7 +509,7 @@ public class LevelManager : MonoBehaviour
 				{
 					if( theLevel[i].isActive == true )
 					{
-						theLevel[i].theGo.transform.Translate( -levelScrollSpeed * Time.fixedDeltaTime, 0.0f, 0.0f );
+						theLevel[i].theGo.transform.Translate( -levelScrollSpeed * Time.deltaTime, 0.0f, 0.0f );
 					}
 					
 					if( tileNumberToBeSpawnned != -1 )

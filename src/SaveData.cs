@@ -69,8 +69,14 @@ public static class SaveData
 				Stream s = File.Open(Application.dataPath+"/Data/"+filename, FileMode.Open, FileAccess.Read);
 				s = new CryptoStream(s, DES.CreateDecryptor(), CryptoStreamMode.Read);
 				XmlSerializer xs=new XmlSerializer(type);
-				obj = xs.Deserialize(s);
-				s.Close();
+				try
+				{
+					obj = xs.Deserialize(s);
+				}
+				finally
+				{
+					s.Close();
+				}
 				return obj;
 			}
 			else
@@ -83,8 +89,14 @@ public static class SaveData
 				Stream s = File.Open(Application.persistentDataPath+"/Data/"+filename, FileMode.Open, FileAccess.Read);
 				s = new CryptoStream(s, DES.CreateDecryptor(), CryptoStreamMode.Read);
 				XmlSerializer xs=new XmlSerializer(type);
-				obj = xs.Deserialize(s);
-				s.Close();
+				try
+				{
+					obj = xs.Deserialize(s);
+				}
+				finally
+				{
+					s.Close();
+				}
 				return obj;
 			}
 			else

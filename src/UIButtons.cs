@@ -29,6 +29,14 @@ public class UIButtons : MonoBehaviour
 		}
 	}
 
+	void OnHover (bool isOver)
+	{
+		if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut)))
+		{
+			Send();
+		}
+	}
+
 	void OnClick () { if (enabled && trigger == Trigger.OnClick) Send(); }
 	void OnDoubleClick () { if (enabled && trigger == Trigger.OnDoubleClick) Send(); }
 

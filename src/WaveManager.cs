@@ -570,7 +570,8 @@ public class WaveManager : MonoBehaviour
 					theEnemiesPool[j].setDelegateEnemyDead(BossKilled);
 					theEnemiesPool[j].AssignPath(wavesObj.waveDataList[0].PathWaypoints[wayPointsAvailable], 99999);
 					
-					if(wayPointsAvailable < wayPointMax)
+					// bosses past the last waypoint set share it
+					if(wayPointsAvailable < wayPointMax - 1)
 					{
 						wayPointsAvailable++;
 					}
@@ -760,7 +761,7 @@ public class WaveManager : MonoBehaviour
 				semiBossespathList[randomPath].waveIsNotUsed 	= false;
 				return(randomPath);
 			}
-		}while(semiBossespathList[randomPath].waveIsNotUsed==true);
+		}while(semiBossespathList[randomPath].waveIsNotUsed==false);
 		
 		// no used for the compiler
 		return(randomPath);	
@@ -823,8 +824,8 @@ public class WaveManager : MonoBehaviour
 		// Path IDs are one based and a value of 0 means none; list indexes are the ID minus 1.
 		if(pathList[selectedFreePahtID].notAllowedPathID != 0)
 		{
-			// Retries random picks until one differs from the current path and is not its own
-			// barred path; may loop long with few paths.
+			// Retries random picks until one differs from the current path and is not the path it
+			// bars; may loop long with few paths.
 			do
 			{
 				for(int i=0; i<pathList.Count-1; ++i)
@@ -832,14 +833,14 @@ public class WaveManager : MonoBehaviour
 					randomPath						= UnityEngine.Random.Range(0, pathList.Count);
 					
 					if(selectedFreePahtID != pathList[randomPath].pathID-1 &&
-					   randomPath != (pathList[randomPath].notAllowedPathID-1))
+					   randomPath != (pathList[selectedFreePahtID].notAllowedPathID-1))
 					{
 						return(randomPath);
 					}
 
 				}
 			}while(	selectedFreePahtID != pathList[randomPath].pathID-1 &&
-			       randomPath != (pathList[randomPath].notAllowedPathID-1));
+			       randomPath != (pathList[selectedFreePahtID].notAllowedPathID-1));
 		}else{
 			do
 			{
@@ -915,6 +916,15 @@ public class WaveManager : MonoBehaviour
 		if(waveBossLaunched)
 			return;
 		
+		// Every wave has launched (waves resumed after a pause): only the end check is left,
+		// unless it already runs.
+		if(currentActiveWaveID >= wavesObj.waveDataList.size)
+		{
+			if(remainingEnemiesAlive == 0)
+				StopWaves();
+			return;
+		}
+		
 		if(wavesObj.waveDataList[currentActiveWaveID].waveReadyForLaunch)
 		{
 			// if the wave came from an event, check and return
@@ -937,6 +947,11 @@ public class WaveManager : MonoBehaviour
 				if(!CheckIntervalFinishedWaves())
 				{
 					TimerManager.StartTimer(0.1f, LaunchWavesInterval);
+				}
+				else
+				{
+					// the event was the last wave: only the end check is left
+					StopWaves();
 				}
 				
 				return;
@@ -970,15 +985,14 @@ public class WaveManager : MonoBehaviour
 			if(freePath != -1)
 			{
 				int inFrontCounter				= 0;
+				// Each prefab of a wave with its own waypoint sets takes the next set.
+				int wayPointsAvailable				= 0;
 				// set all enemies in the current wave ready for spawn
 				for(int i=0; i<wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab.size; ++i)
 				{
 					wavesObj.waveDataList[currentActiveWaveID].enemyDead = wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab[i] + wavesObj.waveDataList[currentActiveWaveID].enemyDead;
 					
 					int numberOfEnemiesPerPrefabNow		= wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab[i];
-					
-					// Reset for each prefab, so with per-wave waypoints every enemy uses entry 0.
-					int wayPointsAvailable				= 0;
 					
 
 					int wayPointMax						= 0;
@@ -1022,7 +1036,7 @@ public class WaveManager : MonoBehaviour
 					}
 					
 					// count the waypointsAvailable
-					if(wayPointsAvailable < wayPointMax)
+					if(wayPointsAvailable < wayPointMax - 1)
 					{
 						wayPointsAvailable++;
 					}

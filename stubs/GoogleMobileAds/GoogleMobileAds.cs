@@ -28,7 +28,7 @@ namespace GoogleMobileAds.Api
 	{
 		public event EventHandler<AdEventArgs> OnAdLoaded;
 
-		public bool loaded, hidden;
+		public bool loaded, hidden, destroyed;
 
 		public BannerView (string adUnitId, AdSize size, AdPosition position) { }
 
@@ -50,6 +50,8 @@ namespace GoogleMobileAds.Api
 		}
 
 		public void Hide () { hidden = true; }
+
+		public void Destroy () { destroyed = true; }
 	}
 }
 

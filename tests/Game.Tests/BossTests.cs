@@ -93,7 +93,7 @@ public class BossTests : GameTest
 		for (int i = 0; i < 60 && RootGameManager.instance.gameinDialogs; i++, Run("wait 0.5"))
 			foreach (BaseEnemy e in placed().Where(e => e != victim))
 			{
-				Assert.Equal(Vector3.zero, e.transform.localPosition);
+				Assert.True(e.transform.localPosition == Vector3.zero); // (Unity's ==: equal within float rounding)
 				if (Mathf.Abs(screenY(e) - 0.96f) > 0.05f) Assert.Equal(screenY(e) < 0.96f, e.GetEnemyAlive());
 				if (e is EnemyGround g && e.GetEnemyAlive() && screenY(e) > 0.2f) walker = g;
 			}
