@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -43,6 +44,12 @@ public class BossTests : GameTest
 		LevelManager lm = Find<LevelManager>();
 		var spawned = new List<int>();
 		lm.E_EvntLevelTileSpawned += s => spawned.Add(s);
+		// the tiles scroll levelScrollSpeed units a second
+		Assert.True(Until(() => lm.ReturnLevelTilesList().L().Any(t => t.isActive), 30));
+		Transform tile = lm.ReturnLevelTilesList().L().First(t => t.isActive).theGo.transform;
+		float x = tile.position.x;
+		Run("wait 1");
+		Assert.Equal(lm.levelScrollSpeed, x - tile.position.x, 1);
 		Assert.True(Until(() => spawned.Contains(6), 100));
 		// start tiles follow nextSection (1 <-> 2), then the middle ones, never one twice in a row nor the event tile
 		int firstMiddle = spawned.FindIndex(s => s > 2);
@@ -124,9 +131,14 @@ public class BossTests : GameTest
 		Assert.True(Find<LevelManager>().levelScrollSpeed < 1);
 		Run("click MegaBombButton", "wait 4");
 		Assert.Equal(0, boss.healthPartWings1.GetHealth() + boss.healthPartWings2.GetHealth());
+		// each wing's explosion is over and back under its wing
+		Assert.Equal(boss.colliderWings1.transform, boss.explosionEffectWings1.transform.parent);
+		Assert.Equal(boss.colliderWings2.transform, boss.explosionEffectWings2.transform.parent);
 		boss.healthBody.RemoveHealth(1000);
+		Assert.True(boss.explosionAnimation.gameObject.activeSelf);
 		Assert.True(Until(() => Shows("SpeechText: Target down. The city sky is clear."), 5));
 		Assert.True(boss.GetWasKilled());
+		Assert.False(boss.explosionAnimation.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -198,6 +210,10 @@ public class BossTests : GameTest
 		Assert.Equal(0f, lm.levelScrollSpeed);
 		Assert.StartsWith("W1_Boss", LevelManager.GetActualTile().name);
 		Assert.False(worm.GetEnemyAlive());
+		// the bomb pool holds the worm's bombs alone
+		var bombs = (BetterList<BulletObject>)typeof(BulletRootManager).GetField("bombsBulletList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<BulletRootManager>());
+		Assert.NotEmpty(bombs.L());
+		Assert.All(bombs.L(), b => Assert.Equal(_BulletTypes._bombWorm, b.BulletType));
 
 		// the worm rises from under the ground, then the second part of the cinematic, then the fight
 		Assert.True(Until(() => worm.transform.position.y > 2.9f, 20));
@@ -272,6 +288,17 @@ public class BossTests : GameTest
 		Assert.True(Until(() => Object.FindObjectsOfType(typeof(GroundEnemyManager)).Length > 0 && (big = GroundBoss<EnemyFinalTentacles>()) != null, 20));
 		Vector3 hidden = big.transform.position;
 		Assert.True(Until(() => big.GetEnemyAlive(), 150));
+		// at full weapon power the ship's missiles home on the tentacles' heads
+		ItemBonus item = GameObject.Find("Bonus0").GetComponent<ItemBonus>();
+		MethodInfo pickUp = typeof(PlayerManager).GetMethod("PickUpItem", BindingFlags.NonPublic | BindingFlags.Instance);
+		for (int i = 0; i < 4; i++)
+		{
+			item.SpawnItemOnPositionWithType(Vector3.zero, BonusType.increaseWeapon, 10f);
+			pickUp.Invoke(RootGameManager.instance.thePlayer, new object[] { item });
+		}
+		var missiles = (BetterList<BulletObject>)typeof(BulletRootManager).GetField("missileObjList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<BulletRootManager>());
+		FieldInfo target = typeof(BulletObject).GetField("closestEnemyTrackedByMissileGO", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.True(Until(() => missiles.L().Any(m => target.GetValue(m) is EnemyFinalTentaclesGroupped), 5));
 
 		// the player's last life goes: game over, restart
 		PlayerManager player = RootGameManager.instance.thePlayer;
@@ -284,5 +311,25 @@ public class BossTests : GameTest
 		Assert.True(Until(() => big.transform.position != hidden, 150));
 		Assert.True(Until(() => Shows("SpeechTitle: ICE KRAKEN"), 10));
 		Assert.False(big.GetEnemyAlive());
+	}
+
+	[Fact]
+	public void A_restart_in_the_level_4_fight_scrolls_the_level_again_where_a_bomb_holds_the_waves()
+	{
+		Start(3);
+		Assert.True(Until(() => Shows("SpeechText: This is Alpha Leader!"), 140));
+		Run("click Skip");
+		EnemyWorm worm = GroundBoss<EnemyWorm>();
+		Assert.True(Until(() => worm.GetEnemyAlive(), 40));
+
+		PlayerManager player = RootGameManager.instance.thePlayer;
+		player.lives = 1;
+		player.GetComponent<Health>().RemoveHealth(10000);
+		Assert.True(Until(() => HostProgram.Buttons().Exists(b => b.name == "Restart"), 10));
+		Run("click Restart", "wait 8");
+		WaveManager wm = Find<WaveManager>();
+		Assert.False(wm.stopWaves);
+		Run("click MegaBombButton");
+		Assert.True(wm.stopWaves);
 	}
 }

@@ -139,6 +139,17 @@ public class GameFlowTests : GameTest
 		Assert.DoesNotContain("HUD", Run("show"));
 	}
 
+	[Fact]
+	public void A_last_wave_that_is_an_event_still_brings_the_boss()
+	{
+		Start();
+		Play();
+		object list = typeof(WaveManager).GetField("wavesObj", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(R.bulletManagerGlobal.GetComponent<WaveManager>());
+		BetterList<WaveData> waves = ((LoadWavesBase)list).waveDataList;
+		waves[waves.size - 1].IsEventWave = true;
+		Until("+ SpeechText: Something big is coming");
+	}
+
 	// the saved difficulty picks the wave list: the first wave brings 2, 3 or 4 dragonflies
 	[Theory]
 	[InlineData(_DifficultyMode.Easy, 2)]
@@ -166,6 +177,13 @@ public class GameFlowTests : GameTest
 		Vector3 s = OnScreen(P.transform.position);
 		Assert.InRange(s.x, 375, 385);
 		Assert.InRange(s.y, 325, 335);
+		// a finger lifted over a button is let go: the next finger steers
+		UICamera.isOverUI = true;
+		Run("release", "wait 0.5");
+		UICamera.isOverUI = false;
+		Input.TouchDown(1, new Vector2(600, 200));
+		Run("wait 1");
+		Assert.InRange(OnScreen(P.transform.position).x, 580, 620);
 
 		// relative: a still finger does nothing, a drag moves the ship by the drag, which stops with the finger
 		Start(r => r._controls = ControlType.Relative);
@@ -230,6 +248,7 @@ public class GameFlowTests : GameTest
 		BaseEnemy back = null;
 		for (int i = 0; i < 120 && back == null; i++, Run("wait 0.5")) back = killed.FirstOrDefault(e => e.GetEnemyAlive());
 		Assert.Equal(back.GetComponent<Health>().GetMaxHealth(), back.GetComponent<Health>().GetHealth());
+		Assert.False(((EnemyEurypterus)back).explosionAnimation.gameObject.activeSelf);
 		int score = Score();
 		back.GetComponent<Health>().RemoveHealth(1000);
 		Run("wait 2.5");
@@ -275,6 +294,10 @@ public class GameFlowTests : GameTest
 		score = Score();
 		Flyer().EnemyDead();
 		Assert.Equal(score + 100, Score());
+		BaseEnemy odd = Flyer();
+		odd.scoreEnemy = 125;
+		odd.EnemyDead();
+		Assert.Equal(score + 225, Score());
 	}
 
 	[Fact]
@@ -367,6 +390,10 @@ public class GameFlowTests : GameTest
 		var small = (BannerView)typeof(GoogleMobileAdsiPhoneExample).GetField("_smallGameBanner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ads);
 		Assert.True(small.loaded && small.hidden);
 		Assert.True(ads.smallGameBannerGO.activeSelf && ads.bannerViewGameOverGO.activeSelf);
+		// leaving the scene takes the banners with it
+		Run("click PauseButton", "click Exit", "wait 2.5");
+		foreach (string f in new[] { "_smallGameBanner", "_bannerViewLoad", "_bannerViewLoad2", "_bannerViewGameOver" })
+			Assert.True(((BannerView)typeof(GoogleMobileAdsiPhoneExample).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ads)).destroyed);
 
 		Start();
 		R.shouldShowAds = false;

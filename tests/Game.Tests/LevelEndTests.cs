@@ -142,6 +142,20 @@ public class LevelEndTests : GameTest
 	}
 
 	[Fact]
+	public void Mega_bomb_after_the_last_wave_came_lets_the_level_end_on_its_boss()
+	{
+		Start();
+		Play();
+		// level 1's last wave (6) is out
+		Until(() => Alive().Any(e => e.GetWaveID() == 6), 90);
+		Assert.Contains(Alive(), e => e.GetWaveID() == 6);
+		string o = Run("click MegaBombButton", "wait 4");
+		for (int i = 0; i < 120 && !o.Contains("+ SpeechText: Something big is coming"); i++) o += Run("wait 0.5");
+		Assert.DoesNotContain("Exception", o);
+		Assert.Contains("+ SpeechText: Something big is coming", o);
+	}
+
+	[Fact]
 	public void Mega_bomb_does_not_go_off_while_paused()
 	{
 		Start();
@@ -171,6 +185,17 @@ public class LevelEndTests : GameTest
 
 		Start(restart: true);
 		Assert.Equal(1, R.dataSaved.levelUnlocked);
+	}
+
+	[Fact]
+	public void A_replayed_earlier_level_keeps_the_later_unlock()
+	{
+		Start();
+		Play(0);
+		R.dataSaved.levelUnlocked = 5;
+		KillBoss(13);
+		Assert.Equal(1, R.currentLevelNumber);
+		Assert.Equal(5, R.dataSaved.levelUnlocked);
 	}
 
 	[Fact]

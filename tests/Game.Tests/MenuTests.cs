@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -321,6 +322,9 @@ public class MenuTests : GameTest
 		Assert.Equal(0, PlayerPrefs.GetInt("GameMode", -1));
 		string o = Run("click DifficultyToggle");
 		Assert.Equal(GameMode.Hard, MenuController.instance.gameMode);
+		// the two options keep both their names
+		DifficultyMenu menu = (DifficultyMenu)Object.FindObjectsOfType(typeof(DifficultyMenu))[0];
+		Assert.Equal(new[] { "Human", "Machine" }, new[] { menu.topText.text, menu.bottomText.text }.OrderBy(t => t));
 		Assert.Contains("+ BottomText", o);
 		Assert.Contains("- TopText", o);
 		Assert.Equal(1, PlayerPrefs.GetInt("GameMode", -1));

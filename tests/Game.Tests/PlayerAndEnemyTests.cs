@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Rules of BaseEnemy (through EnemyEurypterus) and Movements on engine objects.
+// Rules of BaseEnemy (through EnemyEurypterus), Movements and a pooled bullet on engine objects.
 public class PlayerAndEnemyTests : GameTest
 {
 	public PlayerAndEnemyTests()
@@ -122,5 +122,25 @@ public class PlayerAndEnemyTests : GameTest
 		said.Clear();
 		for (int i = 0; i < 150; i++) m.UpdateMovements(tr.position, tr, mesh);
 		Assert.Equal(new[] { "shoot@1", "idle", "walk", "shoot@1", "idle", "walk" }, said);
+	}
+
+	[Fact]
+	public void A_bullet_freed_while_its_hit_waits_keeps_its_next_shot()
+	{
+		GameObject go = new GameObject("Bullet");
+		Child(go, "shot", Vector3.zero);
+		BulletObject b = new BulletObject { lifeTime = 0.05f, speed = 1, BulletType = _BulletTypes._acidEnemy };
+		b.InitBullet(go);
+		int freed = 0;
+		b.EvntBulletDead += id => freed++;
+		b.ShootBullet(Vector3.zero, Quaternion.identity, 0);
+		// a hit frees it 0.15 s later, but its life ends first
+		b.BulletDeadDelayed(Vector3.zero);
+		for (int i = 0; i < 3; i++) b.UpdateBullet();
+		Assert.True(b.isBulletReadyToShoot());
+		b.ShootBullet(Vector3.zero, Quaternion.identity, 0);
+		for (int i = 0; i < 6; i++) TimerManager.UpdateTimers();
+		Assert.True(b.GetBulletAlive());
+		Assert.Equal(1, freed);
 	}
 }
