@@ -133,7 +133,6 @@ public class FadePanels : MonoBehaviour
         {
             SetValuesToFade();
 
-            // Update runs the fade while isActive.
             isActive = true;
         }
     }

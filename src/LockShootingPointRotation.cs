@@ -19,8 +19,7 @@ public class LockShootingPointRotation : MonoBehaviour {
 	/// </summary>
 	private void Update () {
         // Force rotation
-        // Every frame, so shots never turn with the parent
-        // Points the shooting point along world Z whatever the parent's rotation.
+        // Every frame, points the shooting point along world Z whatever the parent's rotation.
         tr.forward = Vector3.forward;
     }
 }
