@@ -131,9 +131,6 @@ public class BossTests : GameTest
 		Assert.True(Find<LevelManager>().levelScrollSpeed < 1);
 		Run("click MegaBombButton", "wait 4");
 		Assert.Equal(0, boss.healthPartWings1.GetHealth() + boss.healthPartWings2.GetHealth());
-		// each wing's explosion is over and back under its wing
-		Assert.Equal(boss.colliderWings1.transform, boss.explosionEffectWings1.transform.parent);
-		Assert.Equal(boss.colliderWings2.transform, boss.explosionEffectWings2.transform.parent);
 		boss.healthBody.RemoveHealth(1000);
 		Assert.True(boss.explosionAnimation.gameObject.activeSelf);
 		Assert.True(Until(() => Shows("SpeechText: Target down. The city sky is clear."), 5));

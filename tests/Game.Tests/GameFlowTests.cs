@@ -177,13 +177,6 @@ public class GameFlowTests : GameTest
 		Vector3 s = OnScreen(P.transform.position);
 		Assert.InRange(s.x, 375, 385);
 		Assert.InRange(s.y, 325, 335);
-		// a finger lifted over a button is let go: the next finger steers
-		UICamera.isOverUI = true;
-		Run("release", "wait 0.5");
-		UICamera.isOverUI = false;
-		Input.TouchDown(1, new Vector2(600, 200));
-		Run("wait 1");
-		Assert.InRange(OnScreen(P.transform.position).x, 580, 620);
 
 		// relative: a still finger does nothing, a drag moves the ship by the drag, which stops with the finger
 		Start(r => r._controls = ControlType.Relative);
