@@ -123,7 +123,7 @@ public class GameUI : MonoBehaviour {
     private bool spawnPlayer;
     private bool _megaAttackOnUse;
     private bool _gameDialogsON;
-    private int font1 = -1;
+    private int shownOnesDigit = -1;
     private int totalScorePositionsToCheck = 1;
     private int numberToDivideScore = 10;
     private Color fontColours = new Color(0.75f, 0.93f, 1f, 1f);
@@ -393,9 +393,9 @@ public class GameUI : MonoBehaviour {
 	#endregion
 
 	#region Score formatting
-    private void SetScoreSpriteNumber(int spriteID, UISprite spriteImg)
+    private void SetScoreSpriteNumber(int digit, UISprite spriteImg)
     {
-        switch (spriteID)
+        switch (digit)
         {
             case 0:
 				spriteImg.spriteName = "0";
@@ -435,15 +435,15 @@ public class GameUI : MonoBehaviour {
     
     private void SetScoreLabelsRecursive()
     {
-        int numberToCheck = _scoreGame % 10;
-        if (numberToCheck != font1)
+        int onesDigit = _scoreGame % 10;
+        if (onesDigit != shownOnesDigit)
         {
-            font1 = numberToCheck;
-            SetScoreSpriteNumber(numberToCheck, score1);
+            shownOnesDigit = onesDigit;
+            SetScoreSpriteNumber(onesDigit, score1);
         }
         
         //divide recursively the score to get the digit for special position
-        int spriteNumber = (int)((_scoreGame - numberToCheck) / numberToDivideScore) % 10;
+        int spriteNumber = ((_scoreGame - onesDigit) / numberToDivideScore) % 10;
         switch (totalScorePositionsToCheck)
         {
 		    case 1:
