@@ -491,14 +491,14 @@ public class GameUI : MonoBehaviour {
 	#region Health bar gui updates
 	public void UpdateLifeBar(float _value, bool updateHealth)
 	{
-	    float theValue = _value / 100.0f;
+	    float barChange = _value / 100.0f;
         if(updateHealth)
         {
-            lifeBar.value += theValue;
+            lifeBar.value += barChange;
         }
         else
         {
-            lifeBar.value -= theValue;
+            lifeBar.value -= barChange;
         }
         
         if(lifeBar.value <= 0)
@@ -975,9 +975,7 @@ public class GameUI : MonoBehaviour {
 
     private void CinematicsAfterSpeech()
     {
-        int dialogLinesCount = _actualDialogLine;
-        
-        if (dialogLinesCount + 1 < _totalDialogLines)
+        if (_actualDialogLine + 1 < _totalDialogLines)
         {
             // Check if is pilot
             if (_speechDialogs.gameDialogs.IsDialogPilotForNumberForLevelAndSection(RootGameManager.instance.currentLevelNumber, 1, _actualDialogLine))
@@ -1309,14 +1307,14 @@ public class GameUI : MonoBehaviour {
     #endregion
 
     #region PauseMenu
-    private void SetGamePaused(bool theValue)
+    private void SetGamePaused(bool paused)
     {
-        gameIsPaused = theValue; 
+        gameIsPaused = paused; 
     }
     
-    private void EnablePauseButton(bool theValue)
+    private void EnablePauseButton(bool enable)
     {
-        NGUITools.SetActive(pauseBtnGO, theValue);
+        NGUITools.SetActive(pauseBtnGO, enable);
     }
 
     public void PauseGame()
@@ -1559,7 +1557,7 @@ public class GameUI : MonoBehaviour {
     #region Achievements
     private void AchievementCheck()
     {
-        AchievementsAndLeaderBoardsManager.instance.CheckForAchievementCompletion(1);
+        AchievementsAndLeaderBoardsManager.instance.CheckForAchievementCompletion((int)AchievementsEnumID.fullblast_sharegame);
     }
                 
 	private void ShowAchievement(string _title, string _titleAchievement, string _imagePath)
