@@ -761,10 +761,10 @@ public class GameplayManager : MonoBehaviour
 		RootGameManager.instance.gameinPause = false;
 
         // Analytics report the level as 1-based.
-        int theKey = currentLevelNumber + 1;
+        int oneBasedLevel = currentLevelNumber + 1;
 
 		Dictionary<string, string>dataToSend = new Dictionary<string,string>();
-		dataToSend.Add("RestartGame",theKey.ToString());
+		dataToSend.Add("RestartGame",oneBasedLevel.ToString());
 		FlurryAndroid.logEvent("RestartGameInLevel", dataToSend);
 
 		RootGameManager.instance.SavePreferencesValues();
@@ -832,7 +832,7 @@ public class GameplayManager : MonoBehaviour
 		// is reset only when a level is finished.
 		if(totalWaveBonusPickedUp >= waveManager.GetTotalWavesWithBonus())
 		{
-			AchievementsAndLeaderBoardsManager.instance.CheckForAchievementCompletion(3);
+			AchievementsAndLeaderBoardsManager.instance.CheckForAchievementCompletion((int)AchievementsEnumID.fullblast_GetAllpowerUpsInASingleLevel);
 		}
 
 		switch(theType)
@@ -1005,13 +1005,13 @@ public class GameplayManager : MonoBehaviour
 
 		// Timer pool size is three per pooled wave or ground enemy plus 150 spare. For example, 20
 		// and 10 give 60 + 30 + 150 = 240 timers.
-		int thePoolNumber = waveManager.ReturnPoolSize();
-		thePoolNumber = thePoolNumber * 3;
+		int waveTimers = waveManager.ReturnPoolSize();
+		waveTimers = waveTimers * 3;
 
-		int theOtherPoolNumber = groundEnemyManager.ReturnPoolSize();
-		theOtherPoolNumber = theOtherPoolNumber * 3;
+		int groundTimers = groundEnemyManager.ReturnPoolSize();
+		groundTimers = groundTimers * 3;
 		
-		TimerManager.InitTimerManager(thePoolNumber + theOtherPoolNumber + 150);
+		TimerManager.InitTimerManager(waveTimers + groundTimers + 150);
 
         Invoke("ContinueLoadingLevelStuff", 0.6f);
 
@@ -1034,10 +1034,10 @@ public class GameplayManager : MonoBehaviour
     {		
 		FlurryAndroid.logEvent("PlayingTime_Android",true);
 
-        int theKey = currentLevelNumber + 1;
+        int oneBasedLevel = currentLevelNumber + 1;
 
 		Dictionary<string, string>dataToSend = new Dictionary<string,string>();
-		dataToSend.Add("LevelToPlayInGame",theKey.ToString());
+		dataToSend.Add("LevelToPlayInGame",oneBasedLevel.ToString());
 		FlurryAndroid.logEvent("LevelToPlayWithinGame", dataToSend);
 
 		skipDialogs = false;
