@@ -42,32 +42,28 @@ public class GoogleMobileAdsiPhoneExample : MonoBehaviour
         {
             // Small ad game for gameplay
             _smallGameBanner = new BannerView(bannerSmallGameId, AdSize.SmartBanner, AdPosition.Bottom);
-            _smallGameBanner.OnAdLoaded += this.HandleInterstitialAdLoaded;
+            _smallGameBanner.OnAdLoaded += this.HandleBannerAdLoaded;
 
-            AdRequest requestBanner = new AdRequest.Builder().Build();
-            _smallGameBanner.LoadAd(requestBanner);
+            _smallGameBanner.LoadAd(new AdRequest.Builder().Build());
 
             smallGameBannerGO.SetActive(false);
 
             // Banner loading level screen
             _bannerViewLoad = new BannerView(bannerLoadingId, AdSize.SmartBanner, AdPosition.Bottom);
-            _bannerViewLoad.OnAdLoaded += this.HandleInterstitialAdLoaded;
-            AdRequest requestBannerLoad = new AdRequest.Builder().Build();
-            _bannerViewLoad.LoadAd(requestBannerLoad);
+            _bannerViewLoad.OnAdLoaded += this.HandleBannerAdLoaded;
+            _bannerViewLoad.LoadAd(new AdRequest.Builder().Build());
             bannerViewLoadGO.SetActive(false);
 
             // Banner loading other level screen
             _bannerViewLoad2 = new BannerView(bannerLoading2Id, AdSize.SmartBanner, AdPosition.Bottom);
-            _bannerViewLoad2.OnAdLoaded += this.HandleInterstitialAdLoaded;
-            AdRequest requestBannerLoad2 = new AdRequest.Builder().Build();
-            _bannerViewLoad2.LoadAd(requestBannerLoad2);
+            _bannerViewLoad2.OnAdLoaded += this.HandleBannerAdLoaded;
+            _bannerViewLoad2.LoadAd(new AdRequest.Builder().Build());
             bannerViewLoad2GO.SetActive(false);
 
             // Banner game over screen
             _bannerViewGameOver = new BannerView(bannerGameoverId, AdSize.Banner, AdPosition.Bottom);
-            _bannerViewGameOver.OnAdLoaded += this.HandleInterstitialAdLoadedGameOverScreen;
-            AdRequest requestBannerGameOver = new AdRequest.Builder().Build();
-            _bannerViewGameOver.LoadAd(requestBannerGameOver);
+            _bannerViewGameOver.OnAdLoaded += this.HandleBannerAdLoadedGameOverScreen;
+            _bannerViewGameOver.LoadAd(new AdRequest.Builder().Build());
             bannerViewGameOverGO.SetActive(false);
         }
         else
@@ -90,19 +86,19 @@ public class GoogleMobileAdsiPhoneExample : MonoBehaviour
 
     #region HANDLER METHODS
 
-    private void HandleInterstitialAdLoaded(object sender, AdEventArgs args)
+    private void HandleBannerAdLoaded(object sender, AdEventArgs args)
     {
         smallGameBannerGO.SetActive(true);
 
-        TimerManager.StartTimer(0.5f, TurnOn);
+        TimerManager.StartTimer(0.5f, HideSmallGameBanner);
     }
 
-    private void TurnOn()
+    private void HideSmallGameBanner()
     {
         _smallGameBanner.Hide();
     }
 
-    private void HandleInterstitialAdLoadedGameOverScreen(object sender, AdEventArgs args)
+    private void HandleBannerAdLoadedGameOverScreen(object sender, AdEventArgs args)
     {
         bannerViewGameOverGO.SetActive(true);
     }
