@@ -132,9 +132,9 @@ public class LevelManager : MonoBehaviour
 		theLevel = null;
 	}
 	
-	private void SetGameInPause( bool theValue )
+	private void SetGameInPause( bool isPaused )
 	{
-		gameInPause = theValue;
+		gameInPause = isPaused;
 	}
 
 
@@ -278,13 +278,13 @@ public class LevelManager : MonoBehaviour
 		return levelManager.theLevel[levelManager.sectionActive].theGo;
 	}
 	
-	private IEnumerator SlowAndStopLevel( float _value )
+	private IEnumerator SlowAndStopLevel( float targetSpeed )
 	{
 		float t = 0.0f;
 		
 		float rate = 0.0f;
 		
-		if( _value == 0.0f )
+		if( targetSpeed == 0.0f )
 			rate = 1.0f;
 		else
 			rate = 1.0f/stoppingTime;
@@ -293,12 +293,12 @@ public class LevelManager : MonoBehaviour
 		{
 			t += Time.deltaTime * rate;
 			
-			levelScrollSpeed = Mathf.Lerp( levelScrollSpeed, _value, Mathf.SmoothStep( 0.0f, 1.0f, t ) );
+			levelScrollSpeed = Mathf.Lerp( levelScrollSpeed, targetSpeed, Mathf.SmoothStep( 0.0f, 1.0f, t ) );
 			
 			yield return 0;
 		}
 		
-		if( _value == 0.0f )
+		if( targetSpeed == 0.0f )
 		{
 			levelIsActive = false;
 			if( E_EvntLevelFullyStopped != null ) E_EvntLevelFullyStopped();
@@ -310,9 +310,9 @@ public class LevelManager : MonoBehaviour
 	}
 	
 	//Smooth change of speed and scroll when the new tile arrives!
-	public void SetLevelNewSpeed( float _value )
+	public void SetLevelNewSpeed( float targetSpeed )
 	{
-		StartCoroutine( SlowAndStopLevel( _value ) );
+		StartCoroutine( SlowAndStopLevel( targetSpeed ) );
 	}
 	
 	
@@ -362,11 +362,11 @@ public class LevelManager : MonoBehaviour
 			//check if there is nextsection already!!!!
 			if( theLevel[sectionActive].nextSection == 0 )
 			{
-				int intTemp = UnityEngine.Random.Range( 0, section1Length );
-				if( sectionActive == theLevel[intTemp].sectionNumber-1 )
-					intTemp = UnityEngine.Random.Range( 0, section1Length );
+				int randomIndex = UnityEngine.Random.Range( 0, section1Length );
+				if( sectionActive == theLevel[randomIndex].sectionNumber-1 )
+					randomIndex = UnityEngine.Random.Range( 0, section1Length );
 
-				return theLevel[intTemp].sectionNumber-1;
+				return theLevel[randomIndex].sectionNumber-1;
 			}
 			else
 			{
@@ -392,8 +392,7 @@ public class LevelManager : MonoBehaviour
 				}
 				else
 				{
-					int numberToUse = GetRandomSectionNumber();
-					return theLevel[ section1Length + numberToUse ].sectionNumber-1;
+					return theLevel[ section1Length + GetRandomSectionNumber() ].sectionNumber-1;
 				}
 			}
 			
@@ -430,22 +429,22 @@ public class LevelManager : MonoBehaviour
 		return 0;
 	}
 	
-	private bool ReturnValidSection( int section, int randNum )
+	private bool ReturnValidSection( int section, int candidateIndex )
 	{
-		int ret = 0;
+		int checksPassed = 0;
 		
 		int totalNotAllowedSections = theLevel[ section ].notAllowedSection.Count;
 		
-		for( int i = 0, f = theLevel[ section ].notAllowedSection.Count; i < f; i++ )
+		for( int i = 0; i < totalNotAllowedSections; i++ )
 		{
-			if( theLevel[ section ].sectionNumber-1 != theLevel[ randNum + section1Length ].sectionNumber-1 && 
-			   theLevel[ randNum + section1Length ].sectionNumber-1 != theLevel[ section ].notAllowedSection[i]-1 )
+			if( theLevel[ section ].sectionNumber-1 != theLevel[ candidateIndex + section1Length ].sectionNumber-1 && 
+			   theLevel[ candidateIndex + section1Length ].sectionNumber-1 != theLevel[ section ].notAllowedSection[i]-1 )
 			{
-				ret++;
+				checksPassed++;
 			}
 		}
 		
-		if( ret == totalNotAllowedSections )
+		if( checksPassed == totalNotAllowedSections )
 			return true;
 		
 		return false;
