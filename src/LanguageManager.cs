@@ -112,16 +112,14 @@ public class LanguageManager
 			}
 		}
 		
-		string text = thetxtAsset.text;
+		Hashtable root = (Hashtable)MiniJSON.jsonDecode( thetxtAsset.text );
 		
-		Hashtable o = (Hashtable)MiniJSON.jsonDecode( text );
+		Hashtable theEntries = (Hashtable)root["TranslatedStrings"];
 		
-		Hashtable theEntries = (Hashtable)o["TranslatedStrings"];
-		
-		foreach( DictionaryEntry de in theEntries)
+		foreach( DictionaryEntry entry in theEntries)
 		{
-			string theString = ((Hashtable)de.Value)["StringToRead"] as string;
-			thePhrases.Add(de.Key.ToString() , theString.ToString() );
+			string theString = ((Hashtable)entry.Value)["StringToRead"] as string;
+			thePhrases.Add(entry.Key.ToString() , theString.ToString() );
 		}
 		
 		Resources.UnloadUnusedAssets();
