@@ -36,7 +36,7 @@ private string hardDescription;
 		switch (MenuController.instance.gameMode)
 		{
             case GameMode.Normal:
-                PlayerPrefs.SetInt("GameMode",0);
+                PlayerPrefs.SetInt("GameMode",(int)GameMode.Normal);
 			    SetGamePlayMode (topText, bottomText, topTextLabel, bottomTextLabel, true);
 				buttonSelectedImage.defaultColor = Color.red;
                 MenuController.instance.EnemiesDifficulty = 1.0f;
@@ -44,7 +44,7 @@ private string hardDescription;
 
 			case GameMode.Hard:
 			default:
-                PlayerPrefs.SetInt("GameMode",1);
+                PlayerPrefs.SetInt("GameMode",(int)GameMode.Hard);
 				SetGamePlayMode (bottomText, topText, bottomTextLabel, topTextLabel, false);
 				buttonSelectedImage.defaultColor = Color.blue;
                 MenuController.instance.EnemiesDifficulty = 1.3f;
@@ -57,12 +57,12 @@ private string hardDescription;
         audio.PlayOneShot(MenuController.instance.buttonClip);
 		if (MenuController.instance.gameMode == GameMode.Normal) {
 			MenuController.instance.gameMode = GameMode.Hard; 
-            PlayerPrefs.SetInt("GameMode",1);
+            PlayerPrefs.SetInt("GameMode",(int)GameMode.Hard);
 			SetGamePlayMode (bottomText, topText, bottomTextLabel, topTextLabel, false);
 			buttonSelectedImage.defaultColor = Color.blue;
 		} else {
 			MenuController.instance.gameMode = GameMode.Normal;
-            PlayerPrefs.SetInt("GameMode",0);
+            PlayerPrefs.SetInt("GameMode",(int)GameMode.Normal);
 			SetGamePlayMode (topText, bottomText, topTextLabel, bottomTextLabel, true);
 			buttonSelectedImage.defaultColor = Color.red;
 		}
@@ -70,22 +70,22 @@ private string hardDescription;
         PlayerPrefs.Save ();
 	}
 
-	private void SetGamePlayMode(UILabel difficulty1, UILabel difficulty2, UILabel difficultyLbl1, UILabel difficultyLbl2, bool difficultyModeON)
+	private void SetGamePlayMode(UILabel shownText, UILabel hiddenText, UILabel hiddenLabel, UILabel shownLabel, bool normalMode)
 	{
-		string previousText = difficulty1.text;
-		difficulty1.text = difficulty2.text;
-		difficulty2.text = previousText;
+		string previousText = shownText.text;
+		shownText.text = hiddenText.text;
+		hiddenText.text = previousText;
 		
-		difficultyLbl1.text = difficulty2.text;
-		difficultyLbl2.text = difficulty1.text;
+		hiddenLabel.text = hiddenText.text;
+		shownLabel.text = shownText.text;
 		
-		difficulty2.enabled = false;
-		difficultyLbl1.enabled = false;
-		difficulty1.enabled = true;
-		difficultyLbl2.enabled = true;
+		hiddenText.enabled = false;
+		hiddenLabel.enabled = false;
+		shownText.enabled = true;
+		shownLabel.enabled = true;
 		
-		normalDescriptionLabel.enabled = difficultyModeON;
-		hardDescriptionLabel.enabled = !difficultyModeON;
+		normalDescriptionLabel.enabled = normalMode;
+		hardDescriptionLabel.enabled = !normalMode;
 	}
 
 	public void ReturnPressed()
