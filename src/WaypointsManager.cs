@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class WaypointsManager : MonoBehaviour 
 {
-	private List<Transform> nextWp		= new List<Transform>();
+	private List<Transform> waypoints		= new List<Transform>();
 	
 	public bool invertPath;
 	public bool showDebugPath;
@@ -27,7 +27,7 @@ public class WaypointsManager : MonoBehaviour
 			//remane child
 			child.gameObject.name = counter.ToString();
 			
-			nextWp.Add(child);
+			waypoints.Add(child);
 			counter++;
 		}
 		
@@ -35,7 +35,7 @@ public class WaypointsManager : MonoBehaviour
 		if(invertPath)
 		{
 			// After reversal, index 0 is the last child and its name is the highest number.
-			nextWp.Reverse();
+			waypoints.Reverse();
 		}
 	}
 	
@@ -44,10 +44,10 @@ public class WaypointsManager : MonoBehaviour
 	/// </summary>
 	void OnDestroy()
 	{
-		if(nextWp!=null)
+		if(waypoints!=null)
 		{
-			nextWp.Clear();
-			nextWp = null;
+			waypoints.Clear();
+			waypoints = null;
 		}
 	}
 	
@@ -60,11 +60,11 @@ public class WaypointsManager : MonoBehaviour
 		if(showDebugPath)
 		{
 			// draw debug path to have a better ui and design of the desired path.
-			for(int i=0; i<nextWp.Count; ++i)
+			for(int i=0; i<waypoints.Count; ++i)
 			{
-				if(i < (nextWp.Count-1) && i >=0)
+				if(i < (waypoints.Count-1) && i >=0)
 				{
-					Debug.DrawLine((nextWp[i].transform.position), (nextWp[i+1].transform.position), lineColor);
+					Debug.DrawLine((waypoints[i].transform.position), (waypoints[i+1].transform.position), lineColor);
 				}
 			}
 	    }
@@ -79,11 +79,11 @@ public class WaypointsManager : MonoBehaviour
 	{
 		// Indexes past the end give the last waypoint; a negative index is not clamped, and an
 		// empty path has no waypoint to return.
-		if(indexPosition > (nextWp.Count-1))
+		if(indexPosition > (waypoints.Count-1))
 		{
-			return nextWp[nextWp.Count-1];
+			return waypoints[waypoints.Count-1];
 		}else{
-			return nextWp[indexPosition];
+			return waypoints[indexPosition];
 		}
 	}
 	
@@ -96,11 +96,11 @@ public class WaypointsManager : MonoBehaviour
 	{
 		// At or past the last index this returns the last waypoint, so an enemy at the end keeps
 		// targeting it.
-		if(indexPosition >= (nextWp.Count-1))
+		if(indexPosition >= (waypoints.Count-1))
 		{
-			return nextWp[nextWp.Count-1];
+			return waypoints[waypoints.Count-1];
 		}else{
-			return nextWp[indexPosition+1];
+			return waypoints[indexPosition+1];
 		}
 	}
 	
@@ -110,7 +110,7 @@ public class WaypointsManager : MonoBehaviour
 	/// <returns>The path length.</returns>
 	public int ReturnPathLength()
 	{
-		return(nextWp.Count);
+		return(waypoints.Count);
 	}
 	
 	/// <summary>
@@ -120,7 +120,7 @@ public class WaypointsManager : MonoBehaviour
 	{
 		// Reverses again on each call, so two calls restore the order while invertPath stays true.
 		invertPath	= true;
-		nextWp.Reverse();
+		waypoints.Reverse();
 	}
 
 	/// <summary>
@@ -135,9 +135,9 @@ public class WaypointsManager : MonoBehaviour
 		if(indexPosition >= ReturnPathLength())
 			return false;
 		
-		if(nextWp[indexPosition].GetComponent<Waypoint>()!=null)
+		if(waypoints[indexPosition].GetComponent<Waypoint>()!=null)
 		{
-			return(nextWp[indexPosition].GetComponent<Waypoint>().canFire);
+			return(waypoints[indexPosition].GetComponent<Waypoint>().canFire);
 		}
 		        
 		return false;
@@ -153,9 +153,9 @@ public class WaypointsManager : MonoBehaviour
 		if(indexPosition >= ReturnPathLength())
 			return false;
 		
-		if(nextWp[indexPosition].GetComponent<Waypoint>()!=null)
+		if(waypoints[indexPosition].GetComponent<Waypoint>()!=null)
 		{
-			return(nextWp[indexPosition].GetComponent<Waypoint>().secondaryFire);
+			return(waypoints[indexPosition].GetComponent<Waypoint>().secondaryFire);
 		}
 		
 		return false;
@@ -172,9 +172,9 @@ public class WaypointsManager : MonoBehaviour
 		if(indexPosition >= ReturnPathLength())
 			return false;
 		
-		if(nextWp[indexPosition].GetComponent<Waypoint>()!=null)
+		if(waypoints[indexPosition].GetComponent<Waypoint>()!=null)
 		{
-			return(nextWp[indexPosition].GetComponent<Waypoint>().changeSpeedToFast);
+			return(waypoints[indexPosition].GetComponent<Waypoint>().changeSpeedToFast);
 		}
 		
 		return false;
@@ -190,9 +190,9 @@ public class WaypointsManager : MonoBehaviour
 		if(indexPosition >= ReturnPathLength())
 			return false;
 		
-		if(nextWp[indexPosition].GetComponent<Waypoint>()!=null)
+		if(waypoints[indexPosition].GetComponent<Waypoint>()!=null)
 		{
-			return(nextWp[indexPosition].GetComponent<Waypoint>().changeSpeedToSlow);
+			return(waypoints[indexPosition].GetComponent<Waypoint>().changeSpeedToSlow);
 		}
 		
 		return false;
@@ -208,8 +208,8 @@ public class WaypointsManager : MonoBehaviour
 		if(indexPosition >= ReturnPathLength())
 			return 0;
 		
-		if(nextWp[indexPosition].GetComponent<Waypoint>()!=null)
-			return(nextWp[indexPosition].GetComponent<Waypoint>().newSpeedIncrease);
+		if(waypoints[indexPosition].GetComponent<Waypoint>()!=null)
+			return(waypoints[indexPosition].GetComponent<Waypoint>().newSpeedIncrease);
 		
 		return 0;
 	}
@@ -224,9 +224,9 @@ public class WaypointsManager : MonoBehaviour
 		if(indexPosition >= ReturnPathLength())
 			return false;
 		
-		if(nextWp[indexPosition].GetComponent<Waypoint>()!=null)
+		if(waypoints[indexPosition].GetComponent<Waypoint>()!=null)
 		{
-			return(nextWp[indexPosition].GetComponent<Waypoint>().orientToPath);
+			return(waypoints[indexPosition].GetComponent<Waypoint>().orientToPath);
 		}
 		
 		return false;
@@ -241,9 +241,9 @@ public class WaypointsManager : MonoBehaviour
 		if(indexPosition >= ReturnPathLength())
 			return false;
 		
-		if(nextWp[indexPosition].GetComponent<Waypoint>()!=null)
+		if(waypoints[indexPosition].GetComponent<Waypoint>()!=null)
 		{
-			return(nextWp[indexPosition].GetComponent<Waypoint>().pause);
+			return(waypoints[indexPosition].GetComponent<Waypoint>().pause);
 		}
 		
 		return false;
@@ -259,9 +259,9 @@ public class WaypointsManager : MonoBehaviour
 		if(indexPosition >= ReturnPathLength())
 			return false;
 		
-		if(nextWp[indexPosition].GetComponent<Waypoint>()!=null)
+		if(waypoints[indexPosition].GetComponent<Waypoint>()!=null)
 		{
-			return(nextWp[indexPosition].GetComponent<Waypoint>().useloopAnimation);
+			return(waypoints[indexPosition].GetComponent<Waypoint>().useloopAnimation);
 		}
 		
 		return false;
@@ -277,9 +277,9 @@ public class WaypointsManager : MonoBehaviour
 		if(indexPosition >= ReturnPathLength())
 			return 0;
 		
-		if(nextWp[indexPosition].GetComponent<Waypoint>()!=null)
+		if(waypoints[indexPosition].GetComponent<Waypoint>()!=null)
 		{
-			return(nextWp[indexPosition].GetComponent<Waypoint>().pausedTime);
+			return(waypoints[indexPosition].GetComponent<Waypoint>().pausedTime);
 		}
 		
 		return 0;
