@@ -20,7 +20,7 @@ public bool gamePurchased;
 public bool shouldShowAds = true;
 
 // Languages
-public LanguageType globalLanguage = 0;
+public LanguageType globalLanguage = LanguageType._ENGLISH;
 
 // Level control
 public int currentLevelNumber = 0;
