@@ -86,7 +86,7 @@ public class GoogleMobileAdsiPhoneExample : MonoBehaviour
 
     #region HANDLER METHODS
 
-    private void HandleBannerAdLoaded(object sender, AdEventArgs args)
+    private void HandleBannerAdLoaded(object sender, System.EventArgs args)
     {
         smallGameBannerGO.SetActive(true);
 
@@ -98,7 +98,7 @@ public class GoogleMobileAdsiPhoneExample : MonoBehaviour
         _smallGameBanner.Hide();
     }
 
-    private void HandleBannerAdLoadedGameOverScreen(object sender, AdEventArgs args)
+    private void HandleBannerAdLoadedGameOverScreen(object sender, System.EventArgs args)
     {
         bannerViewGameOverGO.SetActive(true);
     }

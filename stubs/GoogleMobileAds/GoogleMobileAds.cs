@@ -20,13 +20,9 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public class AdEventArgs : EventArgs
-	{
-	}
-
 	public class BannerView
 	{
-		public event EventHandler<AdEventArgs> OnAdLoaded;
+		public event EventHandler<EventArgs> OnAdLoaded;
 
 		public bool loaded, hidden, destroyed;
 
@@ -45,7 +41,7 @@ namespace GoogleMobileAds.Api
 			{
 				Destroy(gameObject);
 				banner.loaded = true;
-				if (banner.OnAdLoaded != null) banner.OnAdLoaded(banner, new AdEventArgs());
+				if (banner.OnAdLoaded != null) banner.OnAdLoaded(banner, EventArgs.Empty);
 			}
 		}
 
