@@ -189,12 +189,12 @@ public class WaveManager : MonoBehaviour
 	private void InstantiateAllEnemies()
 	{	
 		// arrays for the following calculations
-		Dictionary<string, int> poolArray		= new Dictionary<string, int>();
+		Dictionary<string, int> poolSizes		= new Dictionary<string, int>();
 		// Maps each prefab name to a compact enemy ID (0, 1, 2...) in the order names are first
 		// met; pooled enemies and waves are matched by this ID.
-		Dictionary<string, int> poolArrayConvert= new Dictionary<string, int>();
+		Dictionary<string, int> enemyIDsByName= new Dictionary<string, int>();
 		
-		int iicv								= 0;
+		int nextEnemyID								= 0;
 		// we loop the scriptable object to calculate the total of enemies
 		for(int j=0; j<wavesObj.waveDataList.size; ++j)
 		{
@@ -214,7 +214,7 @@ public class WaveManager : MonoBehaviour
 				numOfPrefabs						= wavesObj.waveDataList[j].listOfEnemiesPerPrefab[i];
 				
 				// if the array is empty/prefab doesn't exist and we need to deisplay prefabs
-				if(!poolArray.ContainsKey(wavesObj.waveDataList[j].prefabEnemiesNames[i]))
+				if(!poolSizes.ContainsKey(wavesObj.waveDataList[j].prefabEnemiesNames[i]))
 				{
 					// Wave 0 gets exactly its count; a prefab first met in a later wave gets two
 					// extra, e.g. 10 needed gives 11 or 12 pooled.
@@ -222,28 +222,28 @@ public class WaveManager : MonoBehaviour
 					{
 						// base on the enemies we are going to need from the prefab with the higher number, we add
 						// two more for the level one, this numbers must match a multiplier of the path length
-						poolArray.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], (numOfPrefabs+2));	
+						poolSizes.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], (numOfPrefabs+2));	
 					}else{
 						// base on the enemies we are going to need from the prefab with the higher number, we add
 						// two more for the level one, this numbers must match a multiplier of the path length
-						poolArray.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], numOfPrefabs);	
+						poolSizes.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], numOfPrefabs);	
 					}
 					
-					poolArrayConvert.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], iicv);
-					wavesObj.waveDataList[j].enemyIDs[i]	= iicv;
-					iicv++;
+					enemyIDsByName.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], nextEnemyID);
+					wavesObj.waveDataList[j].enemyIDs[i]	= nextEnemyID;
+					nextEnemyID++;
 				}else{// if we already have enemies from this type, we check either we need to create more main prefabs
 					
-					if(poolArrayConvert.ContainsKey(wavesObj.waveDataList[j].prefabEnemiesNames[i]))
+					if(enemyIDsByName.ContainsKey(wavesObj.waveDataList[j].prefabEnemiesNames[i]))
 					{
-						wavesObj.waveDataList[j].enemyIDs[i]	= poolArrayConvert[wavesObj.waveDataList[j].prefabEnemiesNames[i]];
+						wavesObj.waveDataList[j].enemyIDs[i]	= enemyIDsByName[wavesObj.waveDataList[j].prefabEnemiesNames[i]];
 					}
 					
 					// Keeps the largest single-wave need per prefab rather than the sum, so waves
 					// that reuse a prefab share those pooled instances.
-					if(numOfPrefabs > poolArray[wavesObj.waveDataList[j].prefabEnemiesNames[i]])
+					if(numOfPrefabs > poolSizes[wavesObj.waveDataList[j].prefabEnemiesNames[i]])
 					{
-						poolArray[wavesObj.waveDataList[j].prefabEnemiesNames[i]] = numOfPrefabs;
+						poolSizes[wavesObj.waveDataList[j].prefabEnemiesNames[i]] = numOfPrefabs;
 					}
 				}
 			}
@@ -253,32 +253,31 @@ public class WaveManager : MonoBehaviour
 		Vector3 gameObjOutsideMatrix 	= new Vector3(-3000, -30000, -4500);
 		// The unique ID equals the index in theEnemiesPool, which lets DecreaseEnemiesAlive match
 		// entries in the sorted alive list.
-		int iicv2						= 0;
-		foreach (KeyValuePair<string, int> entry in poolArray)
+		int uniqueID						= 0;
+		foreach (KeyValuePair<string, int> entry in poolSizes)
 		{
 			// The name "None" gets an ID above but no pooled instances, so waves listing it never
 			// find enemies to spawn.
 			if(entry.Key != "None")
 			{
-				int cAmount					= entry.Value;
-				for(int i=0; i<cAmount; ++i)
+				for(int i=0; i<entry.Value; ++i)
 				{
 					// New enemies are placed far from the play area until a timer activates them.
 					GameObject newEnemy		= (GameObject)Instantiate(Resources.Load("Prefabs/Enemies/" + entry.Key), gameObjOutsideMatrix, Quaternion.identity);
 					newEnemy.transform.parent	= enemyGroupObj.transform;
 					newEnemy.GetComponent<BaseEnemy>().AssignPath(pathList[0].PathWaypoints, -1);
 					newEnemy.GetComponent<BaseEnemy>().setDelegateEnemyDead(DecreaseEnemiesAlive);
-					newEnemy.GetComponent<BaseEnemy>().SetUniqueID(iicv2);
+					newEnemy.GetComponent<BaseEnemy>().SetUniqueID(uniqueID);
 					newEnemy.name				= entry.Key;
 					
-					if(poolArrayConvert.ContainsKey(entry.Key))
+					if(enemyIDsByName.ContainsKey(entry.Key))
 					{
-						newEnemy.GetComponent<BaseEnemy>().SetEnemyID(poolArrayConvert[entry.Key]);
+						newEnemy.GetComponent<BaseEnemy>().SetEnemyID(enemyIDsByName[entry.Key]);
 					}
 					
 					theEnemiesPool.Add(newEnemy.GetComponent<BaseEnemy>());
 					
-					iicv2++;
+					uniqueID++;
 				}
 			}
 		}
@@ -294,8 +293,8 @@ public class WaveManager : MonoBehaviour
 		}		
 		
 		//clean garbage
-		poolArray						= null;
-		poolArrayConvert				= null;
+		poolSizes						= null;
+		enemyIDsByName				= null;
 
 		if(E_EvntAllEnemiesSpawnned != null)
 			E_EvntAllEnemiesSpawnned();
