@@ -27,7 +27,7 @@ public class WaveManager : MonoBehaviour
 	private bool waveBossLaunched 							= false;
 	private BetterList<TimerClass> aTimerWaves 				= new BetterList<TimerClass>();
 	private int wavesActive 								= 0;
-	private int selectedFreePahtID 							= -1;
+	private int selectedFreePathID 							= -1;
 	private int totalEnemiesInPool;
 	/// <summary>
 	/// Starts at 1 because entry 0 of the wave list is kept for the final boss wave that
@@ -348,7 +348,7 @@ public class WaveManager : MonoBehaviour
 		timerInitiated								= false;
 		totalWavesWithBonus							= 0;
 		currentActiveWaveID							= 1;
-		selectedFreePahtID							= -1;
+		selectedFreePathID							= -1;
 		
 		stopWaves									= true;
 		waveBossLaunched 							= false;
@@ -511,7 +511,7 @@ public class WaveManager : MonoBehaviour
 	public void RestartAllWaves()
 	{
 		wavesActive					= 0;
-		selectedFreePahtID 			= -1;
+		selectedFreePathID 			= -1;
 		
 		stopWaves					= true;
 
@@ -821,7 +821,7 @@ public class WaveManager : MonoBehaviour
 
 
 		// Path IDs are one based and a value of 0 means none; list indexes are the ID minus 1.
-		if(pathList[selectedFreePahtID].notAllowedPathID != 0)
+		if(pathList[selectedFreePathID].notAllowedPathID != 0)
 		{
 			// Retries random picks until one differs from the current path and is not the path it
 			// bars; may loop long with few paths.
@@ -831,15 +831,15 @@ public class WaveManager : MonoBehaviour
 				{
 					randomPath						= UnityEngine.Random.Range(0, pathList.Count);
 					
-					if(selectedFreePahtID != pathList[randomPath].pathID-1 &&
-					   randomPath != (pathList[selectedFreePahtID].notAllowedPathID-1))
+					if(selectedFreePathID != pathList[randomPath].pathID-1 &&
+					   randomPath != (pathList[selectedFreePathID].notAllowedPathID-1))
 					{
 						return(randomPath);
 					}
 
 				}
-			}while(	selectedFreePahtID != pathList[randomPath].pathID-1 &&
-			       randomPath != (pathList[selectedFreePahtID].notAllowedPathID-1));
+			}while(	selectedFreePathID != pathList[randomPath].pathID-1 &&
+			       randomPath != (pathList[selectedFreePathID].notAllowedPathID-1));
 		}else{
 			do
 			{
@@ -847,13 +847,13 @@ public class WaveManager : MonoBehaviour
 				{
 					randomPath						= UnityEngine.Random.Range(0, pathList.Count);
 					
-					if(selectedFreePahtID != pathList[randomPath].pathID-1)
+					if(selectedFreePathID != pathList[randomPath].pathID-1)
 					{
 							return(randomPath);
 					}
 				}
-			}while(selectedFreePahtID != pathList[randomPath].pathID-1 && 
-			       randomPath != selectedFreePahtID);
+			}while(selectedFreePathID != pathList[randomPath].pathID-1 && 
+			       randomPath != selectedFreePathID);
 		}
 		
 	
@@ -875,12 +875,12 @@ public class WaveManager : MonoBehaviour
 		{
 			// if we havent for example -1, 2... we have been in the path founds
 			// from now imagine 2
-			if(selectedFreePahtID != -1)
+			if(selectedFreePathID != -1)
 			{
 				// this is the current path ID 2, next is 3
-				if(pathList[selectedFreePahtID].nextPathID != 0)
+				if(pathList[selectedFreePathID].nextPathID != 0)
 				{
-					return(pathList[selectedFreePahtID].nextPathID - 1);
+					return(pathList[selectedFreePathID].nextPathID - 1);
 				}else{
 					int randomass				= GetRandomPath();
 					return(pathList[randomass].pathID-1);
@@ -891,7 +891,7 @@ public class WaveManager : MonoBehaviour
 					return(pathList[theNextPath].nextPathID - 1);
 				}else{
 					// With no current path yet, 0 is used so GetRandomPath can index pathList.
-					selectedFreePahtID 		= 0;
+					selectedFreePathID 		= 0;
 					int randomass			= GetRandomPath();
 					return(pathList[randomass].pathID-1);
 				}
@@ -938,7 +938,7 @@ public class WaveManager : MonoBehaviour
 					E_EvntWaveIsAnEvent();
 
 				waveBossLaunched = false;
-				selectedFreePahtID = -1;
+				selectedFreePathID = -1;
 				currentActiveWaveID++;
 				
 				//launch next wave wait 0.1 because the path is not done yet on some
@@ -1043,7 +1043,7 @@ public class WaveManager : MonoBehaviour
 					
 				}
 				
-				selectedFreePahtID						= freePath;
+				selectedFreePathID						= freePath;
 				
 				// The final wave launches its enemies but starts no timer and is not marked
 				// launched; only enemy deaths end the level from then on.
@@ -1112,7 +1112,7 @@ public class WaveManager : MonoBehaviour
 			}else{
 				// abort the wave lauching
 				waveBossLaunched					= false;
-				selectedFreePahtID 					= -1;
+				selectedFreePathID 					= -1;
 				TimerManager.StartTimer(1f, LaunchWavesInterval);
 			}
 		}
