@@ -308,27 +308,27 @@ public class WaveManager : MonoBehaviour
 	{
 		//load all the initial data
 
-		string theLevel = string.Empty;
+		string waveListName = string.Empty;
 
 		switch (RootGameManager.instance.difficultyMode)
 		{
 			case _DifficultyMode.Easy:
 				// Builds a name such as "WaveListLevel3_easy" for currentLevelNumber 2; level
 				// numbers are zero based, names start at 1.
-				theLevel = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_easy";
+				waveListName = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_easy";
 			break;
 			case _DifficultyMode.Normal:
-				theLevel = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_normal";
+				waveListName = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_normal";
 			break;
 			case _DifficultyMode.Hard:
-				theLevel = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_hard";
+				waveListName = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_hard";
 			break;
 		}
 
 
 		// Enemies are pooled only when loading reports success; on failure the pool stays empty
 		// and the spawn event is never raised.
-		wavesObj.InitWaveStats(theLevel, delegate(bool success)
+		wavesObj.InitWaveStats(waveListName, delegate(bool success)
 		                               {
 											if(success)
 											{
@@ -375,12 +375,12 @@ public class WaveManager : MonoBehaviour
 	{
 		// Walks down from totalEnemiesInPool, so it must run while that count still matches the
 		// pool size.
-		for(int j = (totalEnemiesInPool-1); j> -1 ; --j)
+		for(int i = (totalEnemiesInPool-1); i> -1 ; --i)
 		{
-			theEnemiesPool[j].setDelegateEnemyDead(null);
+			theEnemiesPool[i].setDelegateEnemyDead(null);
 			
-			if(theEnemiesPool[j] != null)
-				Destroy(theEnemiesPool[j].gameObject);
+			if(theEnemiesPool[i] != null)
+				Destroy(theEnemiesPool[i].gameObject);
 		}
 		
 		theEnemiesPool.Clear();
@@ -393,9 +393,9 @@ public class WaveManager : MonoBehaviour
 			theEnemiesAliveSorted.Clear();
 		}
 		
-		for(int c=0; c<semiBossespathList.Count; ++c)
+		for(int i=0; i<semiBossespathList.Count; ++i)
 		{
-			semiBossespathList[c].waveIsNotUsed	= true;
+			semiBossespathList[i].waveIsNotUsed	= true;
 		}
 	}
 	
@@ -456,10 +456,10 @@ public class WaveManager : MonoBehaviour
 	/// </summary>
 	void RemoveAndClearAllTimers()
 	{
-		for(int p=0; p<aTimerWaves.size; ++p)
+		for(int i=0; i<aTimerWaves.size; ++i)
 		{
-			aTimerWaves[p].StopTimer();
-			aTimerWaves[p].E_EvntTimerCompleted		-= TimerEndCheckStatusInterval;
+			aTimerWaves[i].StopTimer();
+			aTimerWaves[i].E_EvntTimerCompleted		-= TimerEndCheckStatusInterval;
 		}
 		
 		aTimerWaves.Clear();
@@ -499,9 +499,9 @@ public class WaveManager : MonoBehaviour
 		}
 		
 		// for the bosses
-		for(int c=0; c<semiBossespathList.Count; ++c)
+		for(int i=0; i<semiBossespathList.Count; ++i)
 		{
-			semiBossespathList[c].waveIsNotUsed	= true;
+			semiBossespathList[i].waveIsNotUsed	= true;
 		}
 	}
 
@@ -539,7 +539,7 @@ public class WaveManager : MonoBehaviour
 		// Wave 0 holds the final boss setup: one boss per entry of listOfEnemiesPerPrefab, each on
 		// its own waypoint set.
 		_allBosses						= wavesObj.waveDataList[0].listOfEnemiesPerPrefab.size;
-		int inChipAhead					= 0;
+		int spawnOrder					= 0;
 
 		// max waypoints limit
 		int wayPointMax					= wavesObj.waveDataList[0].PathWaypoints.size;
@@ -591,8 +591,8 @@ public class WaveManager : MonoBehaviour
 					
 					// Bosses come out one after another: with delayBetweenEnemies 2, the first at
 					// 0 s, then 2 s, 4 s.
-					TimerManager.StartTimer(wavesObj.waveDataList[0].delayBetweenEnemies * inChipAhead, TimerEnded, j);
-					inChipAhead++;
+					TimerManager.StartTimer(wavesObj.waveDataList[0].delayBetweenEnemies * spawnOrder, TimerEnded, j);
+					spawnOrder++;
 					
 				}
 			}
@@ -687,15 +687,15 @@ public class WaveManager : MonoBehaviour
 	private void DecreaseEnemiesAlive(BaseEnemy theEnemy)
 	{	
 		// we need to take out of the sorting list the enemy that is not alive anymore
-		for(int b=0; b<theEnemiesAliveSorted.size; ++b)
+		for(int i=0; i<theEnemiesAliveSorted.size; ++i)
 		{
 			// The enemy is only removed if it reports it is no longer alive, which makes a
 			// repeated callback harmless.
-			if(theEnemy.GetUniqueID() == theEnemiesAliveSorted[b].GetUniqueID())
+			if(theEnemy.GetUniqueID() == theEnemiesAliveSorted[i].GetUniqueID())
 			{
 				if(theEnemy.GetEnemyAlive()==false)
 				{
-					theEnemiesAliveSorted.RemoveAt(b);
+					theEnemiesAliveSorted.RemoveAt(i);
 					break;
 				}
 			}
@@ -882,8 +882,8 @@ public class WaveManager : MonoBehaviour
 				{
 					return(pathList[selectedFreePathID].nextPathID - 1);
 				}else{
-					int randomass				= GetRandomPath();
-					return(pathList[randomass].pathID-1);
+					int randomPath				= GetRandomPath();
+					return(pathList[randomPath].pathID-1);
 				}
 			}else{
 				if(pathList[theNextPath].nextPathID != 0)
@@ -892,8 +892,8 @@ public class WaveManager : MonoBehaviour
 				}else{
 					// With no current path yet, 0 is used so GetRandomPath can index pathList.
 					selectedFreePathID 		= 0;
-					int randomass			= GetRandomPath();
-					return(pathList[randomass].pathID-1);
+					int randomPath			= GetRandomPath();
+					return(pathList[randomPath].pathID-1);
 				}
 			}
 		}
@@ -972,9 +972,9 @@ public class WaveManager : MonoBehaviour
 				
 				// Pending interval timers are stopped; the semi boss's death triggers the next
 				// interval through DecreaseEnemiesAlive.
-				for(int p=0; p<aTimerWaves.size; ++p)
+				for(int i=0; i<aTimerWaves.size; ++i)
 				{
-					aTimerWaves[p].StopTimer();
+					aTimerWaves[i].StopTimer();
 				}
 				
 			}else{
@@ -983,7 +983,7 @@ public class WaveManager : MonoBehaviour
 			
 			if(freePath != -1)
 			{
-				int inFrontCounter				= 0;
+				int spawnOrder				= 0;
 				// Each prefab of a wave with its own waypoint sets takes the next set.
 				int wayPointsAvailable				= 0;
 				// set all enemies in the current wave ready for spawn
@@ -1028,8 +1028,8 @@ public class WaveManager : MonoBehaviour
 							
 							// we set the timer, we use the data wave spawn delay in enemies for the timer
 							// and whenever the timer inside each instance calls back, it spawns the enemy
-							TimerManager.StartTimer(wavesObj.waveDataList[currentActiveWaveID].delayBetweenEnemies * inFrontCounter, TimerEnded, j);
-							inFrontCounter++;
+							TimerManager.StartTimer(wavesObj.waveDataList[currentActiveWaveID].delayBetweenEnemies * spawnOrder, TimerEnded, j);
+							spawnOrder++;
 							
 						}
 					}
@@ -1184,13 +1184,13 @@ public class WaveManager : MonoBehaviour
 			// prefab: counts 3, 5 with delay 0.5 give 1.5 s.
 			for(int i=0; i<wavesObj.waveDataList[wave].listOfEnemiesPerPrefab.size-1; ++i)
 			{
-				float theNewTimer	= wavesObj.waveDataList[wave].listOfEnemiesPerPrefab[i] * wavesObj.waveDataList[wave].delayBetweenEnemies;
-				fTime				= fTime + theNewTimer;
+				float prefabSpawnTime	= wavesObj.waveDataList[wave].listOfEnemiesPerPrefab[i] * wavesObj.waveDataList[wave].delayBetweenEnemies;
+				fTime				= fTime + prefabSpawnTime;
 			}
 		}else{
 			// this other line is for just one prefab in the list
-			float theNewTimer	= wavesObj.waveDataList[wave].listOfEnemiesPerPrefab[0] * wavesObj.waveDataList[wave].delayBetweenEnemies;
-			fTime				= fTime + theNewTimer;
+			float prefabSpawnTime	= wavesObj.waveDataList[wave].listOfEnemiesPerPrefab[0] * wavesObj.waveDataList[wave].delayBetweenEnemies;
+			fTime				= fTime + prefabSpawnTime;
 		}
 		
 		return(fTime);
@@ -1206,20 +1206,19 @@ public class WaveManager : MonoBehaviour
 		// paused.
 		if(!RootGameManager.instance.gameinPause)
 		{
-			for(int p=0; p<totalEnemiesInPool; ++p)
+			for(int i=0; i<totalEnemiesInPool; ++i)
 			{
-				BaseEnemy localEnemyGivenItem 		= theEnemiesPool[p];
+				BaseEnemy enemy 		= theEnemiesPool[i];
 				
-				if(localEnemyGivenItem.GetEnemyAlive())
+				if(enemy.GetEnemyAlive())
 				{
-					localEnemyGivenItem.UpdateEnemy();
+					enemy.UpdateEnemy();
 				}
 			}
 			
-			for(int u=0; u<aTimerWaves.size; ++u)
+			for(int i=0; i<aTimerWaves.size; ++i)
 			{
-				TimerClass lTimer		= aTimerWaves[u];
-				lTimer.UpdateTimer();
+				aTimerWaves[i].UpdateTimer();
 			}	
 		}
 	}
