@@ -447,10 +447,10 @@ public class MainMenuUI : MonoBehaviour {
 
 		// A level's lock icon hides when its button index is at or below levelUnlocked. With
 		// levelUnlocked at 2, buttons 0, 1 and 2 show as open.
-		for (int l = 0; l < listLevelsGO.Length; l++) {
-			var id = listLevelsGO[l].GetComponent<UIButtons>().valueToSend;
+		for (int i = 0; i < listLevelsGO.Length; i++) {
+			var id = listLevelsGO[i].GetComponent<UIButtons>().valueToSend;
 			if (id <= RootGameManager.instance.dataSaved.levelUnlocked){		
-				listLevelsGO[l].transform.FindChild("LockSprite").GetComponent<UISprite>().enabled = false;	
+				listLevelsGO[i].transform.FindChild("LockSprite").GetComponent<UISprite>().enabled = false;	
 			}
 		}
 
@@ -1074,8 +1074,7 @@ public class MainMenuUI : MonoBehaviour {
 	/// default of 50 with the slider at 0.4 gives 90.
 	/// </summary>
 	public void OnSliderControlSensitivityChange(){
-		float multiply = 100f;
-		RootGameManager.instance.sensitivityTouches = RootGameManager.instance.defaultSensitivityValue + (sliderSensibility.value*multiply);
+		RootGameManager.instance.sensitivityTouches = RootGameManager.instance.defaultSensitivityValue + (sliderSensibility.value*100f);
 	}
 	#region Options
 	
@@ -1164,32 +1163,32 @@ public class MainMenuUI : MonoBehaviour {
 		if (allValuesWereInitiated){
 			
 			string curLanguage = languageList.value;
-			string st=curLanguage.Substring(0,3);
+			string prefix=curLanguage.Substring(0,3);
 	
-			if(st == "Esp"){
+			if(prefix == "Esp"){
 				RootGameManager.instance.globalLanguage = LanguageType._SPANISH;
 			}
 			
-			else if (st== "Spa"){
+			else if (prefix== "Spa"){
 				RootGameManager.instance.globalLanguage = LanguageType._SPANISH;
 			}
 			
-			else if (st=="Cat"){
+			else if (prefix=="Cat"){
 				RootGameManager.instance.globalLanguage = LanguageType._CATALAN;
 			}
 			
-			else if (st=="Ing"){
+			else if (prefix=="Ing"){
 				RootGameManager.instance.globalLanguage = LanguageType._ENGLISH;
 			}
 			
-			else if (st=="Eng"){
+			else if (prefix=="Eng"){
 				RootGameManager.instance.globalLanguage = LanguageType._ENGLISH;
 			}
 			
-			else if (st=="Ang"){
+			else if (prefix=="Ang"){
 				RootGameManager.instance.globalLanguage = LanguageType._ENGLISH;
 			}
-			else if (st=="Cas"){
+			else if (prefix=="Cas"){
 				RootGameManager.instance.globalLanguage = LanguageType._SPANISH;
 			}
 			
