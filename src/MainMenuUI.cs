@@ -342,9 +342,9 @@ public class MainMenuUI : MonoBehaviour {
 		popupUnlockFullGameGO.transform.localPosition = new Vector3(9000f,5000f,0f);
 		popupInfoGO.transform.localPosition = new Vector3(9000,5000,0);
 
-		// Panel layout waits 0.15 seconds so NGUI can resolve the anchors once. DisableButtons
+		// Panel layout waits 0.15 seconds so NGUI can resolve the anchors once. SetUpPanels
 		// then detaches them and moves the panels by hand.
-		Invoke("DisableButtons",0.15f);
+		Invoke("SetUpPanels",0.15f);
 
 		// Registers for the game services login result before the login call, so the result of
 		// this login reaches LoggedInGamecenterPlayServices.
@@ -404,7 +404,7 @@ public class MainMenuUI : MonoBehaviour {
 	/// also marks the social logins and unlocked levels, and copies the saved difficulty and
 	/// control type into the widgets.
 	/// </summary>
-	private void DisableButtons(){
+	private void SetUpPanels(){
 		backgroundLevelsSprite.bottomAnchor.target = null;
 		backgroundLevelsSprite.topAnchor.target = null;
 		backgroundLevelsSprite.leftAnchor.target = null;
@@ -1345,7 +1345,7 @@ public class MainMenuUI : MonoBehaviour {
 	/// <summary>
 	/// Starts the level whose index the pressed button carries. The level starts only when that
 	/// index is at or below the saved unlocked level and no other panel action is in flight. The
-	/// same range test drives the lock icons in DisableButtons.
+	/// same range test drives the lock icons in SetUpPanels.
 	/// </summary>
 	public void StartGame(){
 		if (allValuesWereInitiated){
@@ -1367,7 +1367,7 @@ public class MainMenuUI : MonoBehaviour {
 				mainMenuPanelGO.SetActive(false);
 			
 				// The slider's snap points 0, 0.5 and 1 are stored as Easy, Normal and Hard on the
-				// saved data, read back at startup by DisableButtons. Any other slider value
+				// saved data, read back at startup by SetUpPanels. Any other slider value
 				// leaves the saved mode unchanged.
 				if (sliderDifficulty.value == 0f){
 				RootGameManager.instance.dataSaved.difficultyMode = _DifficultyMode.Easy;
