@@ -495,11 +495,11 @@ public class MainMenuUI : MonoBehaviour {
 		// Menu input stays locked for 0.3 seconds after this setup. Setting the toggles and
 		// sliders above fires their change callbacks, and the allValuesWereInitiated check makes
 		// those calls do nothing, so the saved values are not written back while they load.
-		Invoke("ActiveTouches",0.3f);
+		Invoke("UnlockMenuInput",0.3f);
 	}
 
 	private bool allValuesWereInitiated;
-	private void ActiveTouches(){
+	private void UnlockMenuInput(){
 		allValuesWereInitiated = true;
 	}
 
