@@ -250,7 +250,7 @@ public class WaveManager : MonoBehaviour
 		}
 		
 		// instantiate all the enemies
-		Vector3 gameObjOutsideMatrix 	= new Vector3(-3000, -30000, -4500);
+		Vector3 offScreenPosition 	= new Vector3(-3000, -30000, -4500);
 		// The unique ID equals the index in theEnemiesPool, which lets DecreaseEnemiesAlive match
 		// entries in the sorted alive list.
 		int uniqueID						= 0;
@@ -263,7 +263,7 @@ public class WaveManager : MonoBehaviour
 				for(int i=0; i<entry.Value; ++i)
 				{
 					// New enemies are placed far from the play area until a timer activates them.
-					GameObject newEnemy		= (GameObject)Instantiate(Resources.Load("Prefabs/Enemies/" + entry.Key), gameObjOutsideMatrix, Quaternion.identity);
+					GameObject newEnemy		= (GameObject)Instantiate(Resources.Load("Prefabs/Enemies/" + entry.Key), offScreenPosition, Quaternion.identity);
 					newEnemy.transform.parent	= enemyGroupObj.transform;
 					newEnemy.GetComponent<BaseEnemy>().AssignPath(pathList[0].PathWaypoints, -1);
 					newEnemy.GetComponent<BaseEnemy>().setDelegateEnemyDead(DecreaseEnemiesAlive);
