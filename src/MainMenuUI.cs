@@ -342,9 +342,9 @@ public class MainMenuUI : MonoBehaviour {
 		popupUnlockFullGameGO.transform.localPosition = new Vector3(9000f,5000f,0f);
 		popupInfoGO.transform.localPosition = new Vector3(9000,5000,0);
 
-		// Panel layout waits 0.15 seconds so NGUI can resolve the anchors once. DisableButtons
+		// Panel layout waits 0.15 seconds so NGUI can resolve the anchors once. SetUpPanels
 		// then detaches them and moves the panels by hand.
-		Invoke("DisableButtons",0.15f);
+		Invoke("SetUpPanels",0.15f);
 
 		// Registers for the game services login result before the login call, so the result of
 		// this login reaches LoggedInGamecenterPlayServices.
@@ -404,7 +404,7 @@ public class MainMenuUI : MonoBehaviour {
 	/// also marks the social logins and unlocked levels, and copies the saved difficulty and
 	/// control type into the widgets.
 	/// </summary>
-	private void DisableButtons(){
+	private void SetUpPanels(){
 		backgroundLevelsSprite.bottomAnchor.target = null;
 		backgroundLevelsSprite.topAnchor.target = null;
 		backgroundLevelsSprite.leftAnchor.target = null;
@@ -447,10 +447,10 @@ public class MainMenuUI : MonoBehaviour {
 
 		// A level's lock icon hides when its button index is at or below levelUnlocked. With
 		// levelUnlocked at 2, buttons 0, 1 and 2 show as open.
-		for (int l = 0; l < listLevelsGO.Length; l++) {
-			var id = listLevelsGO[l].GetComponent<UIButtons>().valueToSend;
+		for (int i = 0; i < listLevelsGO.Length; i++) {
+			var id = listLevelsGO[i].GetComponent<UIButtons>().valueToSend;
 			if (id <= RootGameManager.instance.dataSaved.levelUnlocked){		
-				listLevelsGO[l].transform.FindChild("LockSprite").GetComponent<UISprite>().enabled = false;	
+				listLevelsGO[i].transform.FindChild("LockSprite").GetComponent<UISprite>().enabled = false;	
 			}
 		}
 
@@ -495,11 +495,11 @@ public class MainMenuUI : MonoBehaviour {
 		// Menu input stays locked for 0.3 seconds after this setup. Setting the toggles and
 		// sliders above fires their change callbacks, and the allValuesWereInitiated check makes
 		// those calls do nothing, so the saved values are not written back while they load.
-		Invoke("ActiveTouches",0.3f);
+		Invoke("UnlockMenuInput",0.3f);
 	}
 
 	private bool allValuesWereInitiated;
-	private void ActiveTouches(){
+	private void UnlockMenuInput(){
 		allValuesWereInitiated = true;
 	}
 
@@ -1074,8 +1074,7 @@ public class MainMenuUI : MonoBehaviour {
 	/// default of 50 with the slider at 0.4 gives 90.
 	/// </summary>
 	public void OnSliderControlSensitivityChange(){
-		float multiply = 100f;
-		RootGameManager.instance.sensitivityTouches = RootGameManager.instance.defaultSensitivityValue + (sliderSensibility.value*multiply);
+		RootGameManager.instance.sensitivityTouches = RootGameManager.instance.defaultSensitivityValue + (sliderSensibility.value*100f);
 	}
 	#region Options
 	
@@ -1164,32 +1163,32 @@ public class MainMenuUI : MonoBehaviour {
 		if (allValuesWereInitiated){
 			
 			string curLanguage = languageList.value;
-			string st=curLanguage.Substring(0,3);
+			string prefix=curLanguage.Substring(0,3);
 	
-			if(st == "Esp"){
+			if(prefix == "Esp"){
 				RootGameManager.instance.globalLanguage = LanguageType._SPANISH;
 			}
 			
-			else if (st== "Spa"){
+			else if (prefix== "Spa"){
 				RootGameManager.instance.globalLanguage = LanguageType._SPANISH;
 			}
 			
-			else if (st=="Cat"){
+			else if (prefix=="Cat"){
 				RootGameManager.instance.globalLanguage = LanguageType._CATALAN;
 			}
 			
-			else if (st=="Ing"){
+			else if (prefix=="Ing"){
 				RootGameManager.instance.globalLanguage = LanguageType._ENGLISH;
 			}
 			
-			else if (st=="Eng"){
+			else if (prefix=="Eng"){
 				RootGameManager.instance.globalLanguage = LanguageType._ENGLISH;
 			}
 			
-			else if (st=="Ang"){
+			else if (prefix=="Ang"){
 				RootGameManager.instance.globalLanguage = LanguageType._ENGLISH;
 			}
-			else if (st=="Cas"){
+			else if (prefix=="Cas"){
 				RootGameManager.instance.globalLanguage = LanguageType._SPANISH;
 			}
 			
@@ -1346,7 +1345,7 @@ public class MainMenuUI : MonoBehaviour {
 	/// <summary>
 	/// Starts the level whose index the pressed button carries. The level starts only when that
 	/// index is at or below the saved unlocked level and no other panel action is in flight. The
-	/// same range test drives the lock icons in DisableButtons.
+	/// same range test drives the lock icons in SetUpPanels.
 	/// </summary>
 	public void StartGame(){
 		if (allValuesWereInitiated){
@@ -1368,7 +1367,7 @@ public class MainMenuUI : MonoBehaviour {
 				mainMenuPanelGO.SetActive(false);
 			
 				// The slider's snap points 0, 0.5 and 1 are stored as Easy, Normal and Hard on the
-				// saved data, read back at startup by DisableButtons. Any other slider value
+				// saved data, read back at startup by SetUpPanels. Any other slider value
 				// leaves the saved mode unchanged.
 				if (sliderDifficulty.value == 0f){
 				RootGameManager.instance.dataSaved.difficultyMode = _DifficultyMode.Easy;

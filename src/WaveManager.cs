@@ -27,7 +27,7 @@ public class WaveManager : MonoBehaviour
 	private bool waveBossLaunched 							= false;
 	private BetterList<TimerClass> aTimerWaves 				= new BetterList<TimerClass>();
 	private int wavesActive 								= 0;
-	private int selectedFreePahtID 							= -1;
+	private int selectedFreePathID 							= -1;
 	private int totalEnemiesInPool;
 	/// <summary>
 	/// Starts at 1 because entry 0 of the wave list is kept for the final boss wave that
@@ -189,12 +189,12 @@ public class WaveManager : MonoBehaviour
 	private void InstantiateAllEnemies()
 	{	
 		// arrays for the following calculations
-		Dictionary<string, int> poolArray		= new Dictionary<string, int>();
+		Dictionary<string, int> poolSizes		= new Dictionary<string, int>();
 		// Maps each prefab name to a compact enemy ID (0, 1, 2...) in the order names are first
 		// met; pooled enemies and waves are matched by this ID.
-		Dictionary<string, int> poolArrayConvert= new Dictionary<string, int>();
+		Dictionary<string, int> enemyIDsByName= new Dictionary<string, int>();
 		
-		int iicv								= 0;
+		int nextEnemyID								= 0;
 		// we loop the scriptable object to calculate the total of enemies
 		for(int j=0; j<wavesObj.waveDataList.size; ++j)
 		{
@@ -214,7 +214,7 @@ public class WaveManager : MonoBehaviour
 				numOfPrefabs						= wavesObj.waveDataList[j].listOfEnemiesPerPrefab[i];
 				
 				// if the array is empty/prefab doesn't exist and we need to deisplay prefabs
-				if(!poolArray.ContainsKey(wavesObj.waveDataList[j].prefabEnemiesNames[i]))
+				if(!poolSizes.ContainsKey(wavesObj.waveDataList[j].prefabEnemiesNames[i]))
 				{
 					// Wave 0 gets exactly its count; a prefab first met in a later wave gets two
 					// extra, e.g. 10 needed gives 11 or 12 pooled.
@@ -222,63 +222,62 @@ public class WaveManager : MonoBehaviour
 					{
 						// base on the enemies we are going to need from the prefab with the higher number, we add
 						// two more for the level one, this numbers must match a multiplier of the path length
-						poolArray.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], (numOfPrefabs+2));	
+						poolSizes.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], (numOfPrefabs+2));	
 					}else{
 						// base on the enemies we are going to need from the prefab with the higher number, we add
 						// two more for the level one, this numbers must match a multiplier of the path length
-						poolArray.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], numOfPrefabs);	
+						poolSizes.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], numOfPrefabs);	
 					}
 					
-					poolArrayConvert.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], iicv);
-					wavesObj.waveDataList[j].enemyIDs[i]	= iicv;
-					iicv++;
+					enemyIDsByName.Add(wavesObj.waveDataList[j].prefabEnemiesNames[i], nextEnemyID);
+					wavesObj.waveDataList[j].enemyIDs[i]	= nextEnemyID;
+					nextEnemyID++;
 				}else{// if we already have enemies from this type, we check either we need to create more main prefabs
 					
-					if(poolArrayConvert.ContainsKey(wavesObj.waveDataList[j].prefabEnemiesNames[i]))
+					if(enemyIDsByName.ContainsKey(wavesObj.waveDataList[j].prefabEnemiesNames[i]))
 					{
-						wavesObj.waveDataList[j].enemyIDs[i]	= poolArrayConvert[wavesObj.waveDataList[j].prefabEnemiesNames[i]];
+						wavesObj.waveDataList[j].enemyIDs[i]	= enemyIDsByName[wavesObj.waveDataList[j].prefabEnemiesNames[i]];
 					}
 					
 					// Keeps the largest single-wave need per prefab rather than the sum, so waves
 					// that reuse a prefab share those pooled instances.
-					if(numOfPrefabs > poolArray[wavesObj.waveDataList[j].prefabEnemiesNames[i]])
+					if(numOfPrefabs > poolSizes[wavesObj.waveDataList[j].prefabEnemiesNames[i]])
 					{
-						poolArray[wavesObj.waveDataList[j].prefabEnemiesNames[i]] = numOfPrefabs;
+						poolSizes[wavesObj.waveDataList[j].prefabEnemiesNames[i]] = numOfPrefabs;
 					}
 				}
 			}
 		}
 		
 		// instantiate all the enemies
-		Vector3 gameObjOutsideMatrix 	= new Vector3(-3000, -30000, -4500);
+		Vector3 offScreenPosition 	= new Vector3(-3000, -30000, -4500);
 		// The unique ID equals the index in theEnemiesPool, which lets DecreaseEnemiesAlive match
 		// entries in the sorted alive list.
-		int iicv2						= 0;
-		foreach (KeyValuePair<string, int> entry in poolArray)
+		int uniqueID						= 0;
+		foreach (KeyValuePair<string, int> entry in poolSizes)
 		{
 			// The name "None" gets an ID above but no pooled instances, so waves listing it never
 			// find enemies to spawn.
 			if(entry.Key != "None")
 			{
-				int cAmount					= entry.Value;
-				for(int i=0; i<cAmount; ++i)
+				for(int i=0; i<entry.Value; ++i)
 				{
 					// New enemies are placed far from the play area until a timer activates them.
-					GameObject newEnemy		= (GameObject)Instantiate(Resources.Load("Prefabs/Enemies/" + entry.Key), gameObjOutsideMatrix, Quaternion.identity);
+					GameObject newEnemy		= (GameObject)Instantiate(Resources.Load("Prefabs/Enemies/" + entry.Key), offScreenPosition, Quaternion.identity);
 					newEnemy.transform.parent	= enemyGroupObj.transform;
 					newEnemy.GetComponent<BaseEnemy>().AssignPath(pathList[0].PathWaypoints, -1);
 					newEnemy.GetComponent<BaseEnemy>().setDelegateEnemyDead(DecreaseEnemiesAlive);
-					newEnemy.GetComponent<BaseEnemy>().SetUniqueID(iicv2);
+					newEnemy.GetComponent<BaseEnemy>().SetUniqueID(uniqueID);
 					newEnemy.name				= entry.Key;
 					
-					if(poolArrayConvert.ContainsKey(entry.Key))
+					if(enemyIDsByName.ContainsKey(entry.Key))
 					{
-						newEnemy.GetComponent<BaseEnemy>().SetEnemyID(poolArrayConvert[entry.Key]);
+						newEnemy.GetComponent<BaseEnemy>().SetEnemyID(enemyIDsByName[entry.Key]);
 					}
 					
 					theEnemiesPool.Add(newEnemy.GetComponent<BaseEnemy>());
 					
-					iicv2++;
+					uniqueID++;
 				}
 			}
 		}
@@ -294,8 +293,8 @@ public class WaveManager : MonoBehaviour
 		}		
 		
 		//clean garbage
-		poolArray						= null;
-		poolArrayConvert				= null;
+		poolSizes						= null;
+		enemyIDsByName				= null;
 
 		if(E_EvntAllEnemiesSpawnned != null)
 			E_EvntAllEnemiesSpawnned();
@@ -309,27 +308,27 @@ public class WaveManager : MonoBehaviour
 	{
 		//load all the initial data
 
-		string theLevel = string.Empty;
+		string waveListName = string.Empty;
 
 		switch (RootGameManager.instance.difficultyMode)
 		{
 			case _DifficultyMode.Easy:
 				// Builds a name such as "WaveListLevel3_easy" for currentLevelNumber 2; level
 				// numbers are zero based, names start at 1.
-				theLevel = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_easy";
+				waveListName = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_easy";
 			break;
 			case _DifficultyMode.Normal:
-				theLevel = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_normal";
+				waveListName = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_normal";
 			break;
 			case _DifficultyMode.Hard:
-				theLevel = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_hard";
+				waveListName = "WaveListLevel" + (RootGameManager.instance.currentLevelNumber + 1)+"_hard";
 			break;
 		}
 
 
 		// Enemies are pooled only when loading reports success; on failure the pool stays empty
 		// and the spawn event is never raised.
-		wavesObj.InitWaveStats(theLevel, delegate(bool success)
+		wavesObj.InitWaveStats(waveListName, delegate(bool success)
 		                               {
 											if(success)
 											{
@@ -349,7 +348,7 @@ public class WaveManager : MonoBehaviour
 		timerInitiated								= false;
 		totalWavesWithBonus							= 0;
 		currentActiveWaveID							= 1;
-		selectedFreePahtID							= -1;
+		selectedFreePathID							= -1;
 		
 		stopWaves									= true;
 		waveBossLaunched 							= false;
@@ -376,12 +375,12 @@ public class WaveManager : MonoBehaviour
 	{
 		// Walks down from totalEnemiesInPool, so it must run while that count still matches the
 		// pool size.
-		for(int j = (totalEnemiesInPool-1); j> -1 ; --j)
+		for(int i = (totalEnemiesInPool-1); i> -1 ; --i)
 		{
-			theEnemiesPool[j].setDelegateEnemyDead(null);
+			theEnemiesPool[i].setDelegateEnemyDead(null);
 			
-			if(theEnemiesPool[j] != null)
-				Destroy(theEnemiesPool[j].gameObject);
+			if(theEnemiesPool[i] != null)
+				Destroy(theEnemiesPool[i].gameObject);
 		}
 		
 		theEnemiesPool.Clear();
@@ -394,9 +393,9 @@ public class WaveManager : MonoBehaviour
 			theEnemiesAliveSorted.Clear();
 		}
 		
-		for(int c=0; c<semiBossespathList.Count; ++c)
+		for(int i=0; i<semiBossespathList.Count; ++i)
 		{
-			semiBossespathList[c].waveIsNotUsed	= true;
+			semiBossespathList[i].waveIsNotUsed	= true;
 		}
 	}
 	
@@ -457,10 +456,10 @@ public class WaveManager : MonoBehaviour
 	/// </summary>
 	void RemoveAndClearAllTimers()
 	{
-		for(int p=0; p<aTimerWaves.size; ++p)
+		for(int i=0; i<aTimerWaves.size; ++i)
 		{
-			aTimerWaves[p].StopTimer();
-			aTimerWaves[p].E_EvntTimerCompleted		-= TimerEndCheckStatusInterval;
+			aTimerWaves[i].StopTimer();
+			aTimerWaves[i].E_EvntTimerCompleted		-= TimerEndCheckStatusInterval;
 		}
 		
 		aTimerWaves.Clear();
@@ -500,9 +499,9 @@ public class WaveManager : MonoBehaviour
 		}
 		
 		// for the bosses
-		for(int c=0; c<semiBossespathList.Count; ++c)
+		for(int i=0; i<semiBossespathList.Count; ++i)
 		{
-			semiBossespathList[c].waveIsNotUsed	= true;
+			semiBossespathList[i].waveIsNotUsed	= true;
 		}
 	}
 
@@ -512,7 +511,7 @@ public class WaveManager : MonoBehaviour
 	public void RestartAllWaves()
 	{
 		wavesActive					= 0;
-		selectedFreePahtID 			= -1;
+		selectedFreePathID 			= -1;
 		
 		stopWaves					= true;
 
@@ -540,7 +539,7 @@ public class WaveManager : MonoBehaviour
 		// Wave 0 holds the final boss setup: one boss per entry of listOfEnemiesPerPrefab, each on
 		// its own waypoint set.
 		_allBosses						= wavesObj.waveDataList[0].listOfEnemiesPerPrefab.size;
-		int inChipAhead					= 0;
+		int spawnOrder					= 0;
 
 		// max waypoints limit
 		int wayPointMax					= wavesObj.waveDataList[0].PathWaypoints.size;
@@ -592,8 +591,8 @@ public class WaveManager : MonoBehaviour
 					
 					// Bosses come out one after another: with delayBetweenEnemies 2, the first at
 					// 0 s, then 2 s, 4 s.
-					TimerManager.StartTimer(wavesObj.waveDataList[0].delayBetweenEnemies * inChipAhead, TimerEnded, j);
-					inChipAhead++;
+					TimerManager.StartTimer(wavesObj.waveDataList[0].delayBetweenEnemies * spawnOrder, TimerEnded, j);
+					spawnOrder++;
 					
 				}
 			}
@@ -688,15 +687,15 @@ public class WaveManager : MonoBehaviour
 	private void DecreaseEnemiesAlive(BaseEnemy theEnemy)
 	{	
 		// we need to take out of the sorting list the enemy that is not alive anymore
-		for(int b=0; b<theEnemiesAliveSorted.size; ++b)
+		for(int i=0; i<theEnemiesAliveSorted.size; ++i)
 		{
 			// The enemy is only removed if it reports it is no longer alive, which makes a
 			// repeated callback harmless.
-			if(theEnemy.GetUniqueID() == theEnemiesAliveSorted[b].GetUniqueID())
+			if(theEnemy.GetUniqueID() == theEnemiesAliveSorted[i].GetUniqueID())
 			{
 				if(theEnemy.GetEnemyAlive()==false)
 				{
-					theEnemiesAliveSorted.RemoveAt(b);
+					theEnemiesAliveSorted.RemoveAt(i);
 					break;
 				}
 			}
@@ -822,7 +821,7 @@ public class WaveManager : MonoBehaviour
 
 
 		// Path IDs are one based and a value of 0 means none; list indexes are the ID minus 1.
-		if(pathList[selectedFreePahtID].notAllowedPathID != 0)
+		if(pathList[selectedFreePathID].notAllowedPathID != 0)
 		{
 			// Retries random picks until one differs from the current path and is not the path it
 			// bars; may loop long with few paths.
@@ -832,15 +831,15 @@ public class WaveManager : MonoBehaviour
 				{
 					randomPath						= UnityEngine.Random.Range(0, pathList.Count);
 					
-					if(selectedFreePahtID != pathList[randomPath].pathID-1 &&
-					   randomPath != (pathList[selectedFreePahtID].notAllowedPathID-1))
+					if(selectedFreePathID != pathList[randomPath].pathID-1 &&
+					   randomPath != (pathList[selectedFreePathID].notAllowedPathID-1))
 					{
 						return(randomPath);
 					}
 
 				}
-			}while(	selectedFreePahtID != pathList[randomPath].pathID-1 &&
-			       randomPath != (pathList[selectedFreePahtID].notAllowedPathID-1));
+			}while(	selectedFreePathID != pathList[randomPath].pathID-1 &&
+			       randomPath != (pathList[selectedFreePathID].notAllowedPathID-1));
 		}else{
 			do
 			{
@@ -848,13 +847,13 @@ public class WaveManager : MonoBehaviour
 				{
 					randomPath						= UnityEngine.Random.Range(0, pathList.Count);
 					
-					if(selectedFreePahtID != pathList[randomPath].pathID-1)
+					if(selectedFreePathID != pathList[randomPath].pathID-1)
 					{
 							return(randomPath);
 					}
 				}
-			}while(selectedFreePahtID != pathList[randomPath].pathID-1 && 
-			       randomPath != selectedFreePahtID);
+			}while(selectedFreePathID != pathList[randomPath].pathID-1 && 
+			       randomPath != selectedFreePathID);
 		}
 		
 	
@@ -876,15 +875,15 @@ public class WaveManager : MonoBehaviour
 		{
 			// if we havent for example -1, 2... we have been in the path founds
 			// from now imagine 2
-			if(selectedFreePahtID != -1)
+			if(selectedFreePathID != -1)
 			{
 				// this is the current path ID 2, next is 3
-				if(pathList[selectedFreePahtID].nextPathID != 0)
+				if(pathList[selectedFreePathID].nextPathID != 0)
 				{
-					return(pathList[selectedFreePahtID].nextPathID - 1);
+					return(pathList[selectedFreePathID].nextPathID - 1);
 				}else{
-					int randomass				= GetRandomPath();
-					return(pathList[randomass].pathID-1);
+					int randomPath				= GetRandomPath();
+					return(pathList[randomPath].pathID-1);
 				}
 			}else{
 				if(pathList[theNextPath].nextPathID != 0)
@@ -892,9 +891,9 @@ public class WaveManager : MonoBehaviour
 					return(pathList[theNextPath].nextPathID - 1);
 				}else{
 					// With no current path yet, 0 is used so GetRandomPath can index pathList.
-					selectedFreePahtID 		= 0;
-					int randomass			= GetRandomPath();
-					return(pathList[randomass].pathID-1);
+					selectedFreePathID 		= 0;
+					int randomPath			= GetRandomPath();
+					return(pathList[randomPath].pathID-1);
 				}
 			}
 		}
@@ -939,7 +938,7 @@ public class WaveManager : MonoBehaviour
 					E_EvntWaveIsAnEvent();
 
 				waveBossLaunched = false;
-				selectedFreePahtID = -1;
+				selectedFreePathID = -1;
 				currentActiveWaveID++;
 				
 				//launch next wave wait 0.1 because the path is not done yet on some
@@ -973,9 +972,9 @@ public class WaveManager : MonoBehaviour
 				
 				// Pending interval timers are stopped; the semi boss's death triggers the next
 				// interval through DecreaseEnemiesAlive.
-				for(int p=0; p<aTimerWaves.size; ++p)
+				for(int i=0; i<aTimerWaves.size; ++i)
 				{
-					aTimerWaves[p].StopTimer();
+					aTimerWaves[i].StopTimer();
 				}
 				
 			}else{
@@ -984,7 +983,7 @@ public class WaveManager : MonoBehaviour
 			
 			if(freePath != -1)
 			{
-				int inFrontCounter				= 0;
+				int spawnOrder				= 0;
 				// Each prefab of a wave with its own waypoint sets takes the next set.
 				int wayPointsAvailable				= 0;
 				// set all enemies in the current wave ready for spawn
@@ -1029,8 +1028,8 @@ public class WaveManager : MonoBehaviour
 							
 							// we set the timer, we use the data wave spawn delay in enemies for the timer
 							// and whenever the timer inside each instance calls back, it spawns the enemy
-							TimerManager.StartTimer(wavesObj.waveDataList[currentActiveWaveID].delayBetweenEnemies * inFrontCounter, TimerEnded, j);
-							inFrontCounter++;
+							TimerManager.StartTimer(wavesObj.waveDataList[currentActiveWaveID].delayBetweenEnemies * spawnOrder, TimerEnded, j);
+							spawnOrder++;
 							
 						}
 					}
@@ -1044,7 +1043,7 @@ public class WaveManager : MonoBehaviour
 					
 				}
 				
-				selectedFreePahtID						= freePath;
+				selectedFreePathID						= freePath;
 				
 				// The final wave launches its enemies but starts no timer and is not marked
 				// launched; only enemy deaths end the level from then on.
@@ -1113,7 +1112,7 @@ public class WaveManager : MonoBehaviour
 			}else{
 				// abort the wave lauching
 				waveBossLaunched					= false;
-				selectedFreePahtID 					= -1;
+				selectedFreePathID 					= -1;
 				TimerManager.StartTimer(1f, LaunchWavesInterval);
 			}
 		}
@@ -1185,13 +1184,13 @@ public class WaveManager : MonoBehaviour
 			// prefab: counts 3, 5 with delay 0.5 give 1.5 s.
 			for(int i=0; i<wavesObj.waveDataList[wave].listOfEnemiesPerPrefab.size-1; ++i)
 			{
-				float theNewTimer	= wavesObj.waveDataList[wave].listOfEnemiesPerPrefab[i] * wavesObj.waveDataList[wave].delayBetweenEnemies;
-				fTime				= fTime + theNewTimer;
+				float prefabSpawnTime	= wavesObj.waveDataList[wave].listOfEnemiesPerPrefab[i] * wavesObj.waveDataList[wave].delayBetweenEnemies;
+				fTime				= fTime + prefabSpawnTime;
 			}
 		}else{
 			// this other line is for just one prefab in the list
-			float theNewTimer	= wavesObj.waveDataList[wave].listOfEnemiesPerPrefab[0] * wavesObj.waveDataList[wave].delayBetweenEnemies;
-			fTime				= fTime + theNewTimer;
+			float prefabSpawnTime	= wavesObj.waveDataList[wave].listOfEnemiesPerPrefab[0] * wavesObj.waveDataList[wave].delayBetweenEnemies;
+			fTime				= fTime + prefabSpawnTime;
 		}
 		
 		return(fTime);
@@ -1207,20 +1206,19 @@ public class WaveManager : MonoBehaviour
 		// paused.
 		if(!RootGameManager.instance.gameinPause)
 		{
-			for(int p=0; p<totalEnemiesInPool; ++p)
+			for(int i=0; i<totalEnemiesInPool; ++i)
 			{
-				BaseEnemy localEnemyGivenItem 		= theEnemiesPool[p];
+				BaseEnemy enemy 		= theEnemiesPool[i];
 				
-				if(localEnemyGivenItem.GetEnemyAlive())
+				if(enemy.GetEnemyAlive())
 				{
-					localEnemyGivenItem.UpdateEnemy();
+					enemy.UpdateEnemy();
 				}
 			}
 			
-			for(int u=0; u<aTimerWaves.size; ++u)
+			for(int i=0; i<aTimerWaves.size; ++i)
 			{
-				TimerClass lTimer		= aTimerWaves[u];
-				lTimer.UpdateTimer();
+				aTimerWaves[i].UpdateTimer();
 			}	
 		}
 	}
