@@ -172,106 +172,106 @@ public class BulletRootManager : MonoBehaviour
 		{
 			// Handlers are unsubscribed before the lists are cleared, so no pooled bullet calls
 			// back into this manager afterwards.
-			for (int num = bulletsAliveList.size - 1; num >= 0; num--)
+			for (int i = bulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bulletsAliveList[num].EvntBulletDead -= BulletDead;
+				bulletsAliveList[i].EvntBulletDead -= BulletDead;
 			}
 			bulletsAliveList.Clear();
 		}
 		if (bossesBulletsAliveList != null)
 		{
-			for (int num2 = bossesBulletsAliveList.size - 1; num2 >= 0; num2--)
+			for (int i = bossesBulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bossesBulletsAliveList[num2].EvntBulletDead -= BulletBossDead;
+				bossesBulletsAliveList[i].EvntBulletDead -= BulletBossDead;
 			}
 			bossesBulletsAliveList.Clear();
 		}
 		if (bombsAndShipsAliveList != null)
 		{
-			for (int num3 = bombsAndShipsAliveList.size - 1; num3 >= 0; num3--)
+			for (int i = bombsAndShipsAliveList.size - 1; i >= 0; i--)
 			{
-				bombsAndShipsAliveList[num3].EvntBulletDead -= BulletBombDead;
+				bombsAndShipsAliveList[i].EvntBulletDead -= BulletBombDead;
 			}
 			bombsAndShipsAliveList.Clear();
 		}
 		if (bulletObjList != null)
 		{
-			for (int num4 = bulletObjList.size - 1; num4 >= 0; num4--)
+			for (int i = bulletObjList.size - 1; i >= 0; i--)
 			{
-				if (bulletObjList[num4].ReturnBulletGO() != null)
+				if (bulletObjList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bulletObjList[num4].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bulletObjList[i].ReturnBulletGO());
 				}
 			}
 			bulletObjList.Clear();
 		}
 		if (missileObjList != null)
 		{
-			for (int num5 = missileObjList.size - 1; num5 >= 0; num5--)
+			for (int i = missileObjList.size - 1; i >= 0; i--)
 			{
-				if (missileObjList[num5].ReturnBulletGO() != null)
+				if (missileObjList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(missileObjList[num5].ReturnBulletGO());
+					UnityEngine.Object.Destroy(missileObjList[i].ReturnBulletGO());
 				}
 			}
 			missileObjList.Clear();
 		}
 		if (bossesBulletsList != null)
 		{
-			for (int num6 = bossesBulletsList.size - 1; num6 >= 0; num6--)
+			for (int i = bossesBulletsList.size - 1; i >= 0; i--)
 			{
-				if (bossesBulletsList[num6].ReturnBulletGO() != null)
+				if (bossesBulletsList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bossesBulletsList[num6].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bossesBulletsList[i].ReturnBulletGO());
 				}
 			}
 			bossesBulletsList.Clear();
 		}
 		if (bulletObjEnemyList != null)
 		{
-			for (int num7 = bulletObjEnemyList.size - 1; num7 >= 0; num7--)
+			for (int i = bulletObjEnemyList.size - 1; i >= 0; i--)
 			{
-				if (bulletObjEnemyList[num7].ReturnBulletGO() != null)
+				if (bulletObjEnemyList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bulletObjEnemyList[num7].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bulletObjEnemyList[i].ReturnBulletGO());
 				}
 			}
 			bulletObjEnemyList.Clear();
 		}
 		if (bombsBulletList != null)
 		{
-			for (int num8 = bombsBulletList.size - 1; num8 >= 0; num8--)
+			for (int i = bombsBulletList.size - 1; i >= 0; i--)
 			{
-				if (bombsBulletList[num8].ReturnBulletGO() != null)
+				if (bombsBulletList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bombsBulletList[num8].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bombsBulletList[i].ReturnBulletGO());
 				}
 			}
 			bombsBulletList.Clear();
 		}
 		if (maxQualitySettings)
 		{
-			for (int num9 = bulletCaseList.size - 1; num9 >= 0; num9--)
+			for (int i = bulletCaseList.size - 1; i >= 0; i--)
 			{
-				if (bulletCaseList[num9].thisTransform != null)
+				if (bulletCaseList[i].thisTransform != null)
 				{
-					UnityEngine.Object.Destroy(bulletCaseList[num9].thisTransform.gameObject);
+					UnityEngine.Object.Destroy(bulletCaseList[i].thisTransform.gameObject);
 				}
 			}
 			bulletCaseList.Clear();
 		}
 		// The sprite entries are Transforms, so their GameObjects are destroyed.
-		for (int num10 = bulletSpritesPlayerList.size - 1; num10 >= 0; num10--)
+		for (int i = bulletSpritesPlayerList.size - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Destroy(bulletSpritesPlayerList[num10].gameObject);
+			UnityEngine.Object.Destroy(bulletSpritesPlayerList[i].gameObject);
 		}
-		for (int num11 = bulletSpritesPlayer3WayList.size - 1; num11 >= 0; num11--)
+		for (int i = bulletSpritesPlayer3WayList.size - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Destroy(bulletSpritesPlayer3WayList[num11].gameObject);
+			UnityEngine.Object.Destroy(bulletSpritesPlayer3WayList[i].gameObject);
 		}
-		for (int num12 = bulletSpritesPlayer3Way1List.size - 1; num12 >= 0; num12--)
+		for (int i = bulletSpritesPlayer3Way1List.size - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Destroy(bulletSpritesPlayer3Way1List[num12].gameObject);
+			UnityEngine.Object.Destroy(bulletSpritesPlayer3Way1List[i].gameObject);
 		}
 		// References are nulled so the destroyed pools are not reachable. Any call that uses these
 		// lists after OnDisable will fail.
@@ -295,57 +295,57 @@ public class BulletRootManager : MonoBehaviour
 	{
 		if (bulletsAliveList != null)
 		{
-			for (int num = bulletsAliveList.size - 1; num >= 0; num--)
+			for (int i = bulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bulletsAliveList[num].EvntBulletDead -= BulletDead;
+				bulletsAliveList[i].EvntBulletDead -= BulletDead;
 			}
 			bulletsAliveList.Clear();
 		}
 		if (bossesBulletsAliveList != null)
 		{
-			for (int num2 = bossesBulletsAliveList.size - 1; num2 >= 0; num2--)
+			for (int i = bossesBulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bossesBulletsAliveList[num2].EvntBulletDead -= BulletBossDead;
+				bossesBulletsAliveList[i].EvntBulletDead -= BulletBossDead;
 			}
 			bossesBulletsAliveList.Clear();
 		}
 		if (bombsAndShipsAliveList != null)
 		{
-			for (int num3 = bombsAndShipsAliveList.size - 1; num3 >= 0; num3--)
+			for (int i = bombsAndShipsAliveList.size - 1; i >= 0; i--)
 			{
-				bombsAndShipsAliveList[num3].EvntBulletDead -= BulletBombDead;
+				bombsAndShipsAliveList[i].EvntBulletDead -= BulletBombDead;
 			}
 			bombsAndShipsAliveList.Clear();
 		}
 		if (bossesBulletsList != null)
 		{
-			for (int num4 = bossesBulletsList.size - 1; num4 >= 0; num4--)
+			for (int i = bossesBulletsList.size - 1; i >= 0; i--)
 			{
-				if (bossesBulletsList[num4].ReturnBulletGO() != null)
+				if (bossesBulletsList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bossesBulletsList[num4].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bossesBulletsList[i].ReturnBulletGO());
 				}
 			}
 			bossesBulletsList.Clear();
 		}
 		if (bulletObjEnemyList != null)
 		{
-			for (int num5 = bulletObjEnemyList.size - 1; num5 >= 0; num5--)
+			for (int i = bulletObjEnemyList.size - 1; i >= 0; i--)
 			{
-				if (bulletObjEnemyList[num5].ReturnBulletGO() != null)
+				if (bulletObjEnemyList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bulletObjEnemyList[num5].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bulletObjEnemyList[i].ReturnBulletGO());
 				}
 			}
 			bulletObjEnemyList.Clear();
 		}
 		if (bombsBulletList != null)
 		{
-			for (int num6 = bombsBulletList.size - 1; num6 >= 0; num6--)
+			for (int i = bombsBulletList.size - 1; i >= 0; i--)
 			{
-				if (bombsBulletList[num6].ReturnBulletGO() != null)
+				if (bombsBulletList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bombsBulletList[num6].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bombsBulletList[i].ReturnBulletGO());
 				}
 			}
 			bombsBulletList.Clear();
@@ -361,28 +361,28 @@ public class BulletRootManager : MonoBehaviour
 	{
 		if (bulletsAliveList != null)
 		{
-			for (int num = bulletsAliveList.size - 1; num >= 0; num--)
+			for (int i = bulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bulletsAliveList[num].EvntBulletDead -= BulletDead;
-				bulletsAliveList[num].BulletDead();
+				bulletsAliveList[i].EvntBulletDead -= BulletDead;
+				bulletsAliveList[i].BulletDead();
 			}
 			bulletsAliveList.Clear();
 		}
 		if (bossesBulletsAliveList != null)
 		{
-			for (int num2 = bossesBulletsAliveList.size - 1; num2 >= 0; num2--)
+			for (int i = bossesBulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bossesBulletsAliveList[num2].EvntBulletDead -= BulletBossDead;
-				bossesBulletsAliveList[num2].BulletDead();
+				bossesBulletsAliveList[i].EvntBulletDead -= BulletBossDead;
+				bossesBulletsAliveList[i].BulletDead();
 			}
 			bossesBulletsAliveList.Clear();
 		}
 		if (bombsAndShipsAliveList != null)
 		{
-			for (int num3 = bombsAndShipsAliveList.size - 1; num3 >= 0; num3--)
+			for (int i = bombsAndShipsAliveList.size - 1; i >= 0; i--)
 			{
-				bombsAndShipsAliveList[num3].EvntBulletDead -= BulletBombDead;
-				bombsAndShipsAliveList[num3].BulletDead();
+				bombsAndShipsAliveList[i].EvntBulletDead -= BulletBombDead;
+				bombsAndShipsAliveList[i].BulletDead();
 			}
 			bombsAndShipsAliveList.Clear();
 		}
@@ -395,9 +395,9 @@ public class BulletRootManager : MonoBehaviour
 		}
 		// Player bullets keep their handler, so each BulletDead calls back into BulletDead against
 		// the alive list that was just cleared.
-		for (int num4 = bulletObjList.size - 1; num4 >= 0; num4--)
+		for (int i = bulletObjList.size - 1; i >= 0; i--)
 		{
-			bulletObjList[num4].BulletDead();
+			bulletObjList[i].BulletDead();
 		}
 	}
 
