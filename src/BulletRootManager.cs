@@ -425,7 +425,7 @@ public class BulletRootManager : MonoBehaviour
 		// Enemy pool index 0 is not read in this pass.
 		for (int i = 1; i < waveManager.ReturnEnemiesPool().size; i++)
 		{
-			int num = 0;
+			int poolSize = 0;
 			for (int j = 0; j < bulletsDefinitions.bulletDefinitionsList.size; j++)
 			{
 				if (waveManager.ReturnEnemiesPool()[i].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[j].bulletType == waveManager.ReturnEnemiesPool()[i].primaryShoot.bulletType)
@@ -436,41 +436,41 @@ public class BulletRootManager : MonoBehaviour
 					case _BulletTypes._3wayBulletSpray:
 						// A spread fires 3 bullets per shot, and the count is sized with a factor
 						// of 4. Example: 5 shots × 2 per round × 4 = 40 bullets.
-						num = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound * 4;
+						poolSize = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound * 4;
 						break;
 					case _BulletTypes._slideBullet:
-						num = 40;
+						poolSize = 40;
 						// For a 40-bullet pool this gives section1 = 13 and section2 = 26 by
 						// integer division. These fields are shared by every slide shooter, and
 						// SlideBullet reads them.
-						section1 = num / 3;
-						section2 = section1 + num / 3;
+						section1 = poolSize / 3;
+						section2 = section1 + poolSize / 3;
 						break;
 					case _BulletTypes._circleBullet:
-						num = 36;
+						poolSize = 36;
 						break;
 					case _BulletTypes._enemyBullet:
-						num = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 8;
+						poolSize = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 8;
 						break;
 					case _BulletTypes._enemySemiBossBullet:
-						num = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 4;
+						poolSize = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 4;
 						break;
 					default:
-						num = 0;
+						poolSize = 0;
 						break;
 					}
 					// Types with no size here get no pool from this pass.
-					if (num == 0)
+					if (poolSize == 0)
 					{
 						continue;
 					}
 					if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[j].prefabName))
 					{
-						dictionary.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, num);
+						dictionary.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, poolSize);
 					}
-					else if (num > dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
+					else if (poolSize > dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
 					{
-						dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = num;
+						dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = poolSize;
 					}
 				}
 			}
@@ -500,8 +500,8 @@ public class BulletRootManager : MonoBehaviour
 			}
 		}
 		dictionary.Clear();
-		int num2 = 0;
-		int num3 = 0;
+		int bulletCount = 0;
+		int bossBulletId = 0;
 		// Boss pools read only the first 10 entries of the enemy pool. The pool must hold at least
 		// that many entries, or the indexer goes out of range.
 		for (int m = 0; m < 10; m++)
@@ -513,23 +513,23 @@ public class BulletRootManager : MonoBehaviour
 					switch (bulletsDefinitions.bulletDefinitionsList[n].bulletType)
 					{
 					case _BulletTypes._3wayBulletBoss:
-						num2 = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound * 4;
+						bulletCount = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound * 4;
 						break;
 					case _BulletTypes._3wayManta:
 						// Fixed large pools for the Manta spread and the bullet-hell shower.
-						num2 = 650;
+						bulletCount = 650;
 						break;
 					case _BulletTypes._enemyBossBullet:
-						num2 = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound + 4;
+						bulletCount = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound + 4;
 						break;
 					case _BulletTypes._showerBulletHell:
-						num2 = 650;
+						bulletCount = 650;
 						break;
 					default:
-						num2 = 0;
+						bulletCount = 0;
 						break;
 					}
-					for (int num4 = 0; num4 < num2; num4++)
+					for (int k = 0; k < bulletCount; k++)
 					{
 						BulletObject bulletObject2 = new BulletObject();
 						bulletObject2.damagePerHit = bulletsDefinitions.bulletDefinitionsList[n].damage;
@@ -540,7 +540,7 @@ public class BulletRootManager : MonoBehaviour
 						bulletObject2.healthBullet = bulletsDefinitions.bulletDefinitionsList[n].healthBullet;
 						// uniqueID runs across every boss bullet, so BulletBossDead can find a
 						// bullet in bossesBulletsAliveList by id alone.
-						bulletObject2.uniqueID = num3;
+						bulletObject2.uniqueID = bossBulletId;
 						// Boss and bomb bullets remove themselves from their alive lists through
 						// these handlers. Player-side enemy bullets in bulletObjEnemyList have no
 						// handler, because Update scans them directly.
@@ -548,119 +548,119 @@ public class BulletRootManager : MonoBehaviour
 						GameObject original2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[n].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
 						bulletObject2.InitBullet(original2);
 						bossesBulletsList.Add(bulletObject2);
-						num3++;
+						bossBulletId++;
 					}
 				}
 			}
 		}
-		num2 = 0;
-		int num5 = 0;
-		for (int num6 = 0; num6 < groundEnemyManager.ReturnGroundTargetsList().size; num6++)
+		bulletCount = 0;
+		int bombBulletId = 0;
+		for (int i = 0; i < groundEnemyManager.ReturnGroundTargetsList().size; i++)
 		{
-			if (!(groundEnemyManager.ReturnGroundTargetsList()[num6] != null))
+			if (!(groundEnemyManager.ReturnGroundTargetsList()[i] != null))
 			{
 				continue;
 			}
-			for (int num7 = 0; num7 < bulletsDefinitions.bulletDefinitionsList.size; num7++)
+			for (int j = 0; j < bulletsDefinitions.bulletDefinitionsList.size; j++)
 			{
 				// Each definition counts its own bullets.
-				num2 = 0;
-				if (groundEnemyManager.ReturnGroundTargetsList()[num6].GetComponent<EnemyWorm>() != null)
+				bulletCount = 0;
+				if (groundEnemyManager.ReturnGroundTargetsList()[i].GetComponent<EnemyWorm>() != null)
 				{
-					EnemyWorm enemyWorm = groundEnemyManager.ReturnGroundTargetsList()[num6] as EnemyWorm;
+					EnemyWorm enemyWorm = groundEnemyManager.ReturnGroundTargetsList()[i] as EnemyWorm;
 					if (enemyWorm != null)
 					{
-						for (int num8 = 0; num8 < enemyWorm.childEnemies.Count; num8++)
+						for (int k = 0; k < enemyWorm.childEnemies.Count; k++)
 						{
-							if (enemyWorm.childEnemies[num8].secondaryShoot != null && bulletsDefinitions.bulletDefinitionsList[num7].bulletType == enemyWorm.childEnemies[num8].secondaryShoot.bulletType)
+							if (enemyWorm.childEnemies[k].secondaryShoot != null && bulletsDefinitions.bulletDefinitionsList[j].bulletType == enemyWorm.childEnemies[k].secondaryShoot.bulletType)
 							{
 								// Each worm segment contributes 6 bullets per shot of its round to
-								// num2, which is added up over the segments.
-								num2 += 6 * enemyWorm.childEnemies[num8].secondaryShoot.shotsPerRound;
+								// bulletCount, which is added up over the segments.
+								bulletCount += 6 * enemyWorm.childEnemies[k].secondaryShoot.shotsPerRound;
 							}
 						}
-						for (int num9 = 0; num9 < num2; num9++)
+						for (int k = 0; k < bulletCount; k++)
 						{
 							BulletObject bulletObject3 = new BulletObject();
-							bulletObject3.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num7].damage;
-							bulletObject3.lifeTime = bulletsDefinitions.bulletDefinitionsList[num7].lifetime;
-							bulletObject3.speed = bulletsDefinitions.bulletDefinitionsList[num7].speed;
-							bulletObject3.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num7].spreadFactor;
-							bulletObject3.BulletType = bulletsDefinitions.bulletDefinitionsList[num7].bulletType;
-							bulletObject3.healthBullet = bulletsDefinitions.bulletDefinitionsList[num7].healthBullet;
-							bulletObject3.uniqueID = num5;
+							bulletObject3.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
+							bulletObject3.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
+							bulletObject3.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
+							bulletObject3.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
+							bulletObject3.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
+							bulletObject3.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
+							bulletObject3.uniqueID = bombBulletId;
 							bulletObject3.EvntBulletDead += BulletBombDead;
-							GameObject original3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[num7].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							GameObject original3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
 							bulletObject3.InitBullet(original3);
 							bombsBulletList.Add(bulletObject3);
-							num5++;
+							bombBulletId++;
 						}
 					}
 				}
-				if (groundEnemyManager.ReturnGroundTargetsList()[num6].GetComponent<EnemyBrainBugBoss>() != null)
+				if (groundEnemyManager.ReturnGroundTargetsList()[i].GetComponent<EnemyBrainBugBoss>() != null)
 				{
-					EnemyBrainBugBoss enemyBrainBugBoss = groundEnemyManager.ReturnGroundTargetsList()[num6] as EnemyBrainBugBoss;
+					EnemyBrainBugBoss enemyBrainBugBoss = groundEnemyManager.ReturnGroundTargetsList()[i] as EnemyBrainBugBoss;
 					if (enemyBrainBugBoss != null)
 					{
-						if (bulletsDefinitions.bulletDefinitionsList[num7].bulletType == groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.bulletType)
+						if (bulletsDefinitions.bulletDefinitionsList[j].bulletType == groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.bulletType)
 						{
 							// A brain bug boss gets its primary pool from totalShotsToFire ×
 							// shotsPerRound, and then its secondary pool from the same product
 							// plus 4.
-							num2 = groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.totalShotsToFire * groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.shotsPerRound;
+							bulletCount = groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.totalShotsToFire * groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.shotsPerRound;
 						}
-						for (int num10 = 0; num10 < num2; num10++)
+						for (int k = 0; k < bulletCount; k++)
 						{
 							BulletObject bulletObject4 = new BulletObject();
-							bulletObject4.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num7].damage;
-							bulletObject4.lifeTime = bulletsDefinitions.bulletDefinitionsList[num7].lifetime;
-							bulletObject4.speed = bulletsDefinitions.bulletDefinitionsList[num7].speed;
-							bulletObject4.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num7].spreadFactor;
-							bulletObject4.BulletType = bulletsDefinitions.bulletDefinitionsList[num7].bulletType;
-							bulletObject4.healthBullet = bulletsDefinitions.bulletDefinitionsList[num7].healthBullet;
-							bulletObject4.uniqueID = num5;
+							bulletObject4.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
+							bulletObject4.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
+							bulletObject4.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
+							bulletObject4.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
+							bulletObject4.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
+							bulletObject4.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
+							bulletObject4.uniqueID = bombBulletId;
 							bulletObject4.EvntBulletDead += BulletBombDead;
-							GameObject original4 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[num7].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							GameObject original4 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
 							bulletObject4.InitBullet(original4);
 							bombsBulletList.Add(bulletObject4);
-							num5++;
+							bombBulletId++;
 						}
-						num2 = 0;
-						if (bulletsDefinitions.bulletDefinitionsList[num7].bulletType == enemyBrainBugBoss.secondaryShoot.bulletType)
+						bulletCount = 0;
+						if (bulletsDefinitions.bulletDefinitionsList[j].bulletType == enemyBrainBugBoss.secondaryShoot.bulletType)
 						{
-							num2 = enemyBrainBugBoss.secondaryShoot.totalShotsToFire * enemyBrainBugBoss.secondaryShoot.shotsPerRound + 4;
+							bulletCount = enemyBrainBugBoss.secondaryShoot.totalShotsToFire * enemyBrainBugBoss.secondaryShoot.shotsPerRound + 4;
 						}
-						for (int num11 = 0; num11 < num2; num11++)
+						for (int k = 0; k < bulletCount; k++)
 						{
 							BulletObject bulletObject5 = new BulletObject();
-							bulletObject5.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num7].damage;
-							bulletObject5.lifeTime = bulletsDefinitions.bulletDefinitionsList[num7].lifetime;
-							bulletObject5.speed = bulletsDefinitions.bulletDefinitionsList[num7].speed;
-							bulletObject5.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num7].spreadFactor;
-							bulletObject5.BulletType = bulletsDefinitions.bulletDefinitionsList[num7].bulletType;
-							bulletObject5.healthBullet = bulletsDefinitions.bulletDefinitionsList[num7].healthBullet;
-							bulletObject5.uniqueID = num5;
+							bulletObject5.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
+							bulletObject5.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
+							bulletObject5.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
+							bulletObject5.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
+							bulletObject5.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
+							bulletObject5.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
+							bulletObject5.uniqueID = bombBulletId;
 							bulletObject5.EvntBulletDead += BulletBombDead;
-							GameObject original5 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[num7].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							GameObject original5 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
 							bulletObject5.InitBullet(original5);
 							bombsBulletList.Add(bulletObject5);
-							num5++;
+							bombBulletId++;
 						}
 					}
 				}
-				int num12 = 0;
+				int groundPoolSize = 0;
 				// Ground shooters feed the same per-prefab maximum dictionary that was cleared
 				// after the air pass. Their pools are added to bulletObjEnemyList alongside the
 				// air pools.
-				if (groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[num7].bulletType == groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.bulletType)
+				if (groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[j].bulletType == groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.bulletType)
 				{
-					switch (bulletsDefinitions.bulletDefinitionsList[num7].bulletType)
+					switch (bulletsDefinitions.bulletDefinitionsList[j].bulletType)
 					{
 					case _BulletTypes._3wayBullet:
 					case _BulletTypes._3wayBulletTurret:
 					case _BulletTypes._3wayBulletTurretSpray:
 					case _BulletTypes._3wayBulletSpray:
-						num12 = groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.totalShotsToFire * 4;
+						groundPoolSize = groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.totalShotsToFire * 4;
 						break;
 					case _BulletTypes._enemyBullet:
 					case _BulletTypes._enemyGroundBullet:
@@ -669,21 +669,21 @@ public class BulletRootManager : MonoBehaviour
 					case _BulletTypes._enemySemiBossBullet:
 						// Single-shot ground types get totalShotsToFire × shotsPerRound plus a
 						// spare 6.
-						num12 = groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.totalShotsToFire + 6;
+						groundPoolSize = groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.totalShotsToFire + 6;
 						break;
 					default:
-						num12 = 0;
+						groundPoolSize = 0;
 						break;
 					}
-					if (num12 != 0)
+					if (groundPoolSize != 0)
 					{
-						if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[num7].prefabName))
+						if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[j].prefabName))
 						{
-							dictionary.Add(bulletsDefinitions.bulletDefinitionsList[num7].prefabName, num12);
+							dictionary.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, groundPoolSize);
 						}
-						else if (num12 > dictionary[bulletsDefinitions.bulletDefinitionsList[num7].prefabName])
+						else if (groundPoolSize > dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
 						{
-							dictionary[bulletsDefinitions.bulletDefinitionsList[num7].prefabName] = num12;
+							dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = groundPoolSize;
 						}
 					}
 				}
@@ -691,19 +691,19 @@ public class BulletRootManager : MonoBehaviour
 		}
 		foreach (KeyValuePair<string, int> item2 in dictionary)
 		{
-			for (int num13 = 0; num13 < item2.Value; num13++)
+			for (int k = 0; k < item2.Value; k++)
 			{
-				for (int num14 = 0; num14 < bulletsDefinitions.bulletDefinitionsList.size; num14++)
+				for (int l = 0; l < bulletsDefinitions.bulletDefinitionsList.size; l++)
 				{
-					if (bulletsDefinitions.bulletDefinitionsList[num14].prefabName.Equals(item2.Key))
+					if (bulletsDefinitions.bulletDefinitionsList[l].prefabName.Equals(item2.Key))
 					{
 						BulletObject bulletObject6 = new BulletObject();
-						bulletObject6.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num14].damage;
-						bulletObject6.lifeTime = bulletsDefinitions.bulletDefinitionsList[num14].lifetime;
-						bulletObject6.speed = bulletsDefinitions.bulletDefinitionsList[num14].speed;
-						bulletObject6.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num14].spreadFactor;
-						bulletObject6.BulletType = bulletsDefinitions.bulletDefinitionsList[num14].bulletType;
-						bulletObject6.healthBullet = bulletsDefinitions.bulletDefinitionsList[num14].healthBullet;
+						bulletObject6.damagePerHit = bulletsDefinitions.bulletDefinitionsList[l].damage;
+						bulletObject6.lifeTime = bulletsDefinitions.bulletDefinitionsList[l].lifetime;
+						bulletObject6.speed = bulletsDefinitions.bulletDefinitionsList[l].speed;
+						bulletObject6.spreadFactor = bulletsDefinitions.bulletDefinitionsList[l].spreadFactor;
+						bulletObject6.BulletType = bulletsDefinitions.bulletDefinitionsList[l].bulletType;
+						bulletObject6.healthBullet = bulletsDefinitions.bulletDefinitionsList[l].healthBullet;
 						GameObject original6 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item2.Key), bulletRootContainer.transform.position, Quaternion.identity);
 						bulletObject6.InitBullet(original6);
 						bulletObjEnemyList.Add(bulletObject6);
