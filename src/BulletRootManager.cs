@@ -492,8 +492,8 @@ public class BulletRootManager : MonoBehaviour
 						bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[l].spreadFactor;
 						bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[l].bulletType;
 						bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[l].healthBullet;
-						GameObject original = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
-						bulletObject.InitBullet(original);
+						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
+						bulletObject.InitBullet(bulletGO);
 						bulletObjEnemyList.Add(bulletObject);
 					}
 				}
@@ -531,23 +531,23 @@ public class BulletRootManager : MonoBehaviour
 					}
 					for (int k = 0; k < bulletCount; k++)
 					{
-						BulletObject bulletObject2 = new BulletObject();
-						bulletObject2.damagePerHit = bulletsDefinitions.bulletDefinitionsList[n].damage;
-						bulletObject2.lifeTime = bulletsDefinitions.bulletDefinitionsList[n].lifetime;
-						bulletObject2.speed = bulletsDefinitions.bulletDefinitionsList[n].speed;
-						bulletObject2.spreadFactor = bulletsDefinitions.bulletDefinitionsList[n].spreadFactor;
-						bulletObject2.BulletType = bulletsDefinitions.bulletDefinitionsList[n].bulletType;
-						bulletObject2.healthBullet = bulletsDefinitions.bulletDefinitionsList[n].healthBullet;
+						BulletObject bulletObject = new BulletObject();
+						bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[n].damage;
+						bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[n].lifetime;
+						bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[n].speed;
+						bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[n].spreadFactor;
+						bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[n].bulletType;
+						bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[n].healthBullet;
 						// uniqueID runs across every boss bullet, so BulletBossDead can find a
 						// bullet in bossesBulletsAliveList by id alone.
-						bulletObject2.uniqueID = bossBulletId;
+						bulletObject.uniqueID = bossBulletId;
 						// Boss and bomb bullets remove themselves from their alive lists through
 						// these handlers. Player-side enemy bullets in bulletObjEnemyList have no
 						// handler, because Update scans them directly.
-						bulletObject2.EvntBulletDead += BulletBossDead;
-						GameObject original2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[n].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-						bulletObject2.InitBullet(original2);
-						bossesBulletsList.Add(bulletObject2);
+						bulletObject.EvntBulletDead += BulletBossDead;
+						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[n].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+						bulletObject.InitBullet(bulletGO);
+						bossesBulletsList.Add(bulletObject);
 						bossBulletId++;
 					}
 				}
@@ -581,18 +581,18 @@ public class BulletRootManager : MonoBehaviour
 						}
 						for (int k = 0; k < bulletCount; k++)
 						{
-							BulletObject bulletObject3 = new BulletObject();
-							bulletObject3.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
-							bulletObject3.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
-							bulletObject3.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
-							bulletObject3.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
-							bulletObject3.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
-							bulletObject3.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
-							bulletObject3.uniqueID = bombBulletId;
-							bulletObject3.EvntBulletDead += BulletBombDead;
-							GameObject original3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-							bulletObject3.InitBullet(original3);
-							bombsBulletList.Add(bulletObject3);
+							BulletObject bulletObject = new BulletObject();
+							bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
+							bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
+							bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
+							bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
+							bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
+							bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
+							bulletObject.uniqueID = bombBulletId;
+							bulletObject.EvntBulletDead += BulletBombDead;
+							GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							bulletObject.InitBullet(bulletGO);
+							bombsBulletList.Add(bulletObject);
 							bombBulletId++;
 						}
 					}
@@ -611,18 +611,18 @@ public class BulletRootManager : MonoBehaviour
 						}
 						for (int k = 0; k < bulletCount; k++)
 						{
-							BulletObject bulletObject4 = new BulletObject();
-							bulletObject4.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
-							bulletObject4.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
-							bulletObject4.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
-							bulletObject4.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
-							bulletObject4.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
-							bulletObject4.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
-							bulletObject4.uniqueID = bombBulletId;
-							bulletObject4.EvntBulletDead += BulletBombDead;
-							GameObject original4 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-							bulletObject4.InitBullet(original4);
-							bombsBulletList.Add(bulletObject4);
+							BulletObject bulletObject = new BulletObject();
+							bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
+							bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
+							bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
+							bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
+							bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
+							bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
+							bulletObject.uniqueID = bombBulletId;
+							bulletObject.EvntBulletDead += BulletBombDead;
+							GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							bulletObject.InitBullet(bulletGO);
+							bombsBulletList.Add(bulletObject);
 							bombBulletId++;
 						}
 						bulletCount = 0;
@@ -632,18 +632,18 @@ public class BulletRootManager : MonoBehaviour
 						}
 						for (int k = 0; k < bulletCount; k++)
 						{
-							BulletObject bulletObject5 = new BulletObject();
-							bulletObject5.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
-							bulletObject5.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
-							bulletObject5.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
-							bulletObject5.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
-							bulletObject5.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
-							bulletObject5.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
-							bulletObject5.uniqueID = bombBulletId;
-							bulletObject5.EvntBulletDead += BulletBombDead;
-							GameObject original5 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-							bulletObject5.InitBullet(original5);
-							bombsBulletList.Add(bulletObject5);
+							BulletObject bulletObject = new BulletObject();
+							bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
+							bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
+							bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
+							bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
+							bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
+							bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
+							bulletObject.uniqueID = bombBulletId;
+							bulletObject.EvntBulletDead += BulletBombDead;
+							GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							bulletObject.InitBullet(bulletGO);
+							bombsBulletList.Add(bulletObject);
 							bombBulletId++;
 						}
 					}
@@ -697,16 +697,16 @@ public class BulletRootManager : MonoBehaviour
 				{
 					if (bulletsDefinitions.bulletDefinitionsList[l].prefabName.Equals(item2.Key))
 					{
-						BulletObject bulletObject6 = new BulletObject();
-						bulletObject6.damagePerHit = bulletsDefinitions.bulletDefinitionsList[l].damage;
-						bulletObject6.lifeTime = bulletsDefinitions.bulletDefinitionsList[l].lifetime;
-						bulletObject6.speed = bulletsDefinitions.bulletDefinitionsList[l].speed;
-						bulletObject6.spreadFactor = bulletsDefinitions.bulletDefinitionsList[l].spreadFactor;
-						bulletObject6.BulletType = bulletsDefinitions.bulletDefinitionsList[l].bulletType;
-						bulletObject6.healthBullet = bulletsDefinitions.bulletDefinitionsList[l].healthBullet;
-						GameObject original6 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item2.Key), bulletRootContainer.transform.position, Quaternion.identity);
-						bulletObject6.InitBullet(original6);
-						bulletObjEnemyList.Add(bulletObject6);
+						BulletObject bulletObject = new BulletObject();
+						bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[l].damage;
+						bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[l].lifetime;
+						bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[l].speed;
+						bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[l].spreadFactor;
+						bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[l].bulletType;
+						bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[l].healthBullet;
+						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item2.Key), bulletRootContainer.transform.position, Quaternion.identity);
+						bulletObject.InitBullet(bulletGO);
+						bulletObjEnemyList.Add(bulletObject);
 					}
 				}
 			}
