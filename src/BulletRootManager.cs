@@ -720,46 +720,46 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void InitPlayerBullets()
 	{
-		int num = 0;
-		int num2 = 75;
+		int bulletId = 0;
+		int poolSize = 75;
 		for (int i = 0; i < bulletsDefinitions.bulletDefinitionsList.size; i++)
 		{
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._machineGun)
 			{
 				idMachineGunDefinition = i;
-				for (int j = 0; j < num2; j++)
+				for (int j = 0; j < poolSize; j++)
 				{
 					BulletObject bulletObject = new BulletObject();
 					// Missiles continue the same id counter, so ids stay unique within the
 					// BulletDead domain.
-					bulletObject.uniqueID = num;
+					bulletObject.uniqueID = bulletId;
 					bulletObject.EvntBulletDead += BulletDead;
-					GameObject original = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-					bulletObject.InitBullet(original);
+					GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletObject.InitBullet(bulletGO);
 					bulletObjList.Add(bulletObject);
 					// One sprite per pooled bullet, kept at the same index. SetBulletProperties
 					// pairs them by counterBullets.
-					GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer"), bulletRootContainer.transform.position, Quaternion.identity);
-					bulletSpritesPlayerList.Add(gameObject.transform);
-					num++;
+					GameObject spriteGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer"), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletSpritesPlayerList.Add(spriteGO.transform);
+					bulletId++;
 				}
 			}
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._3wayPlayer)
 			{
 				id3WayDefinition = i;
-				for (int k = 0; k < num2; k++)
+				for (int k = 0; k < poolSize; k++)
 				{
-					GameObject original2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way"), bulletRootContainer.transform.position, Quaternion.identity);
-					bulletSpritesPlayer3WayList.Add(original2.transform);
+					GameObject spriteGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way"), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletSpritesPlayer3WayList.Add(spriteGO.transform);
 				}
 			}
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._3wayPlayer1)
 			{
 				id3Way1Definition = i;
-				for (int l = 0; l < num2; l++)
+				for (int l = 0; l < poolSize; l++)
 				{
-					GameObject original3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way1"), bulletRootContainer.transform.position, Quaternion.identity);
-					bulletSpritesPlayer3Way1List.Add(original3.transform);
+					GameObject spriteGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way1"), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletSpritesPlayer3Way1List.Add(spriteGO.transform);
 				}
 			}
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType != _BulletTypes._missileBullet)
@@ -774,12 +774,12 @@ public class BulletRootManager : MonoBehaviour
 				bulletObject2.speed = bulletsDefinitions.bulletDefinitionsList[i].speed;
 				bulletObject2.spreadFactor = bulletsDefinitions.bulletDefinitionsList[i].spreadFactor;
 				bulletObject2.BulletType = bulletsDefinitions.bulletDefinitionsList[i].bulletType;
-				bulletObject2.uniqueID = num;
+				bulletObject2.uniqueID = bulletId;
 				bulletObject2.EvntBulletDead += BulletDead;
-				GameObject original4 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-				bulletObject2.InitBullet(original4);
+				GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+				bulletObject2.InitBullet(bulletGO);
 				missileObjList.Add(bulletObject2);
-				num++;
+				bulletId++;
 			}
 		}
 		// Shell cases exist only at max quality, and bulletCaseList is null otherwise. Every use
@@ -790,11 +790,11 @@ public class BulletRootManager : MonoBehaviour
 		}
 		for (int n = 0; n < 30; n++)
 		{
-			BulletCase item = new BulletCase();
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(bulletCasePrefab, bulletRootContainer.transform.position, Quaternion.identity);
-			gameObject2.transform.parent = bulletRootContainer.transform;
-			item.Start(gameObject2.transform);
-			bulletCaseList.Add(item);
+			BulletCase bulletCase = new BulletCase();
+			GameObject caseGO = (GameObject)UnityEngine.Object.Instantiate(bulletCasePrefab, bulletRootContainer.transform.position, Quaternion.identity);
+			caseGO.transform.parent = bulletRootContainer.transform;
+			bulletCase.Start(caseGO.transform);
+			bulletCaseList.Add(bulletCase);
 		}
 	}
 
