@@ -899,7 +899,7 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void MachineGun(int _actualPower, Vector3 pos, Transform _rotation, float speed)
 	{
-		int num = 0;
+		int shotsInVolley = 0;
 		// If the current slot is still in flight, the volley does not fire. The index only moves
 		// on, and cnt keeps its value, so the next call resumes the volley from that shot.
 		if (bulletObjList[counterBullets].isBulletReadyToShoot())
@@ -930,8 +930,8 @@ public class BulletRootManager : MonoBehaviour
 				}
 				break;
 			case 2:
-				num = 2;
-				if (cnt < num)
+				shotsInVolley = 2;
+				if (cnt < shotsInVolley)
 				{
 					switch (cnt)
 					{
@@ -986,8 +986,8 @@ public class BulletRootManager : MonoBehaviour
 				}
 				break;
 			case 3:
-				num = 3;
-				if (cnt < num)
+				shotsInVolley = 3;
+				if (cnt < shotsInVolley)
 				{
 					switch (cnt)
 					{
@@ -1044,8 +1044,8 @@ public class BulletRootManager : MonoBehaviour
 				break;
 			case 4:
 			case 5:
-				num = 4;
-				if (cnt < num)
+				shotsInVolley = 4;
+				if (cnt < shotsInVolley)
 				{
 					switch (cnt)
 					{
@@ -1188,14 +1188,14 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void Bullet3WayEnemy(_BulletTypes bulletType)
 	{
-		int num = 0;
+		int shotsFired = 0;
 		for (int i = 0; i < bulletObjEnemyList.size; i++)
 		{
 			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
 			{
-				if (num < 3)
+				if (shotsFired < 3)
 				{
-					switch (num)
+					switch (shotsFired)
 					{
 					// The three steps are +a, -2a, +a. Shots go out at +a, -a and then 0, and the
 					// net turn is zero, so the turret transform is back on its original heading
@@ -1211,7 +1211,7 @@ public class BulletRootManager : MonoBehaviour
 						break;
 					}
 					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
-					num++;
+					shotsFired++;
 					continue;
 				}
 				isFiring = false;
@@ -1222,14 +1222,14 @@ public class BulletRootManager : MonoBehaviour
 
 	private void Bullet3WayTurrets(_BulletTypes bulletType)
 	{
-		int num = 0;
+		int shotsFired = 0;
 		for (int i = 0; i < bulletObjEnemyList.size; i++)
 		{
 			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
 			{
-				if (num < 3)
+				if (shotsFired < 3)
 				{
-					switch (num)
+					switch (shotsFired)
 					{
 					case 0:
 						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayTurrets, 0f);
@@ -1242,7 +1242,7 @@ public class BulletRootManager : MonoBehaviour
 						break;
 					}
 					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
-					num++;
+					shotsFired++;
 					continue;
 				}
 				isFiring = false;
@@ -1253,14 +1253,14 @@ public class BulletRootManager : MonoBehaviour
 
 	private void Bullet3WayBoss(_BulletTypes bulletType)
 	{
-		int num = 0;
+		int shotsFired = 0;
 		for (int i = 0; i < bossesBulletsList.size; i++)
 		{
 			if (bossesBulletsList[i].BulletType == bulletType && bossesBulletsList[i].isBulletReadyToShoot())
 			{
-				if (num < 3)
+				if (shotsFired < 3)
 				{
-					switch (num)
+					switch (shotsFired)
 					{
 					case 0:
 						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayBossBullet, 0f);
@@ -1276,7 +1276,7 @@ public class BulletRootManager : MonoBehaviour
 					// Boss bullets are tracked in an alive list. Plain enemy bullets are not,
 					// since Update scans their whole pool.
 					bossesBulletsAliveList.Add(bossesBulletsList[i]);
-					num++;
+					shotsFired++;
 					continue;
 				}
 				isFiring = false;
@@ -1287,7 +1287,7 @@ public class BulletRootManager : MonoBehaviour
 
 	private void CircleBullet(_BulletTypes bulletType)
 	{
-		int num = 0;
+		int shotsFired = 0;
 		for (int i = 0; i < bulletObjEnemyList.size; i++)
 		{
 			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
@@ -1295,14 +1295,14 @@ public class BulletRootManager : MonoBehaviour
 				// 36 steps of angleCircleBullet. At the default 10 degrees they make a full
 				// 360-degree ring. The turret is rotated before each shot, so it ends where it
 				// started only when the angle times 36 is a multiple of 360.
-				if (num < 36)
+				if (shotsFired < 36)
 				{
 					finalBulletPosition.x = 0f;
 					finalBulletPosition.y = angleCircleBullet;
 					finalBulletPosition.z = 0f;
 					turretTransform.localEulerAngles += finalBulletPosition;
 					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
-					num++;
+					shotsFired++;
 					continue;
 				}
 				isFiring = false;
