@@ -1622,52 +1622,52 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void CheckForCollisionEnemies(BetterList<BulletObject> theListOfBullets, ref BetterList<BaseEnemy> aEnemiesList)
 	{
-		int num = 0;
-		int num2 = 0;
+		int bulletIndex = 0;
+		int enemyIndex = 0;
 		if (aEnemiesList == null)
 		{
 			return;
 		}
 		do
 		{
-			BulletObject bulletObject = theListOfBullets[num];
+			BulletObject bulletObject = theListOfBullets[bulletIndex];
 			if (bulletObject != null)
 			{
 				if (!bulletObject.BulletIsDeadWithDelay())
 				{
-					BaseEnemy baseEnemy = aEnemiesList[num2];
+					BaseEnemy baseEnemy = aEnemiesList[enemyIndex];
 					if (!(baseEnemy != null))
 					{
 						break;
 					}
 					if (CheckEnemy(baseEnemy, bulletObject))
 					{
-						num++;
-						num2++;
-						if (num2 >= aEnemiesList.size)
+						bulletIndex++;
+						enemyIndex++;
+						if (enemyIndex >= aEnemiesList.size)
 						{
-							num2 = 0;
+							enemyIndex = 0;
 						}
 					}
 					else
 					{
-						num2++;
-						if (num2 >= aEnemiesList.size)
+						enemyIndex++;
+						if (enemyIndex >= aEnemiesList.size)
 						{
-							num2 = 0;
-							num++;
+							enemyIndex = 0;
+							bulletIndex++;
 						}
 					}
 				}
 				else
 				{
-					num++;
+					bulletIndex++;
 				}
 				continue;
 			}
 			break;
 		}
-		while (num < theListOfBullets.size && theListOfBullets != null);
+		while (bulletIndex < theListOfBullets.size && theListOfBullets != null);
 	}
 
 	/// <summary>
@@ -1676,52 +1676,52 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void CheckForCollisionEnemyGround(BetterList<BulletObject> theListOfBullets, ref BetterList<BaseEnemy> aEnemiesList)
 	{
-		int num = 0;
-		int num2 = 0;
+		int bulletIndex = 0;
+		int enemyIndex = 0;
 		if (aEnemiesList == null)
 		{
 			return;
 		}
 		do
 		{
-			BulletObject bulletObject = theListOfBullets[num];
+			BulletObject bulletObject = theListOfBullets[bulletIndex];
 			if (bulletObject != null)
 			{
 				if (!bulletObject.BulletIsDeadWithDelay())
 				{
-					BaseEnemy baseEnemy = aEnemiesList[num2];
+					BaseEnemy baseEnemy = aEnemiesList[enemyIndex];
 					if (!(baseEnemy != null))
 					{
 						break;
 					}
 					if (CheckEnemyGround(baseEnemy, bulletObject))
 					{
-						num++;
-						num2++;
-						if (num2 >= aEnemiesList.size)
+						bulletIndex++;
+						enemyIndex++;
+						if (enemyIndex >= aEnemiesList.size)
 						{
-							num2 = 0;
+							enemyIndex = 0;
 						}
 					}
 					else
 					{
-						num2++;
-						if (num2 >= aEnemiesList.size)
+						enemyIndex++;
+						if (enemyIndex >= aEnemiesList.size)
 						{
-							num2 = 0;
-							num++;
+							enemyIndex = 0;
+							bulletIndex++;
 						}
 					}
 				}
 				else
 				{
-					num++;
+					bulletIndex++;
 				}
 				continue;
 			}
 			break;
 		}
-		while (num < theListOfBullets.size && theListOfBullets != null);
+		while (bulletIndex < theListOfBullets.size && theListOfBullets != null);
 	}
 
 	private bool CheckEnemy(BaseEnemy aEnemy, BulletObject aBullet)
@@ -1784,26 +1784,26 @@ public class BulletRootManager : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
+		int i = 0;
 		do
 		{
-			BulletObject bulletObject = theListOfPlayerBullets[num];
+			BulletObject bulletObject = theListOfPlayerBullets[i];
 			if (bulletObject != null)
 			{
 				if (!aBombBullet.GetBulletAlive())
 				{
-					num++;
+					i++;
 					break;
 				}
 				CheckBulletPlayerAndBulletEnemy(aBombBullet, bulletObject);
-				num++;
+				i++;
 			}
 			else
 			{
-				num++;
+				i++;
 			}
 		}
-		while (num < theListOfPlayerBullets.size && theListOfPlayerBullets != null);
+		while (i < theListOfPlayerBullets.size && theListOfPlayerBullets != null);
 	}
 
 	private bool CheckBulletPlayerAndBulletEnemy(BulletObject aBulletEnemy, BulletObject aBullet)
