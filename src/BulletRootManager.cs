@@ -1744,7 +1744,7 @@ public class BulletRootManager : MonoBehaviour
 		}
 		// Any impact kind other than None counts as a hit. The caller then moves on to the next
 		// bullet.
-		if (bulletImpactType != 0)
+		if (bulletImpactType != _BulletImpactType.None)
 		{
 			return true;
 		}
@@ -1767,7 +1767,7 @@ public class BulletRootManager : MonoBehaviour
 			aBullet.BulletDeadDelayedShort(aBullet.ReturnBulletPosition());
 			break;
 		}
-		if (bulletImpactType != 0)
+		if (bulletImpactType != _BulletImpactType.None)
 		{
 			return true;
 		}
@@ -1877,12 +1877,11 @@ public class BulletRootManager : MonoBehaviour
 	{
 		// Squared radius, so no square root is needed. With the 1.2 used by
 		// CheckBombsCollisionAgainstPlayer this is 1.44.
-		float num = radius * radius;
+		float sqrRadius = radius * radius;
 		bulletPos.x -= thePlayer.GetPlayerPosition().y - bulletPos.y;
 		objPosition.y = 0f;
 		bulletPos.y = 0f;
-		Vector3 vector = bulletPos - objPosition;
-		if (vector.sqrMagnitude < num)
+		if ((bulletPos - objPosition).sqrMagnitude < sqrRadius)
 		{
 			return true;
 		}
@@ -1899,8 +1898,7 @@ public class BulletRootManager : MonoBehaviour
 		bulletPos.y = 0f;
 		objPosition.x -= thePlayer.GetPlayerPosition().y - objPosition.y;
 		objPosition.y = 0f;
-		Vector3 vector = bulletPos - objPosition;
-		if (vector.sqrMagnitude < sqrDetectionRadius)
+		if ((bulletPos - objPosition).sqrMagnitude < sqrDetectionRadius)
 		{
 			return true;
 		}
@@ -1914,11 +1912,10 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private bool CheckCollisionDistanceBosses(Vector3 bulletPos, Vector3 objPosition, float radius)
 	{
-		float num = radius * radius;
+		float sqrRadius = radius * radius;
 		bulletPos.y = 0f;
 		objPosition.y = 0f;
-		Vector3 vector = bulletPos - objPosition;
-		if (vector.sqrMagnitude < num)
+		if ((bulletPos - objPosition).sqrMagnitude < sqrRadius)
 		{
 			return true;
 		}
