@@ -1542,18 +1542,18 @@ public class BulletRootManager : MonoBehaviour
 		if (missileActive)
 		{
 			BetterList<BaseEnemy> sortedEnemiesAlive = waveManager.ReturnEnemiesSortedAlive();
-			BetterList<BaseEnemy> sortedEnemiesAlive2 = groundEnemyManager.ReturnEnemiesSortedAlive();
+			BetterList<BaseEnemy> sortedGroundEnemiesAlive = groundEnemyManager.ReturnEnemiesSortedAlive();
 			for (int i = 0; i < missileObjList.size; i++)
 			{
 				if (missileObjList[i].GetBulletAlive())
 				{
-					missileObjList[i].UpdateBulletMissile(ref sortedEnemiesAlive, ref sortedEnemiesAlive2);
+					missileObjList[i].UpdateBulletMissile(ref sortedEnemiesAlive, ref sortedGroundEnemiesAlive);
 				}
 			}
 			// Missiles are checked after all of them have moved, against air enemies with hit
 			// boxes and ground enemies without.
 			CheckForCollisionEnemies(missileObjList, ref sortedEnemiesAlive);
-			CheckForCollisionEnemyGround(missileObjList, ref sortedEnemiesAlive2);
+			CheckForCollisionEnemyGround(missileObjList, ref sortedGroundEnemiesAlive);
 		}
 		if (bulletsAliveList.size >= 1)
 		{
@@ -1561,12 +1561,12 @@ public class BulletRootManager : MonoBehaviour
 			{
 				bulletsAliveList[j].UpdateBullet();
 			}
-			BetterList<BaseEnemy> sortedEnemiesAlive3 = waveManager.ReturnEnemiesSortedAlive();
-			BetterList<BaseEnemy> sortedEnemiesAlive4 = groundEnemyManager.ReturnEnemiesSortedAlive();
-			CheckForCollisionEnemies(bulletsAliveList, ref sortedEnemiesAlive3);
+			BetterList<BaseEnemy> sortedEnemiesAlive = waveManager.ReturnEnemiesSortedAlive();
+			BetterList<BaseEnemy> sortedGroundEnemiesAlive = groundEnemyManager.ReturnEnemiesSortedAlive();
+			CheckForCollisionEnemies(bulletsAliveList, ref sortedEnemiesAlive);
 			// Player bullets use the hit-box test against ground enemies too. Only missiles use
 			// the ground test without a hit box.
-			CheckForCollisionEnemies(bulletsAliveList, ref sortedEnemiesAlive4);
+			CheckForCollisionEnemies(bulletsAliveList, ref sortedGroundEnemiesAlive);
 		}
 		if (bombsAndShipsAliveList.size >= 1)
 		{
@@ -1584,9 +1584,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int l = 0; l < bossesBulletsAliveList.size; l++)
 			{
-				BulletObject bulletObject2 = bossesBulletsAliveList[l];
-				bulletObject2.UpdateBullet();
-				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject2);
+				BulletObject bulletObject = bossesBulletsAliveList[l];
+				bulletObject.UpdateBullet();
+				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject);
 			}
 		}
 		// The whole enemy pool is scanned every frame, since these bullets have no alive list.
@@ -1594,9 +1594,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			if (bulletObjEnemyList[m].GetBulletAlive())
 			{
-				BulletObject bulletObject3 = bulletObjEnemyList[m];
-				bulletObject3.UpdateBullet();
-				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject3);
+				BulletObject bulletObject = bulletObjEnemyList[m];
+				bulletObject.UpdateBullet();
+				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject);
 			}
 		}
 		if (!maxQualitySettings)
