@@ -128,8 +128,8 @@ public class BulletObject  {
 								beingHitParticleSystem.Stop();
 							}
 							
-							 Transform explsoionTransform = bulletTransform.FindChild("Explosion");
-							 Transform childExplosion = explsoionTransform.FindChild("planeExplosion");
+							 Transform explosionTransform = bulletTransform.FindChild("Explosion");
+							 Transform childExplosion = explosionTransform.FindChild("planeExplosion");
 							
 							if(childExplosion != null)
 							{
@@ -153,8 +153,8 @@ public class BulletObject  {
 								beingHitParticleSystem.Stop();
 							}
 							
-							 Transform explsoionTransform = bulletTransform.FindChild("Explosion");
-							 Transform childExplosion = explsoionTransform.FindChild("planeExplosion");
+							 Transform explosionTransform = bulletTransform.FindChild("Explosion");
+							 Transform childExplosion = explosionTransform.FindChild("planeExplosion");
 							
 							if(childExplosion != null)
 							{
@@ -177,8 +177,8 @@ public class BulletObject  {
 								beingHitParticleSystem.Stop();
 							}
 							
-							 Transform explsoionTransform = bulletTransform.FindChild("Explosion");
-							 Transform childExplosion = explsoionTransform.FindChild("planeExplosion");
+							 Transform explosionTransform = bulletTransform.FindChild("Explosion");
+							 Transform childExplosion = explosionTransform.FindChild("planeExplosion");
 							
 							if(childExplosion != null)
 							{
@@ -306,8 +306,7 @@ public class BulletObject  {
 		{
 		// Keeps the particle's own x, lifts it 0.1 above the bullet and takes z from the hit
 		// point.
-		Vector3 newPosHit = new Vector3(beingHitParticleSystem.transform.position.x, bulletTransform.position.y + 0.1f,_position.z);
-		beingHitParticleSystem.transform.position = newPosHit;
+		beingHitParticleSystem.transform.position = new Vector3(beingHitParticleSystem.transform.position.x, bulletTransform.position.y + 0.1f,_position.z);
 			beingHitParticleSystem.Play();
 		
 		}
@@ -421,7 +420,7 @@ public class BulletObject  {
 				direction.z = bulletTransform.forward.z;
 				
 				 // Random whole-degree tilt from 0 to 69 on y and z, for visual variety only.
-				 xRandRotation = (int)Random.Range(0,70);
+				 xRandRotation = Random.Range(0,70);
 				animationComponent.transform.localRotation = Quaternion.Euler(new Vector3(0, xRandRotation, xRandRotation));
 				animationComponent.Play();
 				break;
