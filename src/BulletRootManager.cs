@@ -768,17 +768,17 @@ public class BulletRootManager : MonoBehaviour
 			}
 			for (int m = 0; m < Maxmissile; m++)
 			{
-				BulletObject bulletObject2 = new BulletObject();
-				bulletObject2.damagePerHit = bulletsDefinitions.bulletDefinitionsList[i].damage;
-				bulletObject2.lifeTime = bulletsDefinitions.bulletDefinitionsList[i].lifetime;
-				bulletObject2.speed = bulletsDefinitions.bulletDefinitionsList[i].speed;
-				bulletObject2.spreadFactor = bulletsDefinitions.bulletDefinitionsList[i].spreadFactor;
-				bulletObject2.BulletType = bulletsDefinitions.bulletDefinitionsList[i].bulletType;
-				bulletObject2.uniqueID = bulletId;
-				bulletObject2.EvntBulletDead += BulletDead;
+				BulletObject bulletObject = new BulletObject();
+				bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[i].damage;
+				bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[i].lifetime;
+				bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[i].speed;
+				bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[i].spreadFactor;
+				bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[i].bulletType;
+				bulletObject.uniqueID = bulletId;
+				bulletObject.EvntBulletDead += BulletDead;
 				GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-				bulletObject2.InitBullet(bulletGO);
-				missileObjList.Add(bulletObject2);
+				bulletObject.InitBullet(bulletGO);
+				missileObjList.Add(bulletObject);
 				bulletId++;
 			}
 		}
