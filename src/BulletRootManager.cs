@@ -172,106 +172,106 @@ public class BulletRootManager : MonoBehaviour
 		{
 			// Handlers are unsubscribed before the lists are cleared, so no pooled bullet calls
 			// back into this manager afterwards.
-			for (int num = bulletsAliveList.size - 1; num >= 0; num--)
+			for (int i = bulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bulletsAliveList[num].EvntBulletDead -= BulletDead;
+				bulletsAliveList[i].EvntBulletDead -= BulletDead;
 			}
 			bulletsAliveList.Clear();
 		}
 		if (bossesBulletsAliveList != null)
 		{
-			for (int num2 = bossesBulletsAliveList.size - 1; num2 >= 0; num2--)
+			for (int i = bossesBulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bossesBulletsAliveList[num2].EvntBulletDead -= BulletBossDead;
+				bossesBulletsAliveList[i].EvntBulletDead -= BulletBossDead;
 			}
 			bossesBulletsAliveList.Clear();
 		}
 		if (bombsAndShipsAliveList != null)
 		{
-			for (int num3 = bombsAndShipsAliveList.size - 1; num3 >= 0; num3--)
+			for (int i = bombsAndShipsAliveList.size - 1; i >= 0; i--)
 			{
-				bombsAndShipsAliveList[num3].EvntBulletDead -= BulletBombDead;
+				bombsAndShipsAliveList[i].EvntBulletDead -= BulletBombDead;
 			}
 			bombsAndShipsAliveList.Clear();
 		}
 		if (bulletObjList != null)
 		{
-			for (int num4 = bulletObjList.size - 1; num4 >= 0; num4--)
+			for (int i = bulletObjList.size - 1; i >= 0; i--)
 			{
-				if (bulletObjList[num4].ReturnBulletGO() != null)
+				if (bulletObjList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bulletObjList[num4].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bulletObjList[i].ReturnBulletGO());
 				}
 			}
 			bulletObjList.Clear();
 		}
 		if (missileObjList != null)
 		{
-			for (int num5 = missileObjList.size - 1; num5 >= 0; num5--)
+			for (int i = missileObjList.size - 1; i >= 0; i--)
 			{
-				if (missileObjList[num5].ReturnBulletGO() != null)
+				if (missileObjList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(missileObjList[num5].ReturnBulletGO());
+					UnityEngine.Object.Destroy(missileObjList[i].ReturnBulletGO());
 				}
 			}
 			missileObjList.Clear();
 		}
 		if (bossesBulletsList != null)
 		{
-			for (int num6 = bossesBulletsList.size - 1; num6 >= 0; num6--)
+			for (int i = bossesBulletsList.size - 1; i >= 0; i--)
 			{
-				if (bossesBulletsList[num6].ReturnBulletGO() != null)
+				if (bossesBulletsList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bossesBulletsList[num6].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bossesBulletsList[i].ReturnBulletGO());
 				}
 			}
 			bossesBulletsList.Clear();
 		}
 		if (bulletObjEnemyList != null)
 		{
-			for (int num7 = bulletObjEnemyList.size - 1; num7 >= 0; num7--)
+			for (int i = bulletObjEnemyList.size - 1; i >= 0; i--)
 			{
-				if (bulletObjEnemyList[num7].ReturnBulletGO() != null)
+				if (bulletObjEnemyList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bulletObjEnemyList[num7].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bulletObjEnemyList[i].ReturnBulletGO());
 				}
 			}
 			bulletObjEnemyList.Clear();
 		}
 		if (bombsBulletList != null)
 		{
-			for (int num8 = bombsBulletList.size - 1; num8 >= 0; num8--)
+			for (int i = bombsBulletList.size - 1; i >= 0; i--)
 			{
-				if (bombsBulletList[num8].ReturnBulletGO() != null)
+				if (bombsBulletList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bombsBulletList[num8].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bombsBulletList[i].ReturnBulletGO());
 				}
 			}
 			bombsBulletList.Clear();
 		}
 		if (maxQualitySettings)
 		{
-			for (int num9 = bulletCaseList.size - 1; num9 >= 0; num9--)
+			for (int i = bulletCaseList.size - 1; i >= 0; i--)
 			{
-				if (bulletCaseList[num9].thisTransform != null)
+				if (bulletCaseList[i].thisTransform != null)
 				{
-					UnityEngine.Object.Destroy(bulletCaseList[num9].thisTransform.gameObject);
+					UnityEngine.Object.Destroy(bulletCaseList[i].thisTransform.gameObject);
 				}
 			}
 			bulletCaseList.Clear();
 		}
 		// The sprite entries are Transforms, so their GameObjects are destroyed.
-		for (int num10 = bulletSpritesPlayerList.size - 1; num10 >= 0; num10--)
+		for (int i = bulletSpritesPlayerList.size - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Destroy(bulletSpritesPlayerList[num10].gameObject);
+			UnityEngine.Object.Destroy(bulletSpritesPlayerList[i].gameObject);
 		}
-		for (int num11 = bulletSpritesPlayer3WayList.size - 1; num11 >= 0; num11--)
+		for (int i = bulletSpritesPlayer3WayList.size - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Destroy(bulletSpritesPlayer3WayList[num11].gameObject);
+			UnityEngine.Object.Destroy(bulletSpritesPlayer3WayList[i].gameObject);
 		}
-		for (int num12 = bulletSpritesPlayer3Way1List.size - 1; num12 >= 0; num12--)
+		for (int i = bulletSpritesPlayer3Way1List.size - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Destroy(bulletSpritesPlayer3Way1List[num12].gameObject);
+			UnityEngine.Object.Destroy(bulletSpritesPlayer3Way1List[i].gameObject);
 		}
 		// References are nulled so the destroyed pools are not reachable. Any call that uses these
 		// lists after OnDisable will fail.
@@ -295,57 +295,57 @@ public class BulletRootManager : MonoBehaviour
 	{
 		if (bulletsAliveList != null)
 		{
-			for (int num = bulletsAliveList.size - 1; num >= 0; num--)
+			for (int i = bulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bulletsAliveList[num].EvntBulletDead -= BulletDead;
+				bulletsAliveList[i].EvntBulletDead -= BulletDead;
 			}
 			bulletsAliveList.Clear();
 		}
 		if (bossesBulletsAliveList != null)
 		{
-			for (int num2 = bossesBulletsAliveList.size - 1; num2 >= 0; num2--)
+			for (int i = bossesBulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bossesBulletsAliveList[num2].EvntBulletDead -= BulletBossDead;
+				bossesBulletsAliveList[i].EvntBulletDead -= BulletBossDead;
 			}
 			bossesBulletsAliveList.Clear();
 		}
 		if (bombsAndShipsAliveList != null)
 		{
-			for (int num3 = bombsAndShipsAliveList.size - 1; num3 >= 0; num3--)
+			for (int i = bombsAndShipsAliveList.size - 1; i >= 0; i--)
 			{
-				bombsAndShipsAliveList[num3].EvntBulletDead -= BulletBombDead;
+				bombsAndShipsAliveList[i].EvntBulletDead -= BulletBombDead;
 			}
 			bombsAndShipsAliveList.Clear();
 		}
 		if (bossesBulletsList != null)
 		{
-			for (int num4 = bossesBulletsList.size - 1; num4 >= 0; num4--)
+			for (int i = bossesBulletsList.size - 1; i >= 0; i--)
 			{
-				if (bossesBulletsList[num4].ReturnBulletGO() != null)
+				if (bossesBulletsList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bossesBulletsList[num4].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bossesBulletsList[i].ReturnBulletGO());
 				}
 			}
 			bossesBulletsList.Clear();
 		}
 		if (bulletObjEnemyList != null)
 		{
-			for (int num5 = bulletObjEnemyList.size - 1; num5 >= 0; num5--)
+			for (int i = bulletObjEnemyList.size - 1; i >= 0; i--)
 			{
-				if (bulletObjEnemyList[num5].ReturnBulletGO() != null)
+				if (bulletObjEnemyList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bulletObjEnemyList[num5].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bulletObjEnemyList[i].ReturnBulletGO());
 				}
 			}
 			bulletObjEnemyList.Clear();
 		}
 		if (bombsBulletList != null)
 		{
-			for (int num6 = bombsBulletList.size - 1; num6 >= 0; num6--)
+			for (int i = bombsBulletList.size - 1; i >= 0; i--)
 			{
-				if (bombsBulletList[num6].ReturnBulletGO() != null)
+				if (bombsBulletList[i].ReturnBulletGO() != null)
 				{
-					UnityEngine.Object.Destroy(bombsBulletList[num6].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bombsBulletList[i].ReturnBulletGO());
 				}
 			}
 			bombsBulletList.Clear();
@@ -361,28 +361,28 @@ public class BulletRootManager : MonoBehaviour
 	{
 		if (bulletsAliveList != null)
 		{
-			for (int num = bulletsAliveList.size - 1; num >= 0; num--)
+			for (int i = bulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bulletsAliveList[num].EvntBulletDead -= BulletDead;
-				bulletsAliveList[num].BulletDead();
+				bulletsAliveList[i].EvntBulletDead -= BulletDead;
+				bulletsAliveList[i].BulletDead();
 			}
 			bulletsAliveList.Clear();
 		}
 		if (bossesBulletsAliveList != null)
 		{
-			for (int num2 = bossesBulletsAliveList.size - 1; num2 >= 0; num2--)
+			for (int i = bossesBulletsAliveList.size - 1; i >= 0; i--)
 			{
-				bossesBulletsAliveList[num2].EvntBulletDead -= BulletBossDead;
-				bossesBulletsAliveList[num2].BulletDead();
+				bossesBulletsAliveList[i].EvntBulletDead -= BulletBossDead;
+				bossesBulletsAliveList[i].BulletDead();
 			}
 			bossesBulletsAliveList.Clear();
 		}
 		if (bombsAndShipsAliveList != null)
 		{
-			for (int num3 = bombsAndShipsAliveList.size - 1; num3 >= 0; num3--)
+			for (int i = bombsAndShipsAliveList.size - 1; i >= 0; i--)
 			{
-				bombsAndShipsAliveList[num3].EvntBulletDead -= BulletBombDead;
-				bombsAndShipsAliveList[num3].BulletDead();
+				bombsAndShipsAliveList[i].EvntBulletDead -= BulletBombDead;
+				bombsAndShipsAliveList[i].BulletDead();
 			}
 			bombsAndShipsAliveList.Clear();
 		}
@@ -395,9 +395,9 @@ public class BulletRootManager : MonoBehaviour
 		}
 		// Player bullets keep their handler, so each BulletDead calls back into BulletDead against
 		// the alive list that was just cleared.
-		for (int num4 = bulletObjList.size - 1; num4 >= 0; num4--)
+		for (int i = bulletObjList.size - 1; i >= 0; i--)
 		{
-			bulletObjList[num4].BulletDead();
+			bulletObjList[i].BulletDead();
 		}
 	}
 
@@ -425,7 +425,7 @@ public class BulletRootManager : MonoBehaviour
 		// Enemy pool index 0 is not read in this pass.
 		for (int i = 1; i < waveManager.ReturnEnemiesPool().size; i++)
 		{
-			int num = 0;
+			int poolSize = 0;
 			for (int j = 0; j < bulletsDefinitions.bulletDefinitionsList.size; j++)
 			{
 				if (waveManager.ReturnEnemiesPool()[i].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[j].bulletType == waveManager.ReturnEnemiesPool()[i].primaryShoot.bulletType)
@@ -436,41 +436,41 @@ public class BulletRootManager : MonoBehaviour
 					case _BulletTypes._3wayBulletSpray:
 						// A spread fires 3 bullets per shot, and the count is sized with a factor
 						// of 4. Example: 5 shots × 2 per round × 4 = 40 bullets.
-						num = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound * 4;
+						poolSize = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound * 4;
 						break;
 					case _BulletTypes._slideBullet:
-						num = 40;
+						poolSize = 40;
 						// For a 40-bullet pool this gives section1 = 13 and section2 = 26 by
 						// integer division. These fields are shared by every slide shooter, and
 						// SlideBullet reads them.
-						section1 = num / 3;
-						section2 = section1 + num / 3;
+						section1 = poolSize / 3;
+						section2 = section1 + poolSize / 3;
 						break;
 					case _BulletTypes._circleBullet:
-						num = 36;
+						poolSize = 36;
 						break;
 					case _BulletTypes._enemyBullet:
-						num = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 8;
+						poolSize = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 8;
 						break;
 					case _BulletTypes._enemySemiBossBullet:
-						num = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 4;
+						poolSize = waveManager.ReturnEnemiesPool()[i].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[i].primaryShoot.shotsPerRound + 4;
 						break;
 					default:
-						num = 0;
+						poolSize = 0;
 						break;
 					}
 					// Types with no size here get no pool from this pass.
-					if (num == 0)
+					if (poolSize == 0)
 					{
 						continue;
 					}
 					if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[j].prefabName))
 					{
-						dictionary.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, num);
+						dictionary.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, poolSize);
 					}
-					else if (num > dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
+					else if (poolSize > dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
 					{
-						dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = num;
+						dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = poolSize;
 					}
 				}
 			}
@@ -492,16 +492,16 @@ public class BulletRootManager : MonoBehaviour
 						bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[l].spreadFactor;
 						bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[l].bulletType;
 						bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[l].healthBullet;
-						GameObject original = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
-						bulletObject.InitBullet(original);
+						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
+						bulletObject.InitBullet(bulletGO);
 						bulletObjEnemyList.Add(bulletObject);
 					}
 				}
 			}
 		}
 		dictionary.Clear();
-		int num2 = 0;
-		int num3 = 0;
+		int bulletCount = 0;
+		int bossBulletId = 0;
 		// Boss pools read only the first 10 entries of the enemy pool. The pool must hold at least
 		// that many entries, or the indexer goes out of range.
 		for (int m = 0; m < 10; m++)
@@ -513,154 +513,154 @@ public class BulletRootManager : MonoBehaviour
 					switch (bulletsDefinitions.bulletDefinitionsList[n].bulletType)
 					{
 					case _BulletTypes._3wayBulletBoss:
-						num2 = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound * 4;
+						bulletCount = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound * 4;
 						break;
 					case _BulletTypes._3wayManta:
 						// Fixed large pools for the Manta spread and the bullet-hell shower.
-						num2 = 650;
+						bulletCount = 650;
 						break;
 					case _BulletTypes._enemyBossBullet:
-						num2 = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound + 4;
+						bulletCount = waveManager.ReturnEnemiesPool()[m].primaryShoot.totalShotsToFire * waveManager.ReturnEnemiesPool()[m].primaryShoot.shotsPerRound + 4;
 						break;
 					case _BulletTypes._showerBulletHell:
-						num2 = 650;
+						bulletCount = 650;
 						break;
 					default:
-						num2 = 0;
+						bulletCount = 0;
 						break;
 					}
-					for (int num4 = 0; num4 < num2; num4++)
+					for (int k = 0; k < bulletCount; k++)
 					{
-						BulletObject bulletObject2 = new BulletObject();
-						bulletObject2.damagePerHit = bulletsDefinitions.bulletDefinitionsList[n].damage;
-						bulletObject2.lifeTime = bulletsDefinitions.bulletDefinitionsList[n].lifetime;
-						bulletObject2.speed = bulletsDefinitions.bulletDefinitionsList[n].speed;
-						bulletObject2.spreadFactor = bulletsDefinitions.bulletDefinitionsList[n].spreadFactor;
-						bulletObject2.BulletType = bulletsDefinitions.bulletDefinitionsList[n].bulletType;
-						bulletObject2.healthBullet = bulletsDefinitions.bulletDefinitionsList[n].healthBullet;
+						BulletObject bulletObject = new BulletObject();
+						bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[n].damage;
+						bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[n].lifetime;
+						bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[n].speed;
+						bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[n].spreadFactor;
+						bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[n].bulletType;
+						bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[n].healthBullet;
 						// uniqueID runs across every boss bullet, so BulletBossDead can find a
 						// bullet in bossesBulletsAliveList by id alone.
-						bulletObject2.uniqueID = num3;
+						bulletObject.uniqueID = bossBulletId;
 						// Boss and bomb bullets remove themselves from their alive lists through
 						// these handlers. Player-side enemy bullets in bulletObjEnemyList have no
 						// handler, because Update scans them directly.
-						bulletObject2.EvntBulletDead += BulletBossDead;
-						GameObject original2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[n].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-						bulletObject2.InitBullet(original2);
-						bossesBulletsList.Add(bulletObject2);
-						num3++;
+						bulletObject.EvntBulletDead += BulletBossDead;
+						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[n].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+						bulletObject.InitBullet(bulletGO);
+						bossesBulletsList.Add(bulletObject);
+						bossBulletId++;
 					}
 				}
 			}
 		}
-		num2 = 0;
-		int num5 = 0;
-		for (int num6 = 0; num6 < groundEnemyManager.ReturnGroundTargetsList().size; num6++)
+		bulletCount = 0;
+		int bombBulletId = 0;
+		for (int i = 0; i < groundEnemyManager.ReturnGroundTargetsList().size; i++)
 		{
-			if (!(groundEnemyManager.ReturnGroundTargetsList()[num6] != null))
+			if (!(groundEnemyManager.ReturnGroundTargetsList()[i] != null))
 			{
 				continue;
 			}
-			for (int num7 = 0; num7 < bulletsDefinitions.bulletDefinitionsList.size; num7++)
+			for (int j = 0; j < bulletsDefinitions.bulletDefinitionsList.size; j++)
 			{
 				// Each definition counts its own bullets.
-				num2 = 0;
-				if (groundEnemyManager.ReturnGroundTargetsList()[num6].GetComponent<EnemyWorm>() != null)
+				bulletCount = 0;
+				if (groundEnemyManager.ReturnGroundTargetsList()[i].GetComponent<EnemyWorm>() != null)
 				{
-					EnemyWorm enemyWorm = groundEnemyManager.ReturnGroundTargetsList()[num6] as EnemyWorm;
+					EnemyWorm enemyWorm = groundEnemyManager.ReturnGroundTargetsList()[i] as EnemyWorm;
 					if (enemyWorm != null)
 					{
-						for (int num8 = 0; num8 < enemyWorm.childEnemies.Count; num8++)
+						for (int k = 0; k < enemyWorm.childEnemies.Count; k++)
 						{
-							if (enemyWorm.childEnemies[num8].secondaryShoot != null && bulletsDefinitions.bulletDefinitionsList[num7].bulletType == enemyWorm.childEnemies[num8].secondaryShoot.bulletType)
+							if (enemyWorm.childEnemies[k].secondaryShoot != null && bulletsDefinitions.bulletDefinitionsList[j].bulletType == enemyWorm.childEnemies[k].secondaryShoot.bulletType)
 							{
 								// Each worm segment contributes 6 bullets per shot of its round to
-								// num2, which is added up over the segments.
-								num2 += 6 * enemyWorm.childEnemies[num8].secondaryShoot.shotsPerRound;
+								// bulletCount, which is added up over the segments.
+								bulletCount += 6 * enemyWorm.childEnemies[k].secondaryShoot.shotsPerRound;
 							}
 						}
-						for (int num9 = 0; num9 < num2; num9++)
+						for (int k = 0; k < bulletCount; k++)
 						{
-							BulletObject bulletObject3 = new BulletObject();
-							bulletObject3.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num7].damage;
-							bulletObject3.lifeTime = bulletsDefinitions.bulletDefinitionsList[num7].lifetime;
-							bulletObject3.speed = bulletsDefinitions.bulletDefinitionsList[num7].speed;
-							bulletObject3.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num7].spreadFactor;
-							bulletObject3.BulletType = bulletsDefinitions.bulletDefinitionsList[num7].bulletType;
-							bulletObject3.healthBullet = bulletsDefinitions.bulletDefinitionsList[num7].healthBullet;
-							bulletObject3.uniqueID = num5;
-							bulletObject3.EvntBulletDead += BulletBombDead;
-							GameObject original3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[num7].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-							bulletObject3.InitBullet(original3);
-							bombsBulletList.Add(bulletObject3);
-							num5++;
+							BulletObject bulletObject = new BulletObject();
+							bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
+							bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
+							bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
+							bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
+							bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
+							bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
+							bulletObject.uniqueID = bombBulletId;
+							bulletObject.EvntBulletDead += BulletBombDead;
+							GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							bulletObject.InitBullet(bulletGO);
+							bombsBulletList.Add(bulletObject);
+							bombBulletId++;
 						}
 					}
 				}
-				if (groundEnemyManager.ReturnGroundTargetsList()[num6].GetComponent<EnemyBrainBugBoss>() != null)
+				if (groundEnemyManager.ReturnGroundTargetsList()[i].GetComponent<EnemyBrainBugBoss>() != null)
 				{
-					EnemyBrainBugBoss enemyBrainBugBoss = groundEnemyManager.ReturnGroundTargetsList()[num6] as EnemyBrainBugBoss;
+					EnemyBrainBugBoss enemyBrainBugBoss = groundEnemyManager.ReturnGroundTargetsList()[i] as EnemyBrainBugBoss;
 					if (enemyBrainBugBoss != null)
 					{
-						if (bulletsDefinitions.bulletDefinitionsList[num7].bulletType == groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.bulletType)
+						if (bulletsDefinitions.bulletDefinitionsList[j].bulletType == groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.bulletType)
 						{
 							// A brain bug boss gets its primary pool from totalShotsToFire ×
 							// shotsPerRound, and then its secondary pool from the same product
 							// plus 4.
-							num2 = groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.totalShotsToFire * groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.shotsPerRound;
+							bulletCount = groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.totalShotsToFire * groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.shotsPerRound;
 						}
-						for (int num10 = 0; num10 < num2; num10++)
+						for (int k = 0; k < bulletCount; k++)
 						{
-							BulletObject bulletObject4 = new BulletObject();
-							bulletObject4.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num7].damage;
-							bulletObject4.lifeTime = bulletsDefinitions.bulletDefinitionsList[num7].lifetime;
-							bulletObject4.speed = bulletsDefinitions.bulletDefinitionsList[num7].speed;
-							bulletObject4.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num7].spreadFactor;
-							bulletObject4.BulletType = bulletsDefinitions.bulletDefinitionsList[num7].bulletType;
-							bulletObject4.healthBullet = bulletsDefinitions.bulletDefinitionsList[num7].healthBullet;
-							bulletObject4.uniqueID = num5;
-							bulletObject4.EvntBulletDead += BulletBombDead;
-							GameObject original4 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[num7].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-							bulletObject4.InitBullet(original4);
-							bombsBulletList.Add(bulletObject4);
-							num5++;
+							BulletObject bulletObject = new BulletObject();
+							bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
+							bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
+							bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
+							bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
+							bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
+							bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
+							bulletObject.uniqueID = bombBulletId;
+							bulletObject.EvntBulletDead += BulletBombDead;
+							GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							bulletObject.InitBullet(bulletGO);
+							bombsBulletList.Add(bulletObject);
+							bombBulletId++;
 						}
-						num2 = 0;
-						if (bulletsDefinitions.bulletDefinitionsList[num7].bulletType == enemyBrainBugBoss.secondaryShoot.bulletType)
+						bulletCount = 0;
+						if (bulletsDefinitions.bulletDefinitionsList[j].bulletType == enemyBrainBugBoss.secondaryShoot.bulletType)
 						{
-							num2 = enemyBrainBugBoss.secondaryShoot.totalShotsToFire * enemyBrainBugBoss.secondaryShoot.shotsPerRound + 4;
+							bulletCount = enemyBrainBugBoss.secondaryShoot.totalShotsToFire * enemyBrainBugBoss.secondaryShoot.shotsPerRound + 4;
 						}
-						for (int num11 = 0; num11 < num2; num11++)
+						for (int k = 0; k < bulletCount; k++)
 						{
-							BulletObject bulletObject5 = new BulletObject();
-							bulletObject5.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num7].damage;
-							bulletObject5.lifeTime = bulletsDefinitions.bulletDefinitionsList[num7].lifetime;
-							bulletObject5.speed = bulletsDefinitions.bulletDefinitionsList[num7].speed;
-							bulletObject5.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num7].spreadFactor;
-							bulletObject5.BulletType = bulletsDefinitions.bulletDefinitionsList[num7].bulletType;
-							bulletObject5.healthBullet = bulletsDefinitions.bulletDefinitionsList[num7].healthBullet;
-							bulletObject5.uniqueID = num5;
-							bulletObject5.EvntBulletDead += BulletBombDead;
-							GameObject original5 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[num7].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-							bulletObject5.InitBullet(original5);
-							bombsBulletList.Add(bulletObject5);
-							num5++;
+							BulletObject bulletObject = new BulletObject();
+							bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[j].damage;
+							bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[j].lifetime;
+							bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[j].speed;
+							bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
+							bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
+							bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
+							bulletObject.uniqueID = bombBulletId;
+							bulletObject.EvntBulletDead += BulletBombDead;
+							GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+							bulletObject.InitBullet(bulletGO);
+							bombsBulletList.Add(bulletObject);
+							bombBulletId++;
 						}
 					}
 				}
-				int num12 = 0;
+				int groundPoolSize = 0;
 				// Ground shooters feed the same per-prefab maximum dictionary that was cleared
 				// after the air pass. Their pools are added to bulletObjEnemyList alongside the
 				// air pools.
-				if (groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[num7].bulletType == groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.bulletType)
+				if (groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[j].bulletType == groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.bulletType)
 				{
-					switch (bulletsDefinitions.bulletDefinitionsList[num7].bulletType)
+					switch (bulletsDefinitions.bulletDefinitionsList[j].bulletType)
 					{
 					case _BulletTypes._3wayBullet:
 					case _BulletTypes._3wayBulletTurret:
 					case _BulletTypes._3wayBulletTurretSpray:
 					case _BulletTypes._3wayBulletSpray:
-						num12 = groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.totalShotsToFire * 4;
+						groundPoolSize = groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.totalShotsToFire * 4;
 						break;
 					case _BulletTypes._enemyBullet:
 					case _BulletTypes._enemyGroundBullet:
@@ -669,21 +669,21 @@ public class BulletRootManager : MonoBehaviour
 					case _BulletTypes._enemySemiBossBullet:
 						// Single-shot ground types get totalShotsToFire × shotsPerRound plus a
 						// spare 6.
-						num12 = groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[num6].primaryShoot.totalShotsToFire + 6;
+						groundPoolSize = groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.shotsPerRound * groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.totalShotsToFire + 6;
 						break;
 					default:
-						num12 = 0;
+						groundPoolSize = 0;
 						break;
 					}
-					if (num12 != 0)
+					if (groundPoolSize != 0)
 					{
-						if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[num7].prefabName))
+						if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[j].prefabName))
 						{
-							dictionary.Add(bulletsDefinitions.bulletDefinitionsList[num7].prefabName, num12);
+							dictionary.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, groundPoolSize);
 						}
-						else if (num12 > dictionary[bulletsDefinitions.bulletDefinitionsList[num7].prefabName])
+						else if (groundPoolSize > dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
 						{
-							dictionary[bulletsDefinitions.bulletDefinitionsList[num7].prefabName] = num12;
+							dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = groundPoolSize;
 						}
 					}
 				}
@@ -691,22 +691,22 @@ public class BulletRootManager : MonoBehaviour
 		}
 		foreach (KeyValuePair<string, int> item2 in dictionary)
 		{
-			for (int num13 = 0; num13 < item2.Value; num13++)
+			for (int k = 0; k < item2.Value; k++)
 			{
-				for (int num14 = 0; num14 < bulletsDefinitions.bulletDefinitionsList.size; num14++)
+				for (int l = 0; l < bulletsDefinitions.bulletDefinitionsList.size; l++)
 				{
-					if (bulletsDefinitions.bulletDefinitionsList[num14].prefabName.Equals(item2.Key))
+					if (bulletsDefinitions.bulletDefinitionsList[l].prefabName.Equals(item2.Key))
 					{
-						BulletObject bulletObject6 = new BulletObject();
-						bulletObject6.damagePerHit = bulletsDefinitions.bulletDefinitionsList[num14].damage;
-						bulletObject6.lifeTime = bulletsDefinitions.bulletDefinitionsList[num14].lifetime;
-						bulletObject6.speed = bulletsDefinitions.bulletDefinitionsList[num14].speed;
-						bulletObject6.spreadFactor = bulletsDefinitions.bulletDefinitionsList[num14].spreadFactor;
-						bulletObject6.BulletType = bulletsDefinitions.bulletDefinitionsList[num14].bulletType;
-						bulletObject6.healthBullet = bulletsDefinitions.bulletDefinitionsList[num14].healthBullet;
-						GameObject original6 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item2.Key), bulletRootContainer.transform.position, Quaternion.identity);
-						bulletObject6.InitBullet(original6);
-						bulletObjEnemyList.Add(bulletObject6);
+						BulletObject bulletObject = new BulletObject();
+						bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[l].damage;
+						bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[l].lifetime;
+						bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[l].speed;
+						bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[l].spreadFactor;
+						bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[l].bulletType;
+						bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[l].healthBullet;
+						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item2.Key), bulletRootContainer.transform.position, Quaternion.identity);
+						bulletObject.InitBullet(bulletGO);
+						bulletObjEnemyList.Add(bulletObject);
 					}
 				}
 			}
@@ -720,46 +720,46 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void InitPlayerBullets()
 	{
-		int num = 0;
-		int num2 = 75;
+		int bulletId = 0;
+		int poolSize = 75;
 		for (int i = 0; i < bulletsDefinitions.bulletDefinitionsList.size; i++)
 		{
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._machineGun)
 			{
 				idMachineGunDefinition = i;
-				for (int j = 0; j < num2; j++)
+				for (int j = 0; j < poolSize; j++)
 				{
 					BulletObject bulletObject = new BulletObject();
 					// Missiles continue the same id counter, so ids stay unique within the
 					// BulletDead domain.
-					bulletObject.uniqueID = num;
+					bulletObject.uniqueID = bulletId;
 					bulletObject.EvntBulletDead += BulletDead;
-					GameObject original = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-					bulletObject.InitBullet(original);
+					GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletObject.InitBullet(bulletGO);
 					bulletObjList.Add(bulletObject);
 					// One sprite per pooled bullet, kept at the same index. SetBulletProperties
 					// pairs them by counterBullets.
-					GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer"), bulletRootContainer.transform.position, Quaternion.identity);
-					bulletSpritesPlayerList.Add(gameObject.transform);
-					num++;
+					GameObject spriteGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer"), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletSpritesPlayerList.Add(spriteGO.transform);
+					bulletId++;
 				}
 			}
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._3wayPlayer)
 			{
 				id3WayDefinition = i;
-				for (int k = 0; k < num2; k++)
+				for (int k = 0; k < poolSize; k++)
 				{
-					GameObject original2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way"), bulletRootContainer.transform.position, Quaternion.identity);
-					bulletSpritesPlayer3WayList.Add(original2.transform);
+					GameObject spriteGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way"), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletSpritesPlayer3WayList.Add(spriteGO.transform);
 				}
 			}
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._3wayPlayer1)
 			{
 				id3Way1Definition = i;
-				for (int l = 0; l < num2; l++)
+				for (int l = 0; l < poolSize; l++)
 				{
-					GameObject original3 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way1"), bulletRootContainer.transform.position, Quaternion.identity);
-					bulletSpritesPlayer3Way1List.Add(original3.transform);
+					GameObject spriteGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way1"), bulletRootContainer.transform.position, Quaternion.identity);
+					bulletSpritesPlayer3Way1List.Add(spriteGO.transform);
 				}
 			}
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType != _BulletTypes._missileBullet)
@@ -768,18 +768,18 @@ public class BulletRootManager : MonoBehaviour
 			}
 			for (int m = 0; m < Maxmissile; m++)
 			{
-				BulletObject bulletObject2 = new BulletObject();
-				bulletObject2.damagePerHit = bulletsDefinitions.bulletDefinitionsList[i].damage;
-				bulletObject2.lifeTime = bulletsDefinitions.bulletDefinitionsList[i].lifetime;
-				bulletObject2.speed = bulletsDefinitions.bulletDefinitionsList[i].speed;
-				bulletObject2.spreadFactor = bulletsDefinitions.bulletDefinitionsList[i].spreadFactor;
-				bulletObject2.BulletType = bulletsDefinitions.bulletDefinitionsList[i].bulletType;
-				bulletObject2.uniqueID = num;
-				bulletObject2.EvntBulletDead += BulletDead;
-				GameObject original4 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-				bulletObject2.InitBullet(original4);
-				missileObjList.Add(bulletObject2);
-				num++;
+				BulletObject bulletObject = new BulletObject();
+				bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[i].damage;
+				bulletObject.lifeTime = bulletsDefinitions.bulletDefinitionsList[i].lifetime;
+				bulletObject.speed = bulletsDefinitions.bulletDefinitionsList[i].speed;
+				bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[i].spreadFactor;
+				bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[i].bulletType;
+				bulletObject.uniqueID = bulletId;
+				bulletObject.EvntBulletDead += BulletDead;
+				GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[i].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+				bulletObject.InitBullet(bulletGO);
+				missileObjList.Add(bulletObject);
+				bulletId++;
 			}
 		}
 		// Shell cases exist only at max quality, and bulletCaseList is null otherwise. Every use
@@ -790,11 +790,11 @@ public class BulletRootManager : MonoBehaviour
 		}
 		for (int n = 0; n < 30; n++)
 		{
-			BulletCase item = new BulletCase();
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(bulletCasePrefab, bulletRootContainer.transform.position, Quaternion.identity);
-			gameObject2.transform.parent = bulletRootContainer.transform;
-			item.Start(gameObject2.transform);
-			bulletCaseList.Add(item);
+			BulletCase bulletCase = new BulletCase();
+			GameObject caseGO = (GameObject)UnityEngine.Object.Instantiate(bulletCasePrefab, bulletRootContainer.transform.position, Quaternion.identity);
+			caseGO.transform.parent = bulletRootContainer.transform;
+			bulletCase.Start(caseGO.transform);
+			bulletCaseList.Add(bulletCase);
 		}
 	}
 
@@ -899,7 +899,7 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void MachineGun(int _actualPower, Vector3 pos, Transform _rotation, float speed)
 	{
-		int num = 0;
+		int shotsInVolley = 0;
 		// If the current slot is still in flight, the volley does not fire. The index only moves
 		// on, and cnt keeps its value, so the next call resumes the volley from that shot.
 		if (bulletObjList[counterBullets].isBulletReadyToShoot())
@@ -930,8 +930,8 @@ public class BulletRootManager : MonoBehaviour
 				}
 				break;
 			case 2:
-				num = 2;
-				if (cnt < num)
+				shotsInVolley = 2;
+				if (cnt < shotsInVolley)
 				{
 					switch (cnt)
 					{
@@ -986,8 +986,8 @@ public class BulletRootManager : MonoBehaviour
 				}
 				break;
 			case 3:
-				num = 3;
-				if (cnt < num)
+				shotsInVolley = 3;
+				if (cnt < shotsInVolley)
 				{
 					switch (cnt)
 					{
@@ -1044,8 +1044,8 @@ public class BulletRootManager : MonoBehaviour
 				break;
 			case 4:
 			case 5:
-				num = 4;
-				if (cnt < num)
+				shotsInVolley = 4;
+				if (cnt < shotsInVolley)
 				{
 					switch (cnt)
 					{
@@ -1188,14 +1188,14 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void Bullet3WayEnemy(_BulletTypes bulletType)
 	{
-		int num = 0;
+		int shotsFired = 0;
 		for (int i = 0; i < bulletObjEnemyList.size; i++)
 		{
 			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
 			{
-				if (num < 3)
+				if (shotsFired < 3)
 				{
-					switch (num)
+					switch (shotsFired)
 					{
 					// The three steps are +a, -2a, +a. Shots go out at +a, -a and then 0, and the
 					// net turn is zero, so the turret transform is back on its original heading
@@ -1211,7 +1211,7 @@ public class BulletRootManager : MonoBehaviour
 						break;
 					}
 					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
-					num++;
+					shotsFired++;
 					continue;
 				}
 				isFiring = false;
@@ -1222,14 +1222,14 @@ public class BulletRootManager : MonoBehaviour
 
 	private void Bullet3WayTurrets(_BulletTypes bulletType)
 	{
-		int num = 0;
+		int shotsFired = 0;
 		for (int i = 0; i < bulletObjEnemyList.size; i++)
 		{
 			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
 			{
-				if (num < 3)
+				if (shotsFired < 3)
 				{
-					switch (num)
+					switch (shotsFired)
 					{
 					case 0:
 						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayTurrets, 0f);
@@ -1242,7 +1242,7 @@ public class BulletRootManager : MonoBehaviour
 						break;
 					}
 					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
-					num++;
+					shotsFired++;
 					continue;
 				}
 				isFiring = false;
@@ -1253,14 +1253,14 @@ public class BulletRootManager : MonoBehaviour
 
 	private void Bullet3WayBoss(_BulletTypes bulletType)
 	{
-		int num = 0;
+		int shotsFired = 0;
 		for (int i = 0; i < bossesBulletsList.size; i++)
 		{
 			if (bossesBulletsList[i].BulletType == bulletType && bossesBulletsList[i].isBulletReadyToShoot())
 			{
-				if (num < 3)
+				if (shotsFired < 3)
 				{
-					switch (num)
+					switch (shotsFired)
 					{
 					case 0:
 						turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0f, angle3WayBossBullet, 0f);
@@ -1276,7 +1276,7 @@ public class BulletRootManager : MonoBehaviour
 					// Boss bullets are tracked in an alive list. Plain enemy bullets are not,
 					// since Update scans their whole pool.
 					bossesBulletsAliveList.Add(bossesBulletsList[i]);
-					num++;
+					shotsFired++;
 					continue;
 				}
 				isFiring = false;
@@ -1287,7 +1287,7 @@ public class BulletRootManager : MonoBehaviour
 
 	private void CircleBullet(_BulletTypes bulletType)
 	{
-		int num = 0;
+		int shotsFired = 0;
 		for (int i = 0; i < bulletObjEnemyList.size; i++)
 		{
 			if (bulletObjEnemyList[i].BulletType == bulletType && bulletObjEnemyList[i].isBulletReadyToShoot())
@@ -1295,14 +1295,14 @@ public class BulletRootManager : MonoBehaviour
 				// 36 steps of angleCircleBullet. At the default 10 degrees they make a full
 				// 360-degree ring. The turret is rotated before each shot, so it ends where it
 				// started only when the angle times 36 is a multiple of 360.
-				if (num < 36)
+				if (shotsFired < 36)
 				{
 					finalBulletPosition.x = 0f;
 					finalBulletPosition.y = angleCircleBullet;
 					finalBulletPosition.z = 0f;
 					turretTransform.localEulerAngles += finalBulletPosition;
 					bulletObjEnemyList[i].ShootBullet(turretTransform.position, turretTransform.rotation, bulletExtraSpeed);
-					num++;
+					shotsFired++;
 					continue;
 				}
 				isFiring = false;
@@ -1542,18 +1542,18 @@ public class BulletRootManager : MonoBehaviour
 		if (missileActive)
 		{
 			BetterList<BaseEnemy> sortedEnemiesAlive = waveManager.ReturnEnemiesSortedAlive();
-			BetterList<BaseEnemy> sortedEnemiesAlive2 = groundEnemyManager.ReturnEnemiesSortedAlive();
+			BetterList<BaseEnemy> sortedGroundEnemiesAlive = groundEnemyManager.ReturnEnemiesSortedAlive();
 			for (int i = 0; i < missileObjList.size; i++)
 			{
 				if (missileObjList[i].GetBulletAlive())
 				{
-					missileObjList[i].UpdateBulletMissile(ref sortedEnemiesAlive, ref sortedEnemiesAlive2);
+					missileObjList[i].UpdateBulletMissile(ref sortedEnemiesAlive, ref sortedGroundEnemiesAlive);
 				}
 			}
 			// Missiles are checked after all of them have moved, against air enemies with hit
 			// boxes and ground enemies without.
 			CheckForCollisionEnemies(missileObjList, ref sortedEnemiesAlive);
-			CheckForCollisionEnemyGround(missileObjList, ref sortedEnemiesAlive2);
+			CheckForCollisionEnemyGround(missileObjList, ref sortedGroundEnemiesAlive);
 		}
 		if (bulletsAliveList.size >= 1)
 		{
@@ -1561,12 +1561,12 @@ public class BulletRootManager : MonoBehaviour
 			{
 				bulletsAliveList[j].UpdateBullet();
 			}
-			BetterList<BaseEnemy> sortedEnemiesAlive3 = waveManager.ReturnEnemiesSortedAlive();
-			BetterList<BaseEnemy> sortedEnemiesAlive4 = groundEnemyManager.ReturnEnemiesSortedAlive();
-			CheckForCollisionEnemies(bulletsAliveList, ref sortedEnemiesAlive3);
+			BetterList<BaseEnemy> sortedEnemiesAlive = waveManager.ReturnEnemiesSortedAlive();
+			BetterList<BaseEnemy> sortedGroundEnemiesAlive = groundEnemyManager.ReturnEnemiesSortedAlive();
+			CheckForCollisionEnemies(bulletsAliveList, ref sortedEnemiesAlive);
 			// Player bullets use the hit-box test against ground enemies too. Only missiles use
 			// the ground test without a hit box.
-			CheckForCollisionEnemies(bulletsAliveList, ref sortedEnemiesAlive4);
+			CheckForCollisionEnemies(bulletsAliveList, ref sortedGroundEnemiesAlive);
 		}
 		if (bombsAndShipsAliveList.size >= 1)
 		{
@@ -1584,9 +1584,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int l = 0; l < bossesBulletsAliveList.size; l++)
 			{
-				BulletObject bulletObject2 = bossesBulletsAliveList[l];
-				bulletObject2.UpdateBullet();
-				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject2);
+				BulletObject bulletObject = bossesBulletsAliveList[l];
+				bulletObject.UpdateBullet();
+				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject);
 			}
 		}
 		// The whole enemy pool is scanned every frame, since these bullets have no alive list.
@@ -1594,9 +1594,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			if (bulletObjEnemyList[m].GetBulletAlive())
 			{
-				BulletObject bulletObject3 = bulletObjEnemyList[m];
-				bulletObject3.UpdateBullet();
-				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject3);
+				BulletObject bulletObject = bulletObjEnemyList[m];
+				bulletObject.UpdateBullet();
+				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject);
 			}
 		}
 		if (!maxQualitySettings)
@@ -1622,52 +1622,52 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void CheckForCollisionEnemies(BetterList<BulletObject> theListOfBullets, ref BetterList<BaseEnemy> aEnemiesList)
 	{
-		int num = 0;
-		int num2 = 0;
+		int bulletIndex = 0;
+		int enemyIndex = 0;
 		if (aEnemiesList == null)
 		{
 			return;
 		}
 		do
 		{
-			BulletObject bulletObject = theListOfBullets[num];
+			BulletObject bulletObject = theListOfBullets[bulletIndex];
 			if (bulletObject != null)
 			{
 				if (!bulletObject.BulletIsDeadWithDelay())
 				{
-					BaseEnemy baseEnemy = aEnemiesList[num2];
+					BaseEnemy baseEnemy = aEnemiesList[enemyIndex];
 					if (!(baseEnemy != null))
 					{
 						break;
 					}
 					if (CheckEnemy(baseEnemy, bulletObject))
 					{
-						num++;
-						num2++;
-						if (num2 >= aEnemiesList.size)
+						bulletIndex++;
+						enemyIndex++;
+						if (enemyIndex >= aEnemiesList.size)
 						{
-							num2 = 0;
+							enemyIndex = 0;
 						}
 					}
 					else
 					{
-						num2++;
-						if (num2 >= aEnemiesList.size)
+						enemyIndex++;
+						if (enemyIndex >= aEnemiesList.size)
 						{
-							num2 = 0;
-							num++;
+							enemyIndex = 0;
+							bulletIndex++;
 						}
 					}
 				}
 				else
 				{
-					num++;
+					bulletIndex++;
 				}
 				continue;
 			}
 			break;
 		}
-		while (num < theListOfBullets.size && theListOfBullets != null);
+		while (bulletIndex < theListOfBullets.size && theListOfBullets != null);
 	}
 
 	/// <summary>
@@ -1676,52 +1676,52 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private void CheckForCollisionEnemyGround(BetterList<BulletObject> theListOfBullets, ref BetterList<BaseEnemy> aEnemiesList)
 	{
-		int num = 0;
-		int num2 = 0;
+		int bulletIndex = 0;
+		int enemyIndex = 0;
 		if (aEnemiesList == null)
 		{
 			return;
 		}
 		do
 		{
-			BulletObject bulletObject = theListOfBullets[num];
+			BulletObject bulletObject = theListOfBullets[bulletIndex];
 			if (bulletObject != null)
 			{
 				if (!bulletObject.BulletIsDeadWithDelay())
 				{
-					BaseEnemy baseEnemy = aEnemiesList[num2];
+					BaseEnemy baseEnemy = aEnemiesList[enemyIndex];
 					if (!(baseEnemy != null))
 					{
 						break;
 					}
 					if (CheckEnemyGround(baseEnemy, bulletObject))
 					{
-						num++;
-						num2++;
-						if (num2 >= aEnemiesList.size)
+						bulletIndex++;
+						enemyIndex++;
+						if (enemyIndex >= aEnemiesList.size)
 						{
-							num2 = 0;
+							enemyIndex = 0;
 						}
 					}
 					else
 					{
-						num2++;
-						if (num2 >= aEnemiesList.size)
+						enemyIndex++;
+						if (enemyIndex >= aEnemiesList.size)
 						{
-							num2 = 0;
-							num++;
+							enemyIndex = 0;
+							bulletIndex++;
 						}
 					}
 				}
 				else
 				{
-					num++;
+					bulletIndex++;
 				}
 				continue;
 			}
 			break;
 		}
-		while (num < theListOfBullets.size && theListOfBullets != null);
+		while (bulletIndex < theListOfBullets.size && theListOfBullets != null);
 	}
 
 	private bool CheckEnemy(BaseEnemy aEnemy, BulletObject aBullet)
@@ -1744,7 +1744,7 @@ public class BulletRootManager : MonoBehaviour
 		}
 		// Any impact kind other than None counts as a hit. The caller then moves on to the next
 		// bullet.
-		if (bulletImpactType != 0)
+		if (bulletImpactType != _BulletImpactType.None)
 		{
 			return true;
 		}
@@ -1767,7 +1767,7 @@ public class BulletRootManager : MonoBehaviour
 			aBullet.BulletDeadDelayedShort(aBullet.ReturnBulletPosition());
 			break;
 		}
-		if (bulletImpactType != 0)
+		if (bulletImpactType != _BulletImpactType.None)
 		{
 			return true;
 		}
@@ -1784,26 +1784,26 @@ public class BulletRootManager : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
+		int i = 0;
 		do
 		{
-			BulletObject bulletObject = theListOfPlayerBullets[num];
+			BulletObject bulletObject = theListOfPlayerBullets[i];
 			if (bulletObject != null)
 			{
 				if (!aBombBullet.GetBulletAlive())
 				{
-					num++;
+					i++;
 					break;
 				}
 				CheckBulletPlayerAndBulletEnemy(aBombBullet, bulletObject);
-				num++;
+				i++;
 			}
 			else
 			{
-				num++;
+				i++;
 			}
 		}
-		while (num < theListOfPlayerBullets.size && theListOfPlayerBullets != null);
+		while (i < theListOfPlayerBullets.size && theListOfPlayerBullets != null);
 	}
 
 	private bool CheckBulletPlayerAndBulletEnemy(BulletObject aBulletEnemy, BulletObject aBullet)
@@ -1877,12 +1877,11 @@ public class BulletRootManager : MonoBehaviour
 	{
 		// Squared radius, so no square root is needed. With the 1.2 used by
 		// CheckBombsCollisionAgainstPlayer this is 1.44.
-		float num = radius * radius;
+		float sqrRadius = radius * radius;
 		bulletPos.x -= thePlayer.GetPlayerPosition().y - bulletPos.y;
 		objPosition.y = 0f;
 		bulletPos.y = 0f;
-		Vector3 vector = bulletPos - objPosition;
-		if (vector.sqrMagnitude < num)
+		if ((bulletPos - objPosition).sqrMagnitude < sqrRadius)
 		{
 			return true;
 		}
@@ -1899,8 +1898,7 @@ public class BulletRootManager : MonoBehaviour
 		bulletPos.y = 0f;
 		objPosition.x -= thePlayer.GetPlayerPosition().y - objPosition.y;
 		objPosition.y = 0f;
-		Vector3 vector = bulletPos - objPosition;
-		if (vector.sqrMagnitude < sqrDetectionRadius)
+		if ((bulletPos - objPosition).sqrMagnitude < sqrDetectionRadius)
 		{
 			return true;
 		}
@@ -1914,11 +1912,10 @@ public class BulletRootManager : MonoBehaviour
 	/// </summary>
 	private bool CheckCollisionDistanceBosses(Vector3 bulletPos, Vector3 objPosition, float radius)
 	{
-		float num = radius * radius;
+		float sqrRadius = radius * radius;
 		bulletPos.y = 0f;
 		objPosition.y = 0f;
-		Vector3 vector = bulletPos - objPosition;
-		if (vector.sqrMagnitude < num)
+		if ((bulletPos - objPosition).sqrMagnitude < sqrRadius)
 		{
 			return true;
 		}
