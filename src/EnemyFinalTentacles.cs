@@ -177,17 +177,14 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 							RemoveHealth(_valueHit);
 						break;
 						case 2:
-							int _damage2Shots = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-							RemoveHealth(_damage2Shots);
+							RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
 						break;
 						case 3:
-							int _damage3Shots = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-							RemoveHealth(_damage3Shots);
+							RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
 						break;
 						// Power 4 uses the same factor as power 3.
 						case 4:
-							int _damage4Shots = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-							RemoveHealth(_damage4Shots);							
+							RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));							
 						break;
 						default:
 							RemoveHealth(_valueHit);
@@ -202,8 +199,7 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 							RemoveHealth(_valueHit);
 						break;
 						case 2:
-							int _damage3Shots = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-							RemoveHealth(_damage3Shots);							
+							RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));							
 						break;
 						default:
 							RemoveHealth(_valueHit);
@@ -276,10 +272,9 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 				Vector3 screenPoint;
 				// The hitbox position is recalculated only on even frames to save work, while the
 				// shot check runs every frame.
-				int _tempFrame = Time.frameCount % 2;
 				screenPoint = the3DCamera.WorldToViewportPoint(tr.position);
 				//recalculate every other frame
-				if(_tempFrame == 0){
+				if(Time.frameCount % 2 == 0){
 					RecalculateColliderBounds(ref screenPoint);
 				}
 				//if sprite > 0.2 and < 0.95
@@ -422,8 +417,8 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 			bulletPos.y = 0;
 			Vector3 enemyBossPos = Vector3.zero;
 			enemyBossPos = new Vector3(hitBox.position.x, 0, hitBox.position.z);
-			Vector3 vectorD = bulletPos - enemyBossPos;
-			if(vectorD.sqrMagnitude < sqrDetectionRadius)
+			Vector3 headDistance = bulletPos - enemyBossPos;
+			if(headDistance.sqrMagnitude < sqrDetectionRadius)
 			{
 				EnableHitEffect(hitValue, bulletPos, bulletType);
 				return 1;
@@ -448,8 +443,8 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 			}
 		}
 		Vector3 enemyBossPos = new Vector3(tr.position.x, 0, tr.position.z);
-		Vector3 vectorDistance2 = bulletPos - enemyBossPos;
-		if(vectorDistance2.sqrMagnitude < sqrDetectionRadius)
+		Vector3 headDistance = bulletPos - enemyBossPos;
+		if(headDistance.sqrMagnitude < sqrDetectionRadius)
 		{
 			EnableHitEffect(hitValue, bulletPos, bulletType);
 			return 1;
