@@ -268,8 +268,7 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour, IGroundEnemy
     {
         if (this.isAlive)
         {
-            _BulletTypes currentWeapon = RootGameManager.instance.thePlayer.GetCurrentWeapon();
-            switch (currentWeapon)
+            switch (RootGameManager.instance.thePlayer.GetCurrentWeapon())
             {  
                 case _BulletTypes._machineGun:
                     {
@@ -282,20 +281,17 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour, IGroundEnemy
                                 }
                             case 2:
                                 {
-                                    int totalValue4 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                                    this.RemoveHealth(totalValue4);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                                     break;
                                 }
                             case 3:
                                 {
-                                    int totalValue5 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                    this.RemoveHealth(totalValue5);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                     break;
                                 }
                             case 4:
                                 {
-                                    int totalValue6 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                    this.RemoveHealth(totalValue6);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                     break;
                                 }
                             default:
@@ -318,8 +314,7 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour, IGroundEnemy
                                 }
                             case 2:
                                 {
-                                    int totalValue7 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                    this.RemoveHealth(totalValue7);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                     break;
                                 }
                             default:
@@ -436,15 +431,15 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour, IGroundEnemy
     {
         // The muzzles aim fully in 3D at the player, including height. The gun body and wreck use
         // only the horizontal direction set below.
-        Vector3 playerPos = RootGameManager.instance.thePlayer.GetPlayerPosition() - turretTransformGun.position;
-        rotateShootingPoint1 = Quaternion.LookRotation(playerPos);
-        rotateShootingPoint2 = Quaternion.LookRotation(playerPos);
-        rotateShootingPoint3 = Quaternion.LookRotation(playerPos);
+        Vector3 toPlayer = RootGameManager.instance.thePlayer.GetPlayerPosition() - turretTransformGun.position;
+        rotateShootingPoint1 = Quaternion.LookRotation(toPlayer);
+        rotateShootingPoint2 = Quaternion.LookRotation(toPlayer);
+        rotateShootingPoint3 = Quaternion.LookRotation(toPlayer);
 
         // y is flattened so the turret body turns only around the vertical axis. If the player is
         // exactly above, this vector is zero.
-        playerPos.y = 0f;
-        rotate = Quaternion.LookRotation(playerPos);
+        toPlayer.y = 0f;
+        rotate = Quaternion.LookRotation(toPlayer);
     }
 
     private void RecalculateColliderBounds(ref Vector3 thePos)
