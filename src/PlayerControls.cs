@@ -110,7 +110,6 @@ public class PlayerControls
 				//limit max velocity
 				if (this.rb.velocity.sqrMagnitude > this.sqrMaxVelocity)
 					this.rb.velocity = this.rb.velocity.normalized * this.maxVelocity;
-			//bug fixer
 			if (frame_paginate == 0)
 				if (Input.touchCount == 0 && fingerID != -1)
 				{
@@ -373,8 +372,7 @@ public class PlayerControls
 					// Horizontal screen drag maps to negative world z at a 1:1 ratio, and vertical
 					// drag maps to world x at 2.5 times. For example, a delta of (4, 2) moves the
 					// target by z −4 and x +5.
-					float newZ = tr.position.z - Input.GetTouch(touchid).deltaPosition.x;
-					screenPosForRelativeControls.z = newZ;
+					screenPosForRelativeControls.z = tr.position.z - Input.GetTouch(touchid).deltaPosition.x;
 				}
 				else
 					screenPosForRelativeControls.z = this.tr.position.z;
@@ -384,8 +382,7 @@ public class PlayerControls
 				{
 					this.isInMovement = true;
 
-					float newX = tr.position.x + Input.GetTouch(touchid).deltaPosition.y * 2.5f;
-					screenPosForRelativeControls.x = newX;
+					screenPosForRelativeControls.x = tr.position.x + Input.GetTouch(touchid).deltaPosition.y * 2.5f;
 				}
 				else
 					screenPosForRelativeControls.x = this.tr.position.x;
@@ -467,8 +464,7 @@ public class PlayerControls
 		float y = this.tr.position.y;
 		float z = this.tr.position.z;
 
-		Vector3 temporalPosition = new Vector3(x, y, z);
-		this.tr.position = temporalPosition;
+		this.tr.position = new Vector3(x, y, z);
 
 	}
 
@@ -480,17 +476,17 @@ public class PlayerControls
 		// plane the ship sits on.
 		float d = Mathf.Abs(this.the3DCamera.transform.InverseTransformPoint(p).z);
 		var bl = new Vector3(0.05f, 0.05f, d);
-		var tr = new Vector3(0.95f, 0.05f, d);
-		var tll = new Vector3(0.05f, 0.85f, d);
+		var br = new Vector3(0.95f, 0.05f, d);
+		var tl = new Vector3(0.05f, 0.85f, d);
 
 		var bottomLeftPoint = this.the3DCamera.ViewportToWorldPoint(bl);
-		var topRightPoint = this.the3DCamera.ViewportToWorldPoint(tr);
-		var topLeftPoint = this.the3DCamera.ViewportToWorldPoint(tll);
+		var bottomRightPoint = this.the3DCamera.ViewportToWorldPoint(br);
+		var topLeftPoint = this.the3DCamera.ViewportToWorldPoint(tl);
 
 		// The "x" axis runs bottom-left to top-left and the "z" axis bottom-left to bottom-right,
 		// matching a camera turned so that screen up follows world x.
 		var xAxis = topLeftPoint - bottomLeftPoint;
-		var zAxis = topRightPoint - bottomLeftPoint;
+		var zAxis = bottomRightPoint - bottomLeftPoint;
 
 		var p0 = bottomLeftPoint;
 
