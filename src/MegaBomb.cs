@@ -39,7 +39,7 @@ public class MegaBomb : MonoBehaviour {
 	private BulletRootManager   bulletManager;
 	
 	/// <summary>
-	/// Inidcates if the mega bom mechanic is working
+	/// Indicates if the mega bomb mechanic is working
 	/// </summary>
 	private bool                isAlive;
 
@@ -71,13 +71,13 @@ public class MegaBomb : MonoBehaviour {
                 {
                     Transform child = transform.FindChild("RootExplosions/Explosion" + i);
 
-                    Transform child2 = child.FindChild("planeExplosion");
+                    Transform plane = child.FindChild("planeExplosion");
 
-                    explosionList.Add(child2.gameObject);
+                    explosionList.Add(plane.gameObject);
 
                     // The parent is hidden, not the plane itself, and stages later reactivate that
                     // parent.
-                    child2.transform.parent.gameObject.SetActive(false);
+                    plane.transform.parent.gameObject.SetActive(false);
                 }
                 break;
             case _megaBombType.ExplosionHighQuality:
@@ -176,9 +176,9 @@ public class MegaBomb : MonoBehaviour {
                         explosionStep = 1;
                         for (int i = 0; i < 3; i++)
                         {
-                            GameObject ff = explosionList[i];
-                            ff.GetComponent <AnimationFrames>().ResetAnimation();
-                            ff.transform.parent.gameObject.SetActive(true);
+                            GameObject explosion = explosionList[i];
+                            explosion.GetComponent <AnimationFrames>().ResetAnimation();
+                            explosion.transform.parent.gameObject.SetActive(true);
                         }
                         SoundManager.instance.PlaySound(SoundsGame.instance.soundMegaBombPlayer);
                     }
@@ -189,9 +189,9 @@ public class MegaBomb : MonoBehaviour {
                         explosionStep = 2;
                         for (int i = 3; i < 6; i++)
                         {
-                            GameObject ff = explosionList[i];
-                            ff.GetComponent<AnimationFrames>().ResetAnimation();
-                            ff.transform.parent.gameObject.SetActive(true);
+                            GameObject explosion = explosionList[i];
+                            explosion.GetComponent<AnimationFrames>().ResetAnimation();
+                            explosion.transform.parent.gameObject.SetActive(true);
                         }
                         SoundManager.instance.PlaySound(SoundsGame.instance.soundMegaBombPlayer);
                     }
@@ -200,9 +200,9 @@ public class MegaBomb : MonoBehaviour {
                         explosionStep = 3;
                         for (int i = 6; i < 9; i++)
                         {
-                            GameObject ff = explosionList[i];
-                            ff.GetComponent<AnimationFrames>().ResetAnimation();
-                            ff.transform.parent.gameObject.SetActive(true);
+                            GameObject explosion = explosionList[i];
+                            explosion.GetComponent<AnimationFrames>().ResetAnimation();
+                            explosion.transform.parent.gameObject.SetActive(true);
                         }
 
                         // Check collisions with enemy bullets
@@ -215,9 +215,9 @@ public class MegaBomb : MonoBehaviour {
 
                         for (int i = 9; i < 12; i++)
                         {
-                            GameObject ff = explosionList[i];
-                            ff.GetComponent<AnimationFrames>().ResetAnimation();
-                            ff.transform.parent.gameObject.SetActive(true);
+                            GameObject explosion = explosionList[i];
+                            explosion.GetComponent<AnimationFrames>().ResetAnimation();
+                            explosion.transform.parent.gameObject.SetActive(true);
                         }
                         SoundManager.instance.PlaySound(SoundsGame.instance.soundMegaBombPlayer);
                     }
@@ -227,9 +227,9 @@ public class MegaBomb : MonoBehaviour {
 
                         for (int i = 12; i < 15; i++)
                         {
-                            GameObject ff = explosionList[i];
-                            ff.GetComponent<AnimationFrames>().ResetAnimation();
-                            ff.transform.parent.gameObject.SetActive(true);
+                            GameObject explosion = explosionList[i];
+                            explosion.GetComponent<AnimationFrames>().ResetAnimation();
+                            explosion.transform.parent.gameObject.SetActive(true);
                         }
                         SoundManager.instance.PlaySound(SoundsGame.instance.soundMegaBombPlayer);
                     }
@@ -239,9 +239,9 @@ public class MegaBomb : MonoBehaviour {
 
                         for (int i = 15; i < 18; i++)
                         {
-                            GameObject ff = explosionList[i];
-                            ff.GetComponent<AnimationFrames>().ResetAnimation();
-                            ff.transform.parent.gameObject.SetActive(true);
+                            GameObject explosion = explosionList[i];
+                            explosion.GetComponent<AnimationFrames>().ResetAnimation();
+                            explosion.transform.parent.gameObject.SetActive(true);
                         }
 
                         bulletManager.RemoveBulletsFromScreen();
@@ -253,9 +253,9 @@ public class MegaBomb : MonoBehaviour {
 
                         for (int i = 18; i < 21; i++)
                         {
-                            GameObject ff = explosionList[i];
-                            ff.GetComponent<AnimationFrames>().ResetAnimation();
-                            ff.transform.parent.gameObject.SetActive(true);
+                            GameObject explosion = explosionList[i];
+                            explosion.GetComponent<AnimationFrames>().ResetAnimation();
+                            explosion.transform.parent.gameObject.SetActive(true);
                         }
 
                         // Check collisions with enemy bullets
@@ -268,9 +268,9 @@ public class MegaBomb : MonoBehaviour {
 
                         for (int i = 21; i < 24; i++)
                         {
-                            GameObject ff = explosionList[i];
-                            ff.GetComponent<AnimationFrames>().ResetAnimation();
-                            ff.transform.parent.gameObject.SetActive(true);
+                            GameObject explosion = explosionList[i];
+                            explosion.GetComponent<AnimationFrames>().ResetAnimation();
+                            explosion.transform.parent.gameObject.SetActive(true);
                         }
 
                         SoundManager.instance.PlaySound(SoundsGame.instance.soundMegaBombPlayer);
@@ -301,16 +301,13 @@ public class MegaBomb : MonoBehaviour {
             case _megaBombType.Explosion:
                 for (int i = 0; i < 24; i++)
                 {
-                    GameObject ff = explosionList[i];
-                    ff.transform.parent.gameObject.SetActive(false);
+                    explosionList[i].transform.parent.gameObject.SetActive(false);
                 }
                 break;
             case _megaBombType.ExplosionHighQuality:
                 for (int i = 0; i < 36; i++)
                 {
-                    GameObject ff = explosionList[i];
-
-                    ff.particleSystem.Stop(true);
+                    explosionList[i].particleSystem.Stop(true);
                 }
 
                 break;
