@@ -15,7 +15,7 @@ public class AnimationFrames : MonoBehaviour
 
 	int totalFrames;
 	int currentFrame;
-	float framePerSecondTmp;
+	float frameHoldCounter;
 	
 	public bool stopAtEnd;
 	
@@ -28,7 +28,7 @@ public class AnimationFrames : MonoBehaviour
 		
 		// With the defaults 4 by 1 this gives 4 frames, each 0.25 wide and full height.
 		totalFrames = uvAnimTileX*uvAnimTileY;
-		framePerSecondTmp = framesPerSecond;
+		frameHoldCounter = framesPerSecond;
 		size = new Vector2 (1.0f / uvAnimTileX, 1.0f / uvAnimTileY);
 		transform.renderer.material.SetTextureScale ("_MainTex", size);
 	}
@@ -40,7 +40,7 @@ public class AnimationFrames : MonoBehaviour
 		index = 0;
 		currentFrame = 0;
 		// Negative so the next Update draws frame 0 at once instead of waiting out the counter.
-		framePerSecondTmp = -1;
+		frameHoldCounter = -1;
 
 		thisGO.renderer.material.SetTextureScale ("_MainTex", size);
 		
@@ -56,7 +56,7 @@ public class AnimationFrames : MonoBehaviour
 		
 		index = 0;
 		currentFrame = 0;
-		framePerSecondTmp = -1;
+		frameHoldCounter = -1;
 
 		thisGO.renderer.material.SetTextureScale ("_MainTex", size);
 		
@@ -69,7 +69,7 @@ public class AnimationFrames : MonoBehaviour
 
 		index = 0;
 		currentFrame = 0;
-		framePerSecondTmp = -1;
+		frameHoldCounter = -1;
 
 		thisGO.renderer.material.SetTextureScale ("_MainTex", size);
 		
@@ -110,11 +110,11 @@ public class AnimationFrames : MonoBehaviour
 				animationEnded = true;
 			}
 			else{
-				// Despite its name, framePerSecondTmp counts frames: each sheet frame is held for
+				// frameHoldCounter counts Update calls, not time: each sheet frame is held for
 				// framesPerSecond + 1 Update calls, so 5 gives 6 frames.
-				if(framePerSecondTmp < 0)
+				if(frameHoldCounter < 0)
 				{
-					framePerSecondTmp = framesPerSecond;
+					frameHoldCounter = framesPerSecond;
 					
 					index = currentFrame;
 					index = index % (uvAnimTileX * uvAnimTileY);
@@ -128,7 +128,7 @@ public class AnimationFrames : MonoBehaviour
 					currentFrame++;
 				}
 				else {
-					framePerSecondTmp--;
+					frameHoldCounter--;
 				}
 			}
 		}

@@ -15,7 +15,7 @@ public class AnimationMissiles : MonoBehaviour
 
 	int totalFrames;
 	int currentFrame;
-	float framePerSecondTmp;
+	float frameHoldCounter;
 	
 	public bool stopAtEnd;
 	
@@ -26,7 +26,7 @@ public class AnimationMissiles : MonoBehaviour
 		thisGO = gameObject;
 		
 		totalFrames = uvAnimTileX*uvAnimTileY;
-		framePerSecondTmp = framesPerSecond;
+		frameHoldCounter = framesPerSecond;
 		size = new Vector2 (1.0f / uvAnimTileX, 1.0f / uvAnimTileY);
 		transform.renderer.material.SetTextureScale ("_MainTex", size);
 	}
@@ -40,7 +40,7 @@ public class AnimationMissiles : MonoBehaviour
 		
 		index = 0;
 		currentFrame = 0;
-		framePerSecondTmp = -1;
+		frameHoldCounter = -1;
 
 		thisGO.renderer.material.SetTextureScale ("_MainTex", size);
 		
@@ -53,7 +53,7 @@ public class AnimationMissiles : MonoBehaviour
 
 		index = 0;
 		currentFrame = 0;
-		framePerSecondTmp = -1;
+		frameHoldCounter = -1;
 		thisGO.renderer.material.SetTextureScale ("_MainTex", size);
 		thisGO.SetActive(true);
 		
@@ -89,9 +89,9 @@ public class AnimationMissiles : MonoBehaviour
 			}
 			else{
 				// Counter counts Update calls, so playback speed depends on frame rate.
-				if(framePerSecondTmp < 0)
+				if(frameHoldCounter < 0)
 				{
-					framePerSecondTmp = framesPerSecond;
+					frameHoldCounter = framesPerSecond;
 					
 					index = currentFrame;
 					index = index % (uvAnimTileX * uvAnimTileY);
@@ -105,7 +105,7 @@ public class AnimationMissiles : MonoBehaviour
 					currentFrame++;
 				}
 				else {
-					framePerSecondTmp--;
+					frameHoldCounter--;
 				}
 			}
 		}
