@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Health.
-/// Use in all objets with life
+/// Use in all objects with life
 /// </summary>
 public class Health : MonoBehaviour {
 
@@ -16,7 +16,7 @@ public class Health : MonoBehaviour {
 	public EvntNoHealth 			E_EvntNoHealth;
 
 	public int 	health = 100;
-	private int _health;
+	private int currentHealth;
 	private bool isDead;
 	
 	/// <summary>
@@ -24,7 +24,7 @@ public class Health : MonoBehaviour {
 	/// value drops; RestoreHealth resets from it.
 	/// </summary>
 	private void Awake () {
-		_health = health;
+		currentHealth = health;
     }
 
     /// <summary>
@@ -58,7 +58,7 @@ public class Health : MonoBehaviour {
 	/// </summary>
 	/// <returns>The current health.</returns>
 	public int GetHealth() {
-		return _health;
+		return currentHealth;
 	}
 	
 	/// <summary>
@@ -74,7 +74,7 @@ public class Health : MonoBehaviour {
 	/// </summary>
 	public void RestoreHealth() {
 		isDead = false;
-		_health = health;
+		currentHealth = health;
 	}
 	
 	/// <summary>
@@ -83,13 +83,13 @@ public class Health : MonoBehaviour {
 	/// <param name="_value">Value.</param>
 	public void RemoveHealth(int _value) {
 		// Negative values raise health here without any cap.
-		_health -= _value;
+		currentHealth -= _value;
 		// isDead makes the death callbacks fire only once until RestoreHealth clears it, even if
 		// more damage arrives at zero.
-		if(_health <= 0 && !isDead) {
+		if(currentHealth <= 0 && !isDead) {
 			isDead = true;
 			// Clamped so overkill damage never leaves negative health.
-			_health = 0;
+			currentHealth = 0;
             if (E_EvntNoHealth != null)
             {
 				E_EvntNoHealth();
@@ -108,12 +108,12 @@ public class Health : MonoBehaviour {
     /// <param name="_value">Value.</param>
     public void AddHealthLimitedTo100(int _value)
     {
-        _health += _value;
+        currentHealth += _value;
         // The cap is the fixed number 100, not the configured maximum, so an object whose maximum
         // is above 100 is cut down to 100 here.
-        if (_health > 100)
+        if (currentHealth > 100)
         {
-            _health = 100;
+            currentHealth = 100;
         }
     }
 
@@ -124,6 +124,6 @@ public class Health : MonoBehaviour {
 	public void SetNewHealthValues (int _value) {
 		// Neither clamped nor checked against death, so setting 0 or less never fires the
 		// callbacks.
-		_health = _value;
+		currentHealth = _value;
 	}
 }
