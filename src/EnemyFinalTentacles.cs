@@ -255,10 +255,10 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 		{
 			// A random child may already be dead; that shot is then skipped rather than passed to
 			// another child.
-			int _rndX = Random.Range(0, childEnemies.Count);
+			int randomChild = Random.Range(0, childEnemies.Count);
 	
-			if(childEnemies[_rndX].GetAlive()){
-				childEnemies[_rndX].Shoot(primaryShoot.bulletType);
+			if(childEnemies[randomChild].GetAlive()){
+				childEnemies[randomChild].Shoot(primaryShoot.bulletType);
 				SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyShoot1);
 			}
 		}		
