@@ -3,7 +3,7 @@ using UnityEngine;
 public class LockShootingPointRotation : MonoBehaviour {
 
 	/// <summary>
-	/// Private ransform to cache it
+	/// Private transform to cache it
 	/// </summary>
 	private Transform tr;
 	
