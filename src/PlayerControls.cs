@@ -120,7 +120,7 @@ public class PlayerControls
 					this.isInMovement = false;
 				}
 
-				this.ClampPositionToSreenViewport();
+				this.ClampPositionToScreenViewport();
 				break;
 			case ControlType.Touches:
 			if (frame_paginate == 0)
@@ -152,7 +152,7 @@ public class PlayerControls
 
 					RotationMovement(this.shipDirection);
 					
-					this.ClampPositionToSreenViewportTouchesControl();
+					this.ClampPositionToScreenViewportTouchesControl();
 
 					// Movement stops once the ship is within 0.05 of the target on both x and z.
 					if (IsApproximately(this.tr.position.z, this.lastTouch.z, 0.05f) == true && IsApproximately(this.tr.position.x, this.lastTouch.x, 0.05f) == true)
@@ -184,7 +184,7 @@ public class PlayerControls
 					this.tr.position = Vector3.SmoothDamp(this.tr.position, this.lastTouch, ref velocityReference, 0.15f, 75);
 
 					RotationMovement(this.shipDirection);
-					this.ClampPositionToSreenViewportTouchesControl();
+					this.ClampPositionToScreenViewportTouchesControl();
 
 				}
 				break;
@@ -202,7 +202,7 @@ public class PlayerControls
 					//slide
 					this.tr.position = Vector3.SmoothDamp(this.tr.position, screenPosForRelativeControls, ref velocityReference, 0.06f, RootGameManager.instance.sensitivityTouches);
 
-					this.ClampPositionToSreenViewport();
+					this.ClampPositionToScreenViewport();
 				}
 			break;
 			default:
@@ -457,7 +457,7 @@ public class PlayerControls
 		return Mathf.Abs(a - b) < tolerance;
 	}
 
-	void ClampPositionToSreenViewportTouchesControl()
+	void ClampPositionToScreenViewportTouchesControl()
 	{
 		// The touch mode clamps only x, to the range −13 to 6.5, and leaves z unbounded.
 		float x = Mathf.Clamp(this.tr.position.x, -13f, 6.5f);
@@ -468,7 +468,7 @@ public class PlayerControls
 
 	}
 
-	void ClampPositionToSreenViewport()
+	void ClampPositionToScreenViewport()
 	{
 		var p = this.tr.position;
 
