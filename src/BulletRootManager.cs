@@ -557,7 +557,7 @@ public class BulletRootManager : MonoBehaviour
 		int bombBulletId = 0;
 		for (int i = 0; i < groundEnemyManager.ReturnGroundTargetsList().size; i++)
 		{
-			if (!(groundEnemyManager.ReturnGroundTargetsList()[i] != null))
+			if (groundEnemyManager.ReturnGroundTargetsList()[i] == null)
 			{
 				continue;
 			}
@@ -1636,7 +1636,7 @@ public class BulletRootManager : MonoBehaviour
 				if (!bulletObject.BulletIsDeadWithDelay())
 				{
 					BaseEnemy baseEnemy = aEnemiesList[enemyIndex];
-					if (!(baseEnemy != null))
+					if (baseEnemy == null)
 					{
 						break;
 					}
@@ -1690,7 +1690,7 @@ public class BulletRootManager : MonoBehaviour
 				if (!bulletObject.BulletIsDeadWithDelay())
 				{
 					BaseEnemy baseEnemy = aEnemiesList[enemyIndex];
-					if (!(baseEnemy != null))
+					if (baseEnemy == null)
 					{
 						break;
 					}
