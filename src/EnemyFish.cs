@@ -202,8 +202,7 @@ public class EnemyFish : BaseEnemy
     {
         if (this.isAlive)
         {
-            _BulletTypes currentWeapon = this.thePlayer.GetCurrentWeapon();
-            switch (currentWeapon)
+            switch (this.thePlayer.GetCurrentWeapon())
             {
                 case _BulletTypes._machineGun:
                     {
@@ -216,20 +215,17 @@ public class EnemyFish : BaseEnemy
                                 }
                             case 2:
                                 {
-                                    int totalValue4 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                                    this.RemoveHealth(totalValue4);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                                     break;
                                 }
                             case 3:
                                 {
-                                    int totalValue5 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                    this.RemoveHealth(totalValue5);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                     break;
                                 }
                             case 4:
                                 {
-                                    int totalValue6 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                    this.RemoveHealth(totalValue6);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                     break;
                                 }
                             default:
@@ -252,8 +248,7 @@ public class EnemyFish : BaseEnemy
                                 }
                             case 2:
                                 {
-                                    int totalValue7 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                    this.RemoveHealth(totalValue7);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                     break;
                                 }
                             default:
