@@ -353,9 +353,9 @@ public class EnemyFish : BaseEnemy
 
     private void CalculateTurretRotation()
     {
-        Vector3 playerPos = this.thePlayer.transform.position - this.turretGun.position;
-        playerPos.y = 0f;
-        this.rotate = Quaternion.LookRotation(playerPos);
+        Vector3 dir = this.thePlayer.transform.position - this.turretGun.position;
+        dir.y = 0f;
+        this.rotate = Quaternion.LookRotation(dir);
     }
 
     private void ChangeAnimationToAttack()
@@ -369,7 +369,7 @@ public class EnemyFish : BaseEnemy
         // The enemy activates after twice the clip length, measured in real clip time and not
         // scaled by emersionAnimationSpeed.
         TimerManager.StartTimer(this.animationComponent[this.emersionAnimation.name].length * 2f, this.ActivateEnemy);
-        TimerManager.StartTimer(0.3f, this.PlayEmmersionSound);
+        TimerManager.StartTimer(0.3f, this.PlayEmersionSound);
     }
 
     private void ChangeAnimationToImmersion()
@@ -380,7 +380,7 @@ public class EnemyFish : BaseEnemy
         TimerManager.StartTimer(this.animationComponent[this.immersionAnimation.name].length * 2f, this.RemoveDeadEnemy);
     }
 
-    private void PlayEmmersionSound()
+    private void PlayEmersionSound()
     {
         for (int i = 0; i < waterParticles.Length; i++)
         {
@@ -471,9 +471,9 @@ public class EnemyFish : BaseEnemy
         if (isAlive)
         {
             bulletPos.y = 0;
-            Vector3 playerPosition = new Vector3(hitBox.position.x, 0f, hitBox.position.z);
-            Vector3 magnitudeV = bulletPos - playerPosition;
-            if (magnitudeV.sqrMagnitude < this.sqrDetectionRadius)
+            Vector3 hitBoxPosition = new Vector3(hitBox.position.x, 0f, hitBox.position.z);
+            Vector3 diff = bulletPos - hitBoxPosition;
+            if (diff.sqrMagnitude < this.sqrDetectionRadius)
             {
                 this.EnableHitEffect(hitValue, bulletPos, bulletType);
                 return 1;
@@ -491,9 +491,9 @@ public class EnemyFish : BaseEnemy
     public override int CheckBulletCollisionNohitBox(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
     {
             bulletPos.y = 0;
-            Vector3 playerPosition = new Vector3(tr.position.x, 0f, tr.position.z);
-            Vector3 magnitudeV = bulletPos - playerPosition;
-            if (magnitudeV.sqrMagnitude < this.sqrDetectionRadius)
+            Vector3 bodyPosition = new Vector3(tr.position.x, 0f, tr.position.z);
+            Vector3 diff = bulletPos - bodyPosition;
+            if (diff.sqrMagnitude < this.sqrDetectionRadius)
             {
                 this.EnableHitEffect(hitValue, bulletPos, bulletType);
                 return 1;
