@@ -127,7 +127,7 @@ public class EnemyFish : BaseEnemy
         this.enemyIsActive = false;
         this.isAlive = false;
         this.hasBeenHit = false;
-        this.hitBox.position = new Vector3(-3000f, -2000f, -2000f);
+        this.hitBox.position = outsideScreen;
         this.headGO.SetActive(true);
         if (this.healthEnemy != null)
         {
@@ -144,7 +144,7 @@ public class EnemyFish : BaseEnemy
         this.wasKilled = false;
         this.isAlive = false;
         this.hasBeenHit = false;
-        this.hitBox.position = new Vector3(-3000f, -2000f, -2000f);
+        this.hitBox.position = outsideScreen;
         this.headGO.SetActive(true);
         if (this.healthEnemy != null)
         {
@@ -157,7 +157,7 @@ public class EnemyFish : BaseEnemy
         base.RemoveDeadEnemy();
         this.hasBeenHit = false;
         this.isAlive = false;
-        this.hitBox.position = new Vector3(-3000f, -2000f, -2000f);
+        this.hitBox.position = outsideScreen;
     }
 
     private void PauseEnemyOnDialogs(bool theValue)
@@ -175,7 +175,7 @@ public class EnemyFish : BaseEnemy
         this.EnableDeathEffect();
         this.ChangeAnimationToImmersion();
         // The hit box is parked at once so no further hits land while the body sinks.
-        this.hitBox.position = new Vector3(-3000f, -2000f, -2000f);
+        this.hitBox.position = outsideScreen;
     }
 
     private void RemoveHealth(int _valueHit)
