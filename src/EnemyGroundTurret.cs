@@ -180,18 +180,15 @@ public class EnemyGroundTurret : BaseEnemy
                         break;
 
                         case 2:
-                            int newVal2 = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                            RemoveHealth(newVal2);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                         break;
 
                         case 3:
-                            int newVal3 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal3);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                         break;
 
                         case 4:
-                            int newVal4 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal4);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                         break;
 
                         default:
@@ -210,8 +207,7 @@ public class EnemyGroundTurret : BaseEnemy
                         break;
 
                         case 2:
-                            int newVal2 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal2);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                         break;
 
                         default:
@@ -230,8 +226,7 @@ public class EnemyGroundTurret : BaseEnemy
                             break;
 
                         case 2:
-                            int newVal2 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal2);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                         default:
