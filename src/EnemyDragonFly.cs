@@ -305,19 +305,16 @@ public class EnemyDragonFly : BaseEnemy
                                 // The scaled damage is truncated toward zero by the int cast. For
                                 // example, a hit of 3 with a factor of 0.5 gives 1.5, which
                                 // becomes 1, so small hits with a factor below 1 can deal 0.
-                                int damageFor2Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                                healthBody.RemoveHealth(damageFor2Bullets);
+                                healthBody.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                             break;
 
                             case 3:
-                                int damageFor3Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthBody.RemoveHealth(damageFor3Bullets);
+                                healthBody.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                 break;
 
                             // Power 4 uses the same factor as power 3.
                             case 4:
-                                int damageFor4Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthBody.RemoveHealth(damageFor4Bullets);
+                                healthBody.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -335,8 +332,7 @@ public class EnemyDragonFly : BaseEnemy
                             break;
 
                             case 2:
-                                int damage3wayPlayer1 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthBody.RemoveHealth(damage3wayPlayer1);
+                                healthBody.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -424,18 +420,15 @@ public class EnemyDragonFly : BaseEnemy
                                 break;
 
                             case 2:
-                                int damageFor2Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                                healthPartWings1.RemoveHealth(damageFor2Bullets);
+                                healthPartWings1.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                             break;
 
                             case 3:
-                                int damageFor3Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthPartWings1.RemoveHealth(damageFor3Bullets);
+                                healthPartWings1.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                 break;
 
                             case 4:
-                                int damageFor4Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthPartWings1.RemoveHealth(damageFor4Bullets);
+                                healthPartWings1.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -453,8 +446,7 @@ public class EnemyDragonFly : BaseEnemy
                             break;
 
                             case 2:
-                                int damage3wayPlayer1 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-								healthPartWings1.RemoveHealth(damage3wayPlayer1);
+								healthPartWings1.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -510,18 +502,15 @@ public class EnemyDragonFly : BaseEnemy
                             break;
 
                             case 2:
-                                int damageFor2Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                                healthPartWings2.RemoveHealth(damageFor2Bullets);
+                                healthPartWings2.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                             break;
 
                             case 3:
-                                int damageFor3Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthPartWings2.RemoveHealth(damageFor3Bullets);
+                                healthPartWings2.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             case 4:
-                                int damageFor4Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthPartWings2.RemoveHealth(damageFor4Bullets);
+                                healthPartWings2.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -539,8 +528,7 @@ public class EnemyDragonFly : BaseEnemy
                             break;
 
                             case 2:
-                                int damage3wayPlayer1 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-								healthPartWings2.RemoveHealth(damage3wayPlayer1);
+								healthPartWings2.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
