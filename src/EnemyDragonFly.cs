@@ -742,12 +742,12 @@ public class EnemyDragonFly : BaseEnemy
 				// The hit point is shifted on x by its height below the player plane, and y is
 				// flattened to 0 so the check happens in the same plane as bulletPos. For example,
 				// a hit point at x=4, y=1 with the player at y=3 is tested at x=2.
-				Vector3 hit0 = new Vector3(hitpointsBody[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsBody[i].transform.position.y),	0,	hitpointsBody[i].transform.position.z);
+				Vector3 hitPos = new Vector3(hitpointsBody[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsBody[i].transform.position.y),	0,	hitpointsBody[i].transform.position.z);
 				
-				Vector3 diff0 = bulletPos - hit0;
+				Vector3 diff = bulletPos - hitPos;
 				// The squared distance is compared with sqrDetectionRadius, which avoids a square
 				// root; the radius value must therefore be stored already squared.
-				if(diff0.sqrMagnitude < sqrDetectionRadius)
+				if(diff.sqrMagnitude < sqrDetectionRadius)
 				{						
 					EnableHitEffectBody(hitValue, bulletPos, bulletType);
 					// A return value of 3 means a hit and 0 means a miss; the caller reads only
@@ -761,10 +761,10 @@ public class EnemyDragonFly : BaseEnemy
 			{
 				for(int i = 0; i < hitpointsWing1.Length; i ++)
 				{
-					Vector3 hit0 = new Vector3(hitpointsWing1[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsWing1[i].transform.position.y),	0,	hitpointsWing1[i].transform.position.z);
+					Vector3 hitPos = new Vector3(hitpointsWing1[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsWing1[i].transform.position.y),	0,	hitpointsWing1[i].transform.position.z);
 					
-					Vector3 diff0 = bulletPos - hit0;
-					if(diff0.sqrMagnitude < sqrDetectionRadius)
+					Vector3 diff = bulletPos - hitPos;
+					if(diff.sqrMagnitude < sqrDetectionRadius)
 					{						
 						EnableHitEffectPart1(hitValue, bulletPos, bulletType);
 						return 3;
@@ -777,10 +777,10 @@ public class EnemyDragonFly : BaseEnemy
 			{
 				for(int i = 0; i < hitpointsWing2.Length; i ++)
 				{
-					Vector3 hit0 = new Vector3(hitpointsWing2[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsWing2[i].transform.position.y),	0,	hitpointsWing2[i].transform.position.z);
+					Vector3 hitPos = new Vector3(hitpointsWing2[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsWing2[i].transform.position.y),	0,	hitpointsWing2[i].transform.position.z);
 					
-					Vector3 diff0 = bulletPos - hit0;
-					if(diff0.sqrMagnitude < sqrDetectionRadius)
+					Vector3 diff = bulletPos - hitPos;
+					if(diff.sqrMagnitude < sqrDetectionRadius)
 					{						
 						EnableHitEffectPart2(hitValue, bulletPos, bulletType);
 						return 3;
