@@ -139,13 +139,13 @@ public class EnemyEurypterus : BaseEnemy
 		if(isAlive && movements.currentWaypoint > 1)
 		{
 			RemoveHealth(_valueHit);
-			Vector3 sanePos = new Vector3();
-			sanePos.x = theHitPoint.x;
+			Vector3 hitEffectPos = new Vector3();
+			hitEffectPos.x = theHitPoint.x;
 			// The particle height comes from the enemy, 0.2 above it, so the effect shows on the
 			// body whatever height the bullet had.
-			sanePos.y = tr.position.y + 0.2f;
-			sanePos.z = theHitPoint.z;
-			beingHitParticleSystem.transform.position = sanePos;
+			hitEffectPos.y = tr.position.y + 0.2f;
+			hitEffectPos.z = theHitPoint.z;
+			beingHitParticleSystem.transform.position = hitEffectPos;
 			beingHitParticleSystem.Play(true);			
 			bodyMesh.renderer.material.SetColor("_Color", colorhits);
 			// The body keeps the hit color for hitTime seconds, then ResetHitColorBody sets it
