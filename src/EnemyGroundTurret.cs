@@ -26,7 +26,7 @@ public class EnemyGroundTurret : BaseEnemy
     private MaterialPropertyBlock materialProperty = new MaterialPropertyBlock();
     private MaterialPropertyBlock materialPropertyWhite = new MaterialPropertyBlock();
     private Health healthEnemy;
-    private float nextShot;
+    private float lastShotTime;
     [HideInInspector]
     public bool enemyIsActive = false;
     private bool hasBeenHit = false;
@@ -316,9 +316,8 @@ public class EnemyGroundTurret : BaseEnemy
                 RecalculateColliderBounds(ref thePos);
             }
 
-            // nextShot stores the time of the last attempt, not the next one; e.g. with fireRate 1
-            // and the last attempt at 10.0, the next is at 11.0 or later.
-            float spentTime = Time.time - nextShot;
+            // With fireRate 1 and the last attempt at 10.0, the next is at 11.0 or later.
+            float spentTime = Time.time - lastShotTime;
 
             if (spentTime >= fireRate)
             {
@@ -326,7 +325,7 @@ public class EnemyGroundTurret : BaseEnemy
 
                 // The timer restarts even when the turret is outside the firing band, so it cannot
                 // fire the moment it enters the band.
-                nextShot = Time.time;
+                lastShotTime = Time.time;
 
                 // The turret fires only between 25% and 95% of the viewport height, a narrower
                 // band than the walking enemy uses.
