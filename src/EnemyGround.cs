@@ -315,10 +315,10 @@ public class EnemyGround : BaseEnemy
                     {
                         // The explosion is given the next waypoint and the walk speed, presumably
                         // so it can drift along the path; with no path it gets Vector3.zero.
-                        ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false); ;
+                        ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false);
                     }else if (movements.assignedPathWP == null)
                     {
-                        ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, Vector3.zero, movements.initialSpeed, false); ;
+                        ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, Vector3.zero, movements.initialSpeed, false);
                     }
                  }
                  
@@ -351,10 +351,10 @@ public class EnemyGround : BaseEnemy
     {
         if (movements.assignedPathWP != null)
         {
-            ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false);  ;
+            ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false);
         }else if (movements.assignedPathWP == null)
         {
-            ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, Vector3.zero, movements.initialSpeed, false); ;
+            ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, Vector3.zero, movements.initialSpeed, false);
         }
 
         SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyDead);
@@ -492,20 +492,20 @@ public class EnemyGround : BaseEnemy
         {
             tr.position = movements.assignedPathWP.GetWaypointByID(0).position;
 
-            int newCounter = 0;
+            int lookToWaypoint = 0;
 
             if (movements.wayPointCount > 1)
-                newCounter = 1;
+                lookToWaypoint = 1;
 
-            Vector3 dir = movements.assignedPathWP.GetWaypointByID(newCounter).position - tr.position;
+            Vector3 dir = movements.assignedPathWP.GetWaypointByID(lookToWaypoint).position - tr.position;
             Quaternion rot = Quaternion.LookRotation(dir);
             tr.rotation = rot;
 
-            newCounter = 0;
+            lookToWaypoint = 0;
 
             // Points from waypoint 0 to the current position; since the enemy was just placed on
             // waypoint 0, this is a zero vector.
-            movements.movementDirection = tr.position - movements.assignedPathWP.GetWaypointByID(newCounter).position;
+            movements.movementDirection = tr.position - movements.assignedPathWP.GetWaypointByID(lookToWaypoint).position;
         }
 
         if (rotateToPlaceHolderPoint)
