@@ -613,26 +613,26 @@ public class EnemyGround : BaseEnemy
     {
         //CHANGE HIT BOX POSITION 
         float distance = tr.position.x - thePlayer.GetPlayerPosition().x;
-        float theZ = 0;
+        float hitBoxFactor = 0;
 
         if (distance <= 7.5f)
         {
-            theZ = 0.75f;
+            hitBoxFactor = 0.75f;
         } else if (distance <= 8.5f)
         {
-            theZ = 0.8f;
+            hitBoxFactor = 0.8f;
         } else if (distance <= 11.5f)
         {
-            theZ = 0.85f;
+            hitBoxFactor = 0.85f;
         } else if (distance <= 14.5f)
         {
-            theZ = 0.95f;
+            hitBoxFactor = 0.95f;
         } else if (distance <= 25.5f)
         {
-            theZ = 1f;
+            hitBoxFactor = 1f;
         } else
         {
-            theZ = 1.1f;
+            hitBoxFactor = 1.1f;
         }
 
         // Bands are open intervals, so a viewport x of exactly 0.3, 0.5 to 0.502, 0.61, 0.81,
@@ -642,22 +642,22 @@ public class EnemyGround : BaseEnemy
         {
             // Leftmost band of the viewport: the hit box is pulled back along z by the viewport x
             // plus 0.3, e.g. thePos.x = 0.2 moves it 0.5 units toward negative z.
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z - (thePos.x + 0.3f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z - (thePos.x + 0.3f));
         }else if (thePos.x > 0.3f && thePos.x < 0.5f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z - thePos.x);
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z - thePos.x);
         } else if (thePos.x > 0.502f && thePos.x < 0.61f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z);
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z);
         } else if (thePos.x > 0.61f && thePos.x < 0.81f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z + (thePos.x - 0.1f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z + (thePos.x - 0.1f));
         } else if (thePos.x > 0.81f && thePos.x < 0.91f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z + (thePos.x - 0.25f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z + (thePos.x - 0.25f));
         } else if (thePos.x > 0.91f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z + (thePos.x - 0.3f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z + (thePos.x - 0.3f));
         }
     }
 }
