@@ -820,8 +820,7 @@ public class EnemyDragonFly : BaseEnemy
 		}
 
 		Vector3 _direction = (movements.assignedPathWP.GetWaypointByID(lookToWaypoint).position - tr.position);		
-		Quaternion newRotation = Quaternion.LookRotation(_direction);		
-		tr.rotation = newRotation;
+		tr.rotation = Quaternion.LookRotation(_direction);
 
 		//init the waypoint
 		lookToWaypoint = 0;

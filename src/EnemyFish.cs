@@ -425,8 +425,7 @@ public class EnemyFish : BaseEnemy
         Vector3 dir = thePlayer.transform.position - tr.position;
         dir.y = 0;
 
-        Quaternion rot = Quaternion.LookRotation(dir);
-        tr.rotation = rot;
+        tr.rotation = Quaternion.LookRotation(dir);
 
         // The hit box is detached so it can be placed independently of the body's rotation and
         // movement.

@@ -498,8 +498,7 @@ public class EnemyGround : BaseEnemy
                 lookToWaypoint = 1;
 
             Vector3 dir = movements.assignedPathWP.GetWaypointByID(lookToWaypoint).position - tr.position;
-            Quaternion rot = Quaternion.LookRotation(dir);
-            tr.rotation = rot;
+            tr.rotation = Quaternion.LookRotation(dir);
 
             lookToWaypoint = 0;
 

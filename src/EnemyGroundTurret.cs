@@ -377,8 +377,7 @@ public class EnemyGroundTurret : BaseEnemy
 
         Vector3 dir = thePlayer.transform.position - tr.position;
         dir.y = 0;
-        Quaternion newRotation = Quaternion.LookRotation(dir);
-        tr.rotation = newRotation;
+        tr.rotation = Quaternion.LookRotation(dir);
 
         primaryShoot.SetShootValues(ShootingPoint, 0f);
 
