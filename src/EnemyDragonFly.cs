@@ -305,19 +305,16 @@ public class EnemyDragonFly : BaseEnemy
                                 // The scaled damage is truncated toward zero by the int cast. For
                                 // example, a hit of 3 with a factor of 0.5 gives 1.5, which
                                 // becomes 1, so small hits with a factor below 1 can deal 0.
-                                int damageFor2Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                                healthBody.RemoveHealth(damageFor2Bullets);
+                                healthBody.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                             break;
 
                             case 3:
-                                int damageFor3Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthBody.RemoveHealth(damageFor3Bullets);
+                                healthBody.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                 break;
 
                             // Power 4 uses the same factor as power 3.
                             case 4:
-                                int damageFor4Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthBody.RemoveHealth(damageFor4Bullets);
+                                healthBody.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -335,8 +332,7 @@ public class EnemyDragonFly : BaseEnemy
                             break;
 
                             case 2:
-                                int damage3wayPlayer1 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthBody.RemoveHealth(damage3wayPlayer1);
+                                healthBody.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -424,18 +420,15 @@ public class EnemyDragonFly : BaseEnemy
                                 break;
 
                             case 2:
-                                int damageFor2Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                                healthPartWings1.RemoveHealth(damageFor2Bullets);
+                                healthPartWings1.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                             break;
 
                             case 3:
-                                int damageFor3Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthPartWings1.RemoveHealth(damageFor3Bullets);
+                                healthPartWings1.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                 break;
 
                             case 4:
-                                int damageFor4Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthPartWings1.RemoveHealth(damageFor4Bullets);
+                                healthPartWings1.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -453,8 +446,7 @@ public class EnemyDragonFly : BaseEnemy
                             break;
 
                             case 2:
-                                int damage3wayPlayer1 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-								healthPartWings1.RemoveHealth(damage3wayPlayer1);
+								healthPartWings1.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -510,18 +502,15 @@ public class EnemyDragonFly : BaseEnemy
                             break;
 
                             case 2:
-                                int damageFor2Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                                healthPartWings2.RemoveHealth(damageFor2Bullets);
+                                healthPartWings2.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                             break;
 
                             case 3:
-                                int damageFor3Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthPartWings2.RemoveHealth(damageFor3Bullets);
+                                healthPartWings2.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             case 4:
-                                int damageFor4Bullets = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                healthPartWings2.RemoveHealth(damageFor4Bullets);
+                                healthPartWings2.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -539,8 +528,7 @@ public class EnemyDragonFly : BaseEnemy
                             break;
 
                             case 2:
-                                int damage3wayPlayer1 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-								healthPartWings2.RemoveHealth(damage3wayPlayer1);
+								healthPartWings2.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                             default:
@@ -754,12 +742,12 @@ public class EnemyDragonFly : BaseEnemy
 				// The hit point is shifted on x by its height below the player plane, and y is
 				// flattened to 0 so the check happens in the same plane as bulletPos. For example,
 				// a hit point at x=4, y=1 with the player at y=3 is tested at x=2.
-				Vector3 hit0 = new Vector3(hitpointsBody[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsBody[i].transform.position.y),	0,	hitpointsBody[i].transform.position.z);
+				Vector3 hitPos = new Vector3(hitpointsBody[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsBody[i].transform.position.y),	0,	hitpointsBody[i].transform.position.z);
 				
-				Vector3 diff0 = bulletPos - hit0;
+				Vector3 diff = bulletPos - hitPos;
 				// The squared distance is compared with sqrDetectionRadius, which avoids a square
 				// root; the radius value must therefore be stored already squared.
-				if(diff0.sqrMagnitude < sqrDetectionRadius)
+				if(diff.sqrMagnitude < sqrDetectionRadius)
 				{						
 					EnableHitEffectBody(hitValue, bulletPos, bulletType);
 					// A return value of 3 means a hit and 0 means a miss; the caller reads only
@@ -773,10 +761,10 @@ public class EnemyDragonFly : BaseEnemy
 			{
 				for(int i = 0; i < hitpointsWing1.Length; i ++)
 				{
-					Vector3 hit0 = new Vector3(hitpointsWing1[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsWing1[i].transform.position.y),	0,	hitpointsWing1[i].transform.position.z);
+					Vector3 hitPos = new Vector3(hitpointsWing1[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsWing1[i].transform.position.y),	0,	hitpointsWing1[i].transform.position.z);
 					
-					Vector3 diff0 = bulletPos - hit0;
-					if(diff0.sqrMagnitude < sqrDetectionRadius)
+					Vector3 diff = bulletPos - hitPos;
+					if(diff.sqrMagnitude < sqrDetectionRadius)
 					{						
 						EnableHitEffectPart1(hitValue, bulletPos, bulletType);
 						return 3;
@@ -789,10 +777,10 @@ public class EnemyDragonFly : BaseEnemy
 			{
 				for(int i = 0; i < hitpointsWing2.Length; i ++)
 				{
-					Vector3 hit0 = new Vector3(hitpointsWing2[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsWing2[i].transform.position.y),	0,	hitpointsWing2[i].transform.position.z);
+					Vector3 hitPos = new Vector3(hitpointsWing2[i].transform.position.x - (thePlayer.GetPlayerPosition().y - hitpointsWing2[i].transform.position.y),	0,	hitpointsWing2[i].transform.position.z);
 					
-					Vector3 diff0 = bulletPos - hit0;
-					if(diff0.sqrMagnitude < sqrDetectionRadius)
+					Vector3 diff = bulletPos - hitPos;
+					if(diff.sqrMagnitude < sqrDetectionRadius)
 					{						
 						EnableHitEffectPart2(hitValue, bulletPos, bulletType);
 						return 3;
@@ -832,8 +820,7 @@ public class EnemyDragonFly : BaseEnemy
 		}
 
 		Vector3 _direction = (movements.assignedPathWP.GetWaypointByID(lookToWaypoint).position - tr.position);		
-		Quaternion newRotation = Quaternion.LookRotation(_direction);		
-		tr.rotation = newRotation;
+		tr.rotation = Quaternion.LookRotation(_direction);
 
 		//init the waypoint
 		lookToWaypoint = 0;

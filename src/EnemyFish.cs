@@ -127,7 +127,7 @@ public class EnemyFish : BaseEnemy
         this.enemyIsActive = false;
         this.isAlive = false;
         this.hasBeenHit = false;
-        this.hitBox.position = new Vector3(-3000f, -2000f, -2000f);
+        this.hitBox.position = outsideScreen;
         this.headGO.SetActive(true);
         if (this.healthEnemy != null)
         {
@@ -144,7 +144,7 @@ public class EnemyFish : BaseEnemy
         this.wasKilled = false;
         this.isAlive = false;
         this.hasBeenHit = false;
-        this.hitBox.position = new Vector3(-3000f, -2000f, -2000f);
+        this.hitBox.position = outsideScreen;
         this.headGO.SetActive(true);
         if (this.healthEnemy != null)
         {
@@ -157,7 +157,7 @@ public class EnemyFish : BaseEnemy
         base.RemoveDeadEnemy();
         this.hasBeenHit = false;
         this.isAlive = false;
-        this.hitBox.position = new Vector3(-3000f, -2000f, -2000f);
+        this.hitBox.position = outsideScreen;
     }
 
     private void PauseEnemyOnDialogs(bool theValue)
@@ -175,7 +175,7 @@ public class EnemyFish : BaseEnemy
         this.EnableDeathEffect();
         this.ChangeAnimationToImmersion();
         // The hit box is parked at once so no further hits land while the body sinks.
-        this.hitBox.position = new Vector3(-3000f, -2000f, -2000f);
+        this.hitBox.position = outsideScreen;
     }
 
     private void RemoveHealth(int _valueHit)
@@ -202,8 +202,7 @@ public class EnemyFish : BaseEnemy
     {
         if (this.isAlive)
         {
-            _BulletTypes currentWeapon = this.thePlayer.GetCurrentWeapon();
-            switch (currentWeapon)
+            switch (this.thePlayer.GetCurrentWeapon())
             {
                 case _BulletTypes._machineGun:
                     {
@@ -216,20 +215,17 @@ public class EnemyFish : BaseEnemy
                                 }
                             case 2:
                                 {
-                                    int totalValue4 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                                    this.RemoveHealth(totalValue4);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                                     break;
                                 }
                             case 3:
                                 {
-                                    int totalValue5 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                    this.RemoveHealth(totalValue5);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                     break;
                                 }
                             case 4:
                                 {
-                                    int totalValue6 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                    this.RemoveHealth(totalValue6);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                     break;
                                 }
                             default:
@@ -252,8 +248,7 @@ public class EnemyFish : BaseEnemy
                                 }
                             case 2:
                                 {
-                                    int totalValue7 = (int)((float)_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                                    this.RemoveHealth(totalValue7);
+                                    this.RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                                     break;
                                 }
                             default:
@@ -358,9 +353,9 @@ public class EnemyFish : BaseEnemy
 
     private void CalculateTurretRotation()
     {
-        Vector3 playerPos = this.thePlayer.transform.position - this.turretGun.position;
-        playerPos.y = 0f;
-        this.rotate = Quaternion.LookRotation(playerPos);
+        Vector3 dir = this.thePlayer.transform.position - this.turretGun.position;
+        dir.y = 0f;
+        this.rotate = Quaternion.LookRotation(dir);
     }
 
     private void ChangeAnimationToAttack()
@@ -374,7 +369,7 @@ public class EnemyFish : BaseEnemy
         // The enemy activates after twice the clip length, measured in real clip time and not
         // scaled by emersionAnimationSpeed.
         TimerManager.StartTimer(this.animationComponent[this.emersionAnimation.name].length * 2f, this.ActivateEnemy);
-        TimerManager.StartTimer(0.3f, this.PlayEmmersionSound);
+        TimerManager.StartTimer(0.3f, this.PlayEmersionSound);
     }
 
     private void ChangeAnimationToImmersion()
@@ -385,7 +380,7 @@ public class EnemyFish : BaseEnemy
         TimerManager.StartTimer(this.animationComponent[this.immersionAnimation.name].length * 2f, this.RemoveDeadEnemy);
     }
 
-    private void PlayEmmersionSound()
+    private void PlayEmersionSound()
     {
         for (int i = 0; i < waterParticles.Length; i++)
         {
@@ -430,8 +425,7 @@ public class EnemyFish : BaseEnemy
         Vector3 dir = thePlayer.transform.position - tr.position;
         dir.y = 0;
 
-        Quaternion rot = Quaternion.LookRotation(dir);
-        tr.rotation = rot;
+        tr.rotation = Quaternion.LookRotation(dir);
 
         // The hit box is detached so it can be placed independently of the body's rotation and
         // movement.
@@ -476,9 +470,9 @@ public class EnemyFish : BaseEnemy
         if (isAlive)
         {
             bulletPos.y = 0;
-            Vector3 playerPosition = new Vector3(hitBox.position.x, 0f, hitBox.position.z);
-            Vector3 magnitudeV = bulletPos - playerPosition;
-            if (magnitudeV.sqrMagnitude < this.sqrDetectionRadius)
+            Vector3 hitBoxPosition = new Vector3(hitBox.position.x, 0f, hitBox.position.z);
+            Vector3 diff = bulletPos - hitBoxPosition;
+            if (diff.sqrMagnitude < this.sqrDetectionRadius)
             {
                 this.EnableHitEffect(hitValue, bulletPos, bulletType);
                 return 1;
@@ -496,9 +490,9 @@ public class EnemyFish : BaseEnemy
     public override int CheckBulletCollisionNohitBox(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
     {
             bulletPos.y = 0;
-            Vector3 playerPosition = new Vector3(tr.position.x, 0f, tr.position.z);
-            Vector3 magnitudeV = bulletPos - playerPosition;
-            if (magnitudeV.sqrMagnitude < this.sqrDetectionRadius)
+            Vector3 bodyPosition = new Vector3(tr.position.x, 0f, tr.position.z);
+            Vector3 diff = bulletPos - bodyPosition;
+            if (diff.sqrMagnitude < this.sqrDetectionRadius)
             {
                 this.EnableHitEffect(hitValue, bulletPos, bulletType);
                 return 1;

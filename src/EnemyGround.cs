@@ -240,18 +240,15 @@ public class EnemyGround : BaseEnemy
                         break;
 
                         case 2:
-                            int newVal2 = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                            RemoveHealth(newVal2);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                         break;
 
                         case 3:
-                            int newVal3 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal3);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                         break;
 
                         case 4:
-                            int newVal4 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal4);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                         break;
 
                         default:
@@ -270,8 +267,7 @@ public class EnemyGround : BaseEnemy
                         break;
 
                         case 2:
-                            int newVal2 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal2);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                         break;
 
                         default:
@@ -290,8 +286,7 @@ public class EnemyGround : BaseEnemy
                             break;
 
                         case 2:
-                            int newVal2 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal2);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                         default:
@@ -320,10 +315,10 @@ public class EnemyGround : BaseEnemy
                     {
                         // The explosion is given the next waypoint and the walk speed, presumably
                         // so it can drift along the path; with no path it gets Vector3.zero.
-                        ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false); ;
+                        ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false);
                     }else if (movements.assignedPathWP == null)
                     {
-                        ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, Vector3.zero, movements.initialSpeed, false); ;
+                        ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, Vector3.zero, movements.initialSpeed, false);
                     }
                  }
                  
@@ -356,10 +351,10 @@ public class EnemyGround : BaseEnemy
     {
         if (movements.assignedPathWP != null)
         {
-            ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false);  ;
+            ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false);
         }else if (movements.assignedPathWP == null)
         {
-            ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, Vector3.zero, movements.initialSpeed, false); ;
+            ExplosionManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, Vector3.zero, movements.initialSpeed, false);
         }
 
         SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyDead);
@@ -497,20 +492,19 @@ public class EnemyGround : BaseEnemy
         {
             tr.position = movements.assignedPathWP.GetWaypointByID(0).position;
 
-            int newCounter = 0;
+            int lookToWaypoint = 0;
 
             if (movements.wayPointCount > 1)
-                newCounter = 1;
+                lookToWaypoint = 1;
 
-            Vector3 dir = movements.assignedPathWP.GetWaypointByID(newCounter).position - tr.position;
-            Quaternion rot = Quaternion.LookRotation(dir);
-            tr.rotation = rot;
+            Vector3 dir = movements.assignedPathWP.GetWaypointByID(lookToWaypoint).position - tr.position;
+            tr.rotation = Quaternion.LookRotation(dir);
 
-            newCounter = 0;
+            lookToWaypoint = 0;
 
             // Points from waypoint 0 to the current position; since the enemy was just placed on
             // waypoint 0, this is a zero vector.
-            movements.movementDirection = tr.position - movements.assignedPathWP.GetWaypointByID(newCounter).position;
+            movements.movementDirection = tr.position - movements.assignedPathWP.GetWaypointByID(lookToWaypoint).position;
         }
 
         if (rotateToPlaceHolderPoint)
@@ -618,26 +612,26 @@ public class EnemyGround : BaseEnemy
     {
         //CHANGE HIT BOX POSITION 
         float distance = tr.position.x - thePlayer.GetPlayerPosition().x;
-        float theZ = 0;
+        float hitBoxFactor = 0;
 
         if (distance <= 7.5f)
         {
-            theZ = 0.75f;
+            hitBoxFactor = 0.75f;
         } else if (distance <= 8.5f)
         {
-            theZ = 0.8f;
+            hitBoxFactor = 0.8f;
         } else if (distance <= 11.5f)
         {
-            theZ = 0.85f;
+            hitBoxFactor = 0.85f;
         } else if (distance <= 14.5f)
         {
-            theZ = 0.95f;
+            hitBoxFactor = 0.95f;
         } else if (distance <= 25.5f)
         {
-            theZ = 1f;
+            hitBoxFactor = 1f;
         } else
         {
-            theZ = 1.1f;
+            hitBoxFactor = 1.1f;
         }
 
         // Bands are open intervals, so a viewport x of exactly 0.3, 0.5 to 0.502, 0.61, 0.81,
@@ -647,22 +641,22 @@ public class EnemyGround : BaseEnemy
         {
             // Leftmost band of the viewport: the hit box is pulled back along z by the viewport x
             // plus 0.3, e.g. thePos.x = 0.2 moves it 0.5 units toward negative z.
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z - (thePos.x + 0.3f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z - (thePos.x + 0.3f));
         }else if (thePos.x > 0.3f && thePos.x < 0.5f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z - thePos.x);
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z - thePos.x);
         } else if (thePos.x > 0.502f && thePos.x < 0.61f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z);
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z);
         } else if (thePos.x > 0.61f && thePos.x < 0.81f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z + (thePos.x - 0.1f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z + (thePos.x - 0.1f));
         } else if (thePos.x > 0.81f && thePos.x < 0.91f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z + (thePos.x - 0.25f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z + (thePos.x - 0.25f));
         } else if (thePos.x > 0.91f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z + (thePos.x - 0.3f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z + (thePos.x - 0.3f));
         }
     }
 }

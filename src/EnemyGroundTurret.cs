@@ -26,7 +26,7 @@ public class EnemyGroundTurret : BaseEnemy
     private MaterialPropertyBlock materialProperty = new MaterialPropertyBlock();
     private MaterialPropertyBlock materialPropertyWhite = new MaterialPropertyBlock();
     private Health healthEnemy;
-    private float nextShot;
+    private float lastShotTime;
     [HideInInspector]
     public bool enemyIsActive = false;
     private bool hasBeenHit = false;
@@ -180,18 +180,15 @@ public class EnemyGroundTurret : BaseEnemy
                         break;
 
                         case 2:
-                            int newVal2 = (int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets);
-                            RemoveHealth(newVal2);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor2Bullets));
                         break;
 
                         case 3:
-                            int newVal3 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal3);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                         break;
 
                         case 4:
-                            int newVal4 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal4);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                         break;
 
                         default:
@@ -210,8 +207,7 @@ public class EnemyGroundTurret : BaseEnemy
                         break;
 
                         case 2:
-                            int newVal2 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal2);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                         break;
 
                         default:
@@ -230,8 +226,7 @@ public class EnemyGroundTurret : BaseEnemy
                             break;
 
                         case 2:
-                            int newVal2 = (int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets);
-                            RemoveHealth(newVal2);
+                            RemoveHealth((int)(_valueHit * RootGameManager.instance.damageValueFor3OrMoreBullets));
                             break;
 
                         default:
@@ -321,9 +316,8 @@ public class EnemyGroundTurret : BaseEnemy
                 RecalculateColliderBounds(ref thePos);
             }
 
-            // nextShot stores the time of the last attempt, not the next one; e.g. with fireRate 1
-            // and the last attempt at 10.0, the next is at 11.0 or later.
-            float spentTime = Time.time - nextShot;
+            // With fireRate 1 and the last attempt at 10.0, the next is at 11.0 or later.
+            float spentTime = Time.time - lastShotTime;
 
             if (spentTime >= fireRate)
             {
@@ -331,7 +325,7 @@ public class EnemyGroundTurret : BaseEnemy
 
                 // The timer restarts even when the turret is outside the firing band, so it cannot
                 // fire the moment it enters the band.
-                nextShot = Time.time;
+                lastShotTime = Time.time;
 
                 // The turret fires only between 25% and 95% of the viewport height, a narrower
                 // band than the walking enemy uses.
@@ -383,8 +377,7 @@ public class EnemyGroundTurret : BaseEnemy
 
         Vector3 dir = thePlayer.transform.position - tr.position;
         dir.y = 0;
-        Quaternion newRotation = Quaternion.LookRotation(dir);
-        tr.rotation = newRotation;
+        tr.rotation = Quaternion.LookRotation(dir);
 
         primaryShoot.SetShootValues(ShootingPoint, 0f);
 
@@ -456,51 +449,51 @@ public class EnemyGroundTurret : BaseEnemy
     {
         //CHANGE HIT BOX POSITION 
         float distance = tr.position.x - thePlayer.GetPlayerPosition().x;
-        float theZ = 0;
+        float hitBoxFactor = 0;
 
         if (distance <= 7.5f)
         {
-            theZ = 0.75f;
+            hitBoxFactor = 0.75f;
         } else if (distance <= 8.5f)
         {
-            theZ = 0.8f;
+            hitBoxFactor = 0.8f;
         } else if (distance <= 11.5f)
         {
-            theZ = 0.85f;
+            hitBoxFactor = 0.85f;
         } else if (distance <= 13)
         {
-            theZ = 0.9f;
+            hitBoxFactor = 0.9f;
         } else if (distance <= 14.5f)
         {
-            theZ = 0.95f;
+            hitBoxFactor = 0.95f;
         } else if (distance <= 25.5f)
         {
-            theZ = 1f;
+            hitBoxFactor = 1f;
         } else
         {
-            theZ = 1.1f;
+            hitBoxFactor = 1.1f;
         }
 
         // Open bands leave the hit box unchanged at exact band edges and at viewport x of 0 or
         // less.
         if (thePos.x > 0 && thePos.x < 0.3f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z - (thePos.x + 0.3f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z - (thePos.x + 0.3f));
         }else if (thePos.x > 0.3f && thePos.x < 0.5f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z - thePos.x);
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z - thePos.x);
         } else if (thePos.x > 0.502f && thePos.x < 0.61f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z);
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z);
         } else if (thePos.x > 0.61f && thePos.x < 0.81f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z + (thePos.x - 0.1f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z + (thePos.x - 0.1f));
         } else if (thePos.x > 0.81f && thePos.x < 0.91f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z + (thePos.x - 0.25f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z + (thePos.x - 0.25f));
         } else if (thePos.x > 0.91f)
         {
-            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * theZ), 0, tr.position.z + (thePos.x - 0.3f));
+            hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 0, tr.position.z + (thePos.x - 0.3f));
         }
     }
 }
