@@ -236,7 +236,7 @@ public class BulletObject  {
 			return deadWithDelay;
 		}
 		
-		public Transform ReturnBulletGO()
+		public Transform ReturnBulletTransform()
 		{
 			return bulletTransform;
 		}

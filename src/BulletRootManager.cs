@@ -198,9 +198,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int i = bulletObjList.size - 1; i >= 0; i--)
 			{
-				if (bulletObjList[i].ReturnBulletGO() != null)
+				if (bulletObjList[i].ReturnBulletTransform() != null)
 				{
-					UnityEngine.Object.Destroy(bulletObjList[i].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bulletObjList[i].ReturnBulletTransform());
 				}
 			}
 			bulletObjList.Clear();
@@ -209,9 +209,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int i = missileObjList.size - 1; i >= 0; i--)
 			{
-				if (missileObjList[i].ReturnBulletGO() != null)
+				if (missileObjList[i].ReturnBulletTransform() != null)
 				{
-					UnityEngine.Object.Destroy(missileObjList[i].ReturnBulletGO());
+					UnityEngine.Object.Destroy(missileObjList[i].ReturnBulletTransform());
 				}
 			}
 			missileObjList.Clear();
@@ -220,9 +220,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int i = bossesBulletsList.size - 1; i >= 0; i--)
 			{
-				if (bossesBulletsList[i].ReturnBulletGO() != null)
+				if (bossesBulletsList[i].ReturnBulletTransform() != null)
 				{
-					UnityEngine.Object.Destroy(bossesBulletsList[i].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bossesBulletsList[i].ReturnBulletTransform());
 				}
 			}
 			bossesBulletsList.Clear();
@@ -231,9 +231,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int i = bulletObjEnemyList.size - 1; i >= 0; i--)
 			{
-				if (bulletObjEnemyList[i].ReturnBulletGO() != null)
+				if (bulletObjEnemyList[i].ReturnBulletTransform() != null)
 				{
-					UnityEngine.Object.Destroy(bulletObjEnemyList[i].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bulletObjEnemyList[i].ReturnBulletTransform());
 				}
 			}
 			bulletObjEnemyList.Clear();
@@ -242,9 +242,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int i = bombsBulletList.size - 1; i >= 0; i--)
 			{
-				if (bombsBulletList[i].ReturnBulletGO() != null)
+				if (bombsBulletList[i].ReturnBulletTransform() != null)
 				{
-					UnityEngine.Object.Destroy(bombsBulletList[i].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bombsBulletList[i].ReturnBulletTransform());
 				}
 			}
 			bombsBulletList.Clear();
@@ -321,9 +321,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int i = bossesBulletsList.size - 1; i >= 0; i--)
 			{
-				if (bossesBulletsList[i].ReturnBulletGO() != null)
+				if (bossesBulletsList[i].ReturnBulletTransform() != null)
 				{
-					UnityEngine.Object.Destroy(bossesBulletsList[i].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bossesBulletsList[i].ReturnBulletTransform());
 				}
 			}
 			bossesBulletsList.Clear();
@@ -332,9 +332,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int i = bulletObjEnemyList.size - 1; i >= 0; i--)
 			{
-				if (bulletObjEnemyList[i].ReturnBulletGO() != null)
+				if (bulletObjEnemyList[i].ReturnBulletTransform() != null)
 				{
-					UnityEngine.Object.Destroy(bulletObjEnemyList[i].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bulletObjEnemyList[i].ReturnBulletTransform());
 				}
 			}
 			bulletObjEnemyList.Clear();
@@ -343,9 +343,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			for (int i = bombsBulletList.size - 1; i >= 0; i--)
 			{
-				if (bombsBulletList[i].ReturnBulletGO() != null)
+				if (bombsBulletList[i].ReturnBulletTransform() != null)
 				{
-					UnityEngine.Object.Destroy(bombsBulletList[i].ReturnBulletGO());
+					UnityEngine.Object.Destroy(bombsBulletList[i].ReturnBulletTransform());
 				}
 			}
 			bombsBulletList.Clear();
@@ -1726,10 +1726,9 @@ public class BulletRootManager : MonoBehaviour
 
 	private bool CheckEnemy(BaseEnemy aEnemy, BulletObject aBullet)
 	{
-		_BulletImpactType bulletImpactType = _BulletImpactType.None;
 		// The enemy's answer decides how the bullet dies: at once, or with a long or short delay.
 		// A bullet dying with a delay is then skipped by BulletIsDeadWithDelay in later scans.
-		bulletImpactType = (_BulletImpactType)aEnemy.CheckBulletCollision(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
+		_BulletImpactType bulletImpactType = (_BulletImpactType)aEnemy.CheckBulletCollision(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
 		switch (bulletImpactType)
 		{
 		case _BulletImpactType._normal:
@@ -1753,8 +1752,7 @@ public class BulletRootManager : MonoBehaviour
 
 	private bool CheckEnemyGround(BaseEnemy aEnemy, BulletObject aBullet)
 	{
-		_BulletImpactType bulletImpactType = _BulletImpactType.None;
-		bulletImpactType = (_BulletImpactType)aEnemy.CheckBulletCollisionNohitBox(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
+		_BulletImpactType bulletImpactType = (_BulletImpactType)aEnemy.CheckBulletCollisionNohitBox(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
 		switch (bulletImpactType)
 		{
 		case _BulletImpactType._normal:
