@@ -456,42 +456,42 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 	{
 		// Only the x gap is used, which is cheaper than a full distance; for example a gap of 10
 		// gives a modifier of 0.5.
-		float dist = tr.position.x - thePlayer.GetPlayerPosition().x; // we do this instead of Vector3.Distance
-		float offset_modifier = 0;
+		float distance = tr.position.x - thePlayer.GetPlayerPosition().x; // we do this instead of Vector3.Distance
+		float hitBoxFactor = 0;
 			
-		if(dist <= 7.5f){offset_modifier = 0.3f;}else if(dist <= 8.5f){offset_modifier = 0.4f;}else if(dist <= 11.5f){offset_modifier = 0.5f;}
-		else if(dist <= 12.5f){offset_modifier = 0.55f;}else if(dist <= 13.5f){offset_modifier = 0.6f;}else if(dist <= 14.5f){offset_modifier = 0.65f;}
-		else if(dist <= 15.5f){offset_modifier = 0.7f;}else if(dist <= 16.5f){offset_modifier = 0.75f;}
-		else if(dist <= 18.5f){offset_modifier = 0.8f;}else if(dist <= 20.5f){offset_modifier = 0.85f;}else if(dist <= 22.5f){offset_modifier = 0.9f;}
-		else if(dist <= 25.5f){offset_modifier = 1.0f;}else if(dist <= 29.5f){offset_modifier = 1.1f;}else if(dist <= 31.5f){offset_modifier = 1.15f;}
-		else if(dist <= 32.5f){offset_modifier = 1.2f;}else if(dist <= 33.5f){offset_modifier = 1.25f;}else if(dist <= 35.5f){offset_modifier = 1.27f;}
-		else if(dist <= 36.5f){offset_modifier = 1.3f;}else if(dist <= 37.5f){offset_modifier = 1.35f;}else if(dist <= 38.5f){offset_modifier = 1.4f;}
-		else if(dist <= 39.5f){offset_modifier = 1.45f;}else if(dist > 39.5f){offset_modifier = 1.55f;}		
-		else {offset_modifier = 1.6f;}
+		if(distance <= 7.5f){hitBoxFactor = 0.3f;}else if(distance <= 8.5f){hitBoxFactor = 0.4f;}else if(distance <= 11.5f){hitBoxFactor = 0.5f;}
+		else if(distance <= 12.5f){hitBoxFactor = 0.55f;}else if(distance <= 13.5f){hitBoxFactor = 0.6f;}else if(distance <= 14.5f){hitBoxFactor = 0.65f;}
+		else if(distance <= 15.5f){hitBoxFactor = 0.7f;}else if(distance <= 16.5f){hitBoxFactor = 0.75f;}
+		else if(distance <= 18.5f){hitBoxFactor = 0.8f;}else if(distance <= 20.5f){hitBoxFactor = 0.85f;}else if(distance <= 22.5f){hitBoxFactor = 0.9f;}
+		else if(distance <= 25.5f){hitBoxFactor = 1.0f;}else if(distance <= 29.5f){hitBoxFactor = 1.1f;}else if(distance <= 31.5f){hitBoxFactor = 1.15f;}
+		else if(distance <= 32.5f){hitBoxFactor = 1.2f;}else if(distance <= 33.5f){hitBoxFactor = 1.25f;}else if(distance <= 35.5f){hitBoxFactor = 1.27f;}
+		else if(distance <= 36.5f){hitBoxFactor = 1.3f;}else if(distance <= 37.5f){hitBoxFactor = 1.35f;}else if(distance <= 38.5f){hitBoxFactor = 1.4f;}
+		else if(distance <= 39.5f){hitBoxFactor = 1.45f;}else if(distance > 39.5f){hitBoxFactor = 1.55f;}		
+		else {hitBoxFactor = 1.6f;}
 	
 		// The hitbox depth offset depends on the boss's horizontal viewport position. Between 0.3
 		// and 0.502 the hitbox is not moved and keeps its last position.
 		if(thePos.x > 0 && thePos.x < 0.3f){
-			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * offset_modifier), 
+			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 
 				thePlayer.GetPlayerPosition().y, tr.position.z - (thePos.x + 0.95f));
 		} else if(thePos.x > 0.301f && thePos.x < 0.5f){
 		} else if(thePos.x > 0.502f && thePos.x < 0.61f){
-			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * offset_modifier), 
+			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 
 				thePlayer.GetPlayerPosition().y, tr.position.z + 0.45f);
 		} else if(thePos.x > 0.61f && thePos.x < 0.71f){
-			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * offset_modifier), 
+			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 
 				thePlayer.GetPlayerPosition().y, tr.position.z + (thePos.x + 0.25f));
 		} else if(thePos.x > 0.71f && thePos.x < 0.75f){
-			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * offset_modifier), 
+			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 
 				thePlayer.GetPlayerPosition().y, tr.position.z + (thePos.x + 0.5f));
 		} else if(thePos.x > 0.75f && thePos.x < 0.81f){
-			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * offset_modifier), 
+			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 
 				thePlayer.GetPlayerPosition().y, tr.position.z + (thePos.x + 0.6f));
 		} else if(thePos.x > 0.81f && thePos.x < 0.91f){
-			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * offset_modifier), 
+			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 
 				thePlayer.GetPlayerPosition().y, tr.position.z + (thePos.x - 0.25f));
 		}else if(thePos.x > 0.91f){
-			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * offset_modifier), 
+			hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor), 
 				thePlayer.GetPlayerPosition().y, tr.position.z + (thePos.x - 0.35f));
 		}	
 	}

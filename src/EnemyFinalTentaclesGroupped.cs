@@ -446,32 +446,32 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour, IGroundEnemy
     {
         // The horizontal gap to the player picks a scale factor: the farther the player is along
         // x, the larger the offset. For example, a gap of 10 gives 0.7, and a gap of 30 gives 1.1.
-        float difference = thisTR.position.x - RootGameManager.instance.thePlayer.GetPlayerPosition().x;
-        float facHitbox = 0f;
+        float distance = thisTR.position.x - RootGameManager.instance.thePlayer.GetPlayerPosition().x;
+        float hitBoxFactor = 0f;
 
-        if (difference <= 8.5f)
+        if (distance <= 8.5f)
         {
-            facHitbox = 0.5f;
+            hitBoxFactor = 0.5f;
         }
-        else if (difference <= 11.5f)
+        else if (distance <= 11.5f)
         {
-            facHitbox = 0.7f;
+            hitBoxFactor = 0.7f;
         }
-        else if (difference <= 16.5f)
+        else if (distance <= 16.5f)
         {
-            facHitbox = 0.8f;
+            hitBoxFactor = 0.8f;
         }
-        else if (difference <= 22.5f)
+        else if (distance <= 22.5f)
         {
-            facHitbox = 0.9f;
+            hitBoxFactor = 0.9f;
         }
-        else if (difference <= 25.5f)
+        else if (distance <= 25.5f)
         {
-            facHitbox = 1f;
+            hitBoxFactor = 1f;
         }
         else
         {
-            facHitbox = 1.1f;
+            hitBoxFactor = 1.1f;
         }
 
 
@@ -481,27 +481,27 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour, IGroundEnemy
         // and below match no branch and leave the hit box where it was.
         if (thePos.x > 0f && thePos.x < 0.3f)
         {
-            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * facHitbox, 0f, thisTR.position.z - (thePos.x + 0.3f));
+            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * hitBoxFactor, 0f, thisTR.position.z - (thePos.x + 0.3f));
         }
         else if (thePos.x > 0.3f && thePos.x < 0.5f)
         {
-            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * facHitbox, 0f, thisTR.position.z - thePos.x);
+            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * hitBoxFactor, 0f, thisTR.position.z - thePos.x);
         }
         else if (thePos.x > 0.502f && thePos.x < 0.61f)
         {
-            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * facHitbox, 0f, thisTR.position.z);
+            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * hitBoxFactor, 0f, thisTR.position.z);
         }
         else if (thePos.x > 0.61f && thePos.x < 0.81f)
         {
-            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * facHitbox, 0f, thisTR.position.z + (thePos.x - 0.1f));
+            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * hitBoxFactor, 0f, thisTR.position.z + (thePos.x - 0.1f));
         }
         else if (thePos.x > 0.81f && thePos.x < 0.91f)
         {
-            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * facHitbox, 0f, thisTR.position.z + (thePos.x - 0.25f));
+            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * hitBoxFactor, 0f, thisTR.position.z + (thePos.x - 0.25f));
         }
         else if (thePos.x > 0.91f)
         {
-            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * facHitbox, 0f, thisTR.position.z + (thePos.x - 0.3f));
+            hitBox.position = new Vector3(thisTR.position.x - (RootGameManager.instance.thePlayer.GetPlayerPosition().y - thisTR.position.y) * hitBoxFactor, 0f, thisTR.position.z + (thePos.x - 0.3f));
         }
 
     }
