@@ -7,9 +7,9 @@ public class AdjustShadowEnemies : MonoBehaviour
 {
 	public Transform tr;
 
-    public void DisableShadow(bool _show)
+    public void DisableShadow(bool _hide)
     {
         // Inverted: passing true hides the shadow, false shows it.
-        NGUITools.SetActive(tr.gameObject, !_show);
+        NGUITools.SetActive(tr.gameObject, !_hide);
     }
 }

@@ -9,7 +9,7 @@ public class LookAt : MonoBehaviour
 
     private Transform _target;
 
-    private bool _enabled = false;
+    private bool isVisible = false;
 
 
     void Awake()
@@ -21,17 +21,17 @@ public class LookAt : MonoBehaviour
 
     void OnBecameVisible()
     {
-        _enabled = true;
+        isVisible = true;
     }
 
     void OnBecameInvisible()
     {
-        _enabled = false;
+        isVisible = false;
     }
 	
 	void Update ()
     {
-        if(_enabled)
+        if(isVisible)
             thisTransform.LookAt(_target);
 	}
 }

@@ -43,14 +43,14 @@ public class ReceiveHit : MonoBehaviour {
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
-        ReceiveHit theReceivedHit = other.GetComponent<ReceiveHit>();
+        ReceiveHit otherReceiveHit = other.GetComponent<ReceiveHit>();
 
-        if (theReceivedHit != null)
+        if (otherReceiveHit != null)
         {
-            if (theReceivedHit.allowCollisionsWithPlayer == true && theReceivedHit.receiveDamageOnCollisionWithPlayer == true )
+            if (otherReceiveHit.allowCollisionsWithPlayer == true && otherReceiveHit.receiveDamageOnCollisionWithPlayer == true )
             {
                 // Both sides take this object's damage value, with no hit point.
-                theReceivedHit.GotHit (damageOnCollision, Vector3.zero);
+                otherReceiveHit.GotHit (damageOnCollision, Vector3.zero);
                 GotHit(damageOnCollision, Vector3.zero);
             }
         }
