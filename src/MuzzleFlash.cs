@@ -8,7 +8,7 @@ public class MuzzleFlash : MonoBehaviour
     public float minLife = 0.01f;
     public float maxLife = 0.02f;
 
-    float destroyTime;
+    float flashDuration;
 
     private Transform tr;
     private GameObject go;
@@ -22,21 +22,19 @@ public class MuzzleFlash : MonoBehaviour
     {
         go.SetActive(false);
         // Lifetime is picked once, so every flash from this object lasts the same time.
-        destroyTime = Random.Range(minLife, maxLife);
+        flashDuration = Random.Range(minLife, maxLife);
     }
 
     public void ActiveMuzzleFlash()
     {
         go.SetActive(true);
         Vector3 rotationIn = tr.localRotation.eulerAngles;
-        rotationIn.x = tr.localRotation.eulerAngles.x;
-        rotationIn.y = tr.localRotation.eulerAngles.y;
         // Adds 20 degrees about z each shot so consecutive flashes look different.
         rotationIn.z = tr.localRotation.eulerAngles.z + 20f;
         tr.localRotation = Quaternion.Euler(rotationIn);
         // Firing again before it ends queues a second call; the first one may hide the newer flash
         // early.
-        Invoke("DisableMuzzle", destroyTime);
+        Invoke("DisableMuzzle", flashDuration);
     }
 
     void DisableMuzzle()
