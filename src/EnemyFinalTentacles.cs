@@ -415,8 +415,7 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 			}
 			//now check if we really made a hit on the head
 			bulletPos.y = 0;
-			Vector3 enemyBossPos = Vector3.zero;
-			enemyBossPos = new Vector3(hitBox.position.x, 0, hitBox.position.z);
+			Vector3 enemyBossPos = new Vector3(hitBox.position.x, 0, hitBox.position.z);
 			Vector3 headDistance = bulletPos - enemyBossPos;
 			if(headDistance.sqrMagnitude < sqrDetectionRadius)
 			{
