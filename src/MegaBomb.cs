@@ -120,7 +120,6 @@ public class MegaBomb : MonoBehaviour {
 	/// Method called directly by bullet controller
 	/// </summary>
 	public void LaunchBomb (BulletRootManager thebulletManager) {
-		// Local variables
 		explosionStep 	= 0;
 		
 		// Get the bomb manager to check collisions with bullets
