@@ -26,7 +26,7 @@ public class WaveManager : MonoBehaviour
 	private int remainingEnemiesAlive;
 	private bool waveBossLaunched 							= false;
 	private BetterList<TimerClass> aTimerWaves 				= new BetterList<TimerClass>();
-	private int wavesActive 								= 0;
+	private int nextWaveTimer 								= 0;
 	private int selectedFreePathID 							= -1;
 	private int totalEnemiesInPool;
 	/// <summary>
@@ -213,7 +213,7 @@ public class WaveManager : MonoBehaviour
 				// number of prefabs we are going to need of a prefab ex: 10 ugls  
 				numOfPrefabs						= wavesObj.waveDataList[j].listOfEnemiesPerPrefab[i];
 				
-				// if the array is empty/prefab doesn't exist and we need to deisplay prefabs
+				// if the array is empty/prefab doesn't exist and we need to display prefabs
 				if(!poolSizes.ContainsKey(wavesObj.waveDataList[j].prefabEnemiesNames[i]))
 				{
 					// Wave 0 gets exactly its count; a prefab first met in a later wave gets two
@@ -354,7 +354,7 @@ public class WaveManager : MonoBehaviour
 		waveBossLaunched 							= false;
 		remainingEnemiesAlive						= 0;
 		
-		wavesActive									= 0;
+		nextWaveTimer									= 0;
 		LoadWaveList();
 	}
 
@@ -468,11 +468,11 @@ public class WaveManager : MonoBehaviour
 	/// <summary>
 	/// Pauses the spawn timers
 	/// </summary>
-	private void PauseSpawnTimers(bool theValue)
+	private void PauseSpawnTimers(bool paused)
 	{
 		for(int i=0; i<aTimerWaves.size; ++i)
 		{
-			aTimerWaves[i].PauseTimer(theValue);
+			aTimerWaves[i].PauseTimer(paused);
 		}
 	}
 
@@ -510,7 +510,7 @@ public class WaveManager : MonoBehaviour
 	/// </summary>
 	public void RestartAllWaves()
 	{
-		wavesActive					= 0;
+		nextWaveTimer					= 0;
 		selectedFreePathID 			= -1;
 		
 		stopWaves					= true;
@@ -544,8 +544,8 @@ public class WaveManager : MonoBehaviour
 		// max waypoints limit
 		int wayPointMax					= wavesObj.waveDataList[0].PathWaypoints.size;
 		
-		// the waypoints 
-		int wayPointsAvailable			= 0;
+		// the waypoint set the next boss takes
+		int wayPointSet			= 0;
 		
 		
 		for(int i=0; i<wavesObj.waveDataList[0].listOfEnemiesPerPrefab.size; ++i)
@@ -567,12 +567,12 @@ public class WaveManager : MonoBehaviour
 					// decrement a wave's enemyDead counter.
 					theEnemiesPool[j].setDelegateEnemyDead(null);
 					theEnemiesPool[j].setDelegateEnemyDead(BossKilled);
-					theEnemiesPool[j].AssignPath(wavesObj.waveDataList[0].PathWaypoints[wayPointsAvailable], 99999);
+					theEnemiesPool[j].AssignPath(wavesObj.waveDataList[0].PathWaypoints[wayPointSet], 99999);
 					
 					// bosses past the last waypoint set share it
-					if(wayPointsAvailable < wayPointMax - 1)
+					if(wayPointSet < wayPointMax - 1)
 					{
-						wayPointsAvailable++;
+						wayPointSet++;
 					}
 					
 					theEnemiesPool[j].SetEnemyReadyToSpawn(true);	
@@ -796,16 +796,16 @@ public class WaveManager : MonoBehaviour
 	{
 		// Starts at 1 to count entry 0 (the final boss wave) as done; all waves count as finished
 		// when every entry from 1 on has launched.
-		int theWaveCount		= 1;
+		int launchedWaves		= 1;
 		for(int i=1; i<wavesObj.waveDataList.size; ++i)
 		{
 			if(wavesObj.waveDataList[i].waveReadyForLaunch==false)
 			{
-				theWaveCount++;
+				launchedWaves++;
 			}
 		}
 		
-		if(theWaveCount > (wavesObj.waveDataList.size-1) )
+		if(launchedWaves > (wavesObj.waveDataList.size-1) )
 			
 		{
 			return true;
@@ -985,7 +985,7 @@ public class WaveManager : MonoBehaviour
 			{
 				int spawnOrder				= 0;
 				// Each prefab of a wave with its own waypoint sets takes the next set.
-				int wayPointsAvailable				= 0;
+				int wayPointSet				= 0;
 				// set all enemies in the current wave ready for spawn
 				for(int i=0; i<wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab.size; ++i)
 				{
@@ -1012,7 +1012,7 @@ public class WaveManager : MonoBehaviour
 							if(wavesObj.waveDataList[currentActiveWaveID].PathWaypoints!=null)
 							{
 								// special waves for semia mega bosses and future things
-								theEnemiesPool[j].AssignPath(wavesObj.waveDataList[currentActiveWaveID].PathWaypoints[wayPointsAvailable], currentActiveWaveID);
+								theEnemiesPool[j].AssignPath(wavesObj.waveDataList[currentActiveWaveID].PathWaypoints[wayPointSet], currentActiveWaveID);
 							}else if(wavesObj.waveDataList[currentActiveWaveID].EnemyIsABoss)
 							{
 								theEnemiesPool[j].AssignPath(semiBossespathList[freePath].PathWaypoints, currentActiveWaveID);
@@ -1034,10 +1034,10 @@ public class WaveManager : MonoBehaviour
 						}
 					}
 					
-					// count the waypointsAvailable
-					if(wayPointsAvailable < wayPointMax - 1)
+					// move on to the next waypoint set
+					if(wayPointSet < wayPointMax - 1)
 					{
-						wayPointsAvailable++;
+						wayPointSet++;
 					}
 					
 					
@@ -1052,7 +1052,7 @@ public class WaveManager : MonoBehaviour
 					// calculate the last spawn time, then we launch the next timer for the 
 					// next wave.
 					float lastSpawnTime 			= GetLastSpawnTime(currentActiveWaveID);
-					float currentLastSpawnTimePast	= 0f;
+					float delayAfterLastSpawn	= 0f;
 					
 					// calculate new timer
 					if(wavesObj.waveDataList[currentActiveWaveID].EnemyIsABoss == true)
@@ -1062,13 +1062,13 @@ public class WaveManager : MonoBehaviour
 							case _DifficultyMode.Easy:
 								// Higher difficulty shortens the gap: with timeToSpawnNewWaveBoss
 								// 30 this adds 27, 19.5 or 7.5 s.
-								currentLastSpawnTimePast	= timeToSpawnNewWaveBoss * 0.9f;
+								delayAfterLastSpawn	= timeToSpawnNewWaveBoss * 0.9f;
 							break;
 							case _DifficultyMode.Normal:
-								currentLastSpawnTimePast	= timeToSpawnNewWaveBoss * 0.65f;
+								delayAfterLastSpawn	= timeToSpawnNewWaveBoss * 0.65f;
 							break;
 							case _DifficultyMode.Hard:
-								currentLastSpawnTimePast	= timeToSpawnNewWaveBoss * 0.25f;
+								delayAfterLastSpawn	= timeToSpawnNewWaveBoss * 0.25f;
 							break;
 						}
 
@@ -1080,13 +1080,13 @@ public class WaveManager : MonoBehaviour
 							case _DifficultyMode.Easy:
 								// With timeToSpawnNewWave 5 this adds 4.5, 2.5 or 0.5 s after the
 								// wave's last spawn.
-								currentLastSpawnTimePast	= timeToSpawnNewWave * 0.9f;
+								delayAfterLastSpawn	= timeToSpawnNewWave * 0.9f;
 							break;
 							case _DifficultyMode.Normal:
-								currentLastSpawnTimePast	= timeToSpawnNewWave * 0.5f;
+								delayAfterLastSpawn	= timeToSpawnNewWave * 0.5f;
 							break;
 							case _DifficultyMode.Hard:
-								currentLastSpawnTimePast	= timeToSpawnNewWave * 0.1f;
+								delayAfterLastSpawn	= timeToSpawnNewWave * 0.1f;
 							break;
 						}
 
@@ -1096,13 +1096,13 @@ public class WaveManager : MonoBehaviour
 					
 					// Uses the next timer in the ring; after ten pending intervals the oldest is
 					// reused.
-					aTimerWaves[wavesActive].StartTimerParameters(lastSpawnTime + currentLastSpawnTimePast, true, new object[0]);
+					aTimerWaves[nextWaveTimer].StartTimerParameters(lastSpawnTime + delayAfterLastSpawn, true, new object[0]);
 					
-					if(wavesActive < (aTimerWaves.size-1))
+					if(nextWaveTimer < (aTimerWaves.size-1))
 					{
-						wavesActive++;
+						nextWaveTimer++;
 					}else{
-						wavesActive 			= 0;
+						nextWaveTimer 			= 0;
 					}
 					
 					wavesObj.waveDataList[currentActiveWaveID].waveReadyForLaunch	= false;
