@@ -126,7 +126,7 @@ public class GameUI : MonoBehaviour {
     private int shownOnesDigit = -1;
     private int totalScorePositionsToCheck = 1;
     private int numberToDivideScore = 10;
-    private Color fontColours = new Color(0.75f, 0.93f, 1f, 1f);
+    private Color scoreDigitColour = new Color(0.75f, 0.93f, 1f, 1f);
     #endregion
 
     public bool gameDialogsON
@@ -430,7 +430,7 @@ public class GameUI : MonoBehaviour {
             default:
                 break;
         }
-        spriteImg.color = fontColours;
+        spriteImg.color = scoreDigitColour;
     }
     
     private void SetScoreLabelsRecursive()
@@ -443,26 +443,26 @@ public class GameUI : MonoBehaviour {
         }
         
         //divide recursively the score to get the digit for special position
-        int spriteNumber = ((_scoreGame - onesDigit) / numberToDivideScore) % 10;
+        int digit = ((_scoreGame - onesDigit) / numberToDivideScore) % 10;
         switch (totalScorePositionsToCheck)
         {
 		    case 1:
-                SetScoreSpriteNumber(spriteNumber, score2);
+                SetScoreSpriteNumber(digit, score2);
 			    break;
             case 2:
-                SetScoreSpriteNumber(spriteNumber, score3);
+                SetScoreSpriteNumber(digit, score3);
                 break;
             case 3:
-                SetScoreSpriteNumber(spriteNumber, score4);
+                SetScoreSpriteNumber(digit, score4);
                 break;
             case 4:
-                SetScoreSpriteNumber(spriteNumber, score5);
+                SetScoreSpriteNumber(digit, score5);
                 break;
             case 5:
-                SetScoreSpriteNumber(spriteNumber, score6);
+                SetScoreSpriteNumber(digit, score6);
                 break;
             case 6:
-                SetScoreSpriteNumber(spriteNumber, score7);
+                SetScoreSpriteNumber(digit, score7);
                 break;
             default:
                 break;
