@@ -27,7 +27,7 @@ public class WaveManager : MonoBehaviour
 	private bool waveBossLaunched 							= false;
 	private BetterList<TimerClass> aTimerWaves 				= new BetterList<TimerClass>();
 	private int nextWaveTimer 								= 0;
-	private int selectedFreePathID 							= -1;
+	private int selectedPathIndex 							= -1;
 	private int totalEnemiesInPool;
 	/// <summary>
 	/// Starts at 1 because entry 0 of the wave list is kept for the final boss wave that
@@ -348,7 +348,7 @@ public class WaveManager : MonoBehaviour
 		timerInitiated								= false;
 		totalWavesWithBonus							= 0;
 		currentActiveWaveID							= 1;
-		selectedFreePathID							= -1;
+		selectedPathIndex							= -1;
 		
 		stopWaves									= true;
 		waveBossLaunched 							= false;
@@ -511,7 +511,7 @@ public class WaveManager : MonoBehaviour
 	public void RestartAllWaves()
 	{
 		nextWaveTimer					= 0;
-		selectedFreePathID 			= -1;
+		selectedPathIndex 			= -1;
 		
 		stopWaves					= true;
 
@@ -821,7 +821,7 @@ public class WaveManager : MonoBehaviour
 
 
 		// Path IDs are one based and a value of 0 means none; list indexes are the ID minus 1.
-		if(pathList[selectedFreePathID].notAllowedPathID != 0)
+		if(pathList[selectedPathIndex].notAllowedPathID != 0)
 		{
 			// Retries random picks until one differs from the current path and is not the path it
 			// bars; may loop long with few paths.
@@ -831,15 +831,15 @@ public class WaveManager : MonoBehaviour
 				{
 					randomPath						= UnityEngine.Random.Range(0, pathList.Count);
 					
-					if(selectedFreePathID != pathList[randomPath].pathID-1 &&
-					   randomPath != (pathList[selectedFreePathID].notAllowedPathID-1))
+					if(selectedPathIndex != pathList[randomPath].pathID-1 &&
+					   randomPath != (pathList[selectedPathIndex].notAllowedPathID-1))
 					{
 						return(randomPath);
 					}
 
 				}
-			}while(	selectedFreePathID != pathList[randomPath].pathID-1 &&
-			       randomPath != (pathList[selectedFreePathID].notAllowedPathID-1));
+			}while(	selectedPathIndex != pathList[randomPath].pathID-1 &&
+			       randomPath != (pathList[selectedPathIndex].notAllowedPathID-1));
 		}else{
 			do
 			{
@@ -847,13 +847,13 @@ public class WaveManager : MonoBehaviour
 				{
 					randomPath						= UnityEngine.Random.Range(0, pathList.Count);
 					
-					if(selectedFreePathID != pathList[randomPath].pathID-1)
+					if(selectedPathIndex != pathList[randomPath].pathID-1)
 					{
 							return(randomPath);
 					}
 				}
-			}while(selectedFreePathID != pathList[randomPath].pathID-1 && 
-			       randomPath != selectedFreePathID);
+			}while(selectedPathIndex != pathList[randomPath].pathID-1 && 
+			       randomPath != selectedPathIndex);
 		}
 		
 	
@@ -863,10 +863,10 @@ public class WaveManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns the next path ID.
+	/// Returns the index in pathList of the next path.
 	/// </summary>
-	/// <returns>the next path ID.</returns>
-	private int ReturnNextPathID()
+	/// <returns>the next path index.</returns>
+	private int ReturnNextPathIndex()
 	{
 		int theNextPath					= 0;
 		// With one path or fewer the loop never runs and -1 is returned, which makes
@@ -875,12 +875,12 @@ public class WaveManager : MonoBehaviour
 		{
 			// if we havent for example -1, 2... we have been in the path founds
 			// from now imagine 2
-			if(selectedFreePathID != -1)
+			if(selectedPathIndex != -1)
 			{
 				// this is the current path ID 2, next is 3
-				if(pathList[selectedFreePathID].nextPathID != 0)
+				if(pathList[selectedPathIndex].nextPathID != 0)
 				{
-					return(pathList[selectedFreePathID].nextPathID - 1);
+					return(pathList[selectedPathIndex].nextPathID - 1);
 				}else{
 					int randomPath				= GetRandomPath();
 					return(pathList[randomPath].pathID-1);
@@ -891,7 +891,7 @@ public class WaveManager : MonoBehaviour
 					return(pathList[theNextPath].nextPathID - 1);
 				}else{
 					// With no current path yet, 0 is used so GetRandomPath can index pathList.
-					selectedFreePathID 		= 0;
+					selectedPathIndex 		= 0;
 					int randomPath			= GetRandomPath();
 					return(pathList[randomPath].pathID-1);
 				}
@@ -938,7 +938,7 @@ public class WaveManager : MonoBehaviour
 					E_EvntWaveIsAnEvent();
 
 				waveBossLaunched = false;
-				selectedFreePathID = -1;
+				selectedPathIndex = -1;
 				currentActiveWaveID++;
 				
 				//launch next wave wait 0.1 because the path is not done yet on some
@@ -978,7 +978,7 @@ public class WaveManager : MonoBehaviour
 				}
 				
 			}else{
-				freePath						= ReturnNextPathID();
+				freePath						= ReturnNextPathIndex();
 			}
 			
 			if(freePath != -1)
@@ -1043,7 +1043,7 @@ public class WaveManager : MonoBehaviour
 					
 				}
 				
-				selectedFreePathID						= freePath;
+				selectedPathIndex						= freePath;
 				
 				// The final wave launches its enemies but starts no timer and is not marked
 				// launched; only enemy deaths end the level from then on.
@@ -1112,7 +1112,7 @@ public class WaveManager : MonoBehaviour
 			}else{
 				// abort the wave lauching
 				waveBossLaunched					= false;
-				selectedFreePathID 					= -1;
+				selectedPathIndex 					= -1;
 				TimerManager.StartTimer(1f, LaunchWavesInterval);
 			}
 		}
