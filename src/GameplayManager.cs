@@ -928,7 +928,7 @@ public class GameplayManager : MonoBehaviour
 		levelManager.SetLevelNewSpeed(0f);
 	}
 
-	void RemoveTweenActivatePlayerPosition()
+	void NullDelegateTween()
 	{
 
 	}
@@ -941,7 +941,7 @@ public class GameplayManager : MonoBehaviour
 		
 		thePlayer.SetInitialPosition(thePlayer.GetPlayerPosition());
         playerIsOnScreen = true;
-        EventDelegate.Set(playerTweenPos.onFinished,RemoveTweenActivatePlayerPosition);
+        EventDelegate.Set(playerTweenPos.onFinished,NullDelegateTween);
 		TimerManager.StartTimer(0.1f, EnablePlayer);
 	}
 
@@ -956,7 +956,7 @@ public class GameplayManager : MonoBehaviour
 
 		HandleE_EvntSpeechFinished();
 
-        EventDelegate.Set(playerTweenPos.onFinished,RemoveTweenActivatePlayerPosition);
+        EventDelegate.Set(playerTweenPos.onFinished,NullDelegateTween);
 	}
 
 	void SetPlayerActiveAgain()
@@ -972,7 +972,7 @@ public class GameplayManager : MonoBehaviour
 		colliderPlaneForTouches.transform.position = new Vector3(colliderPlaneForTouches.transform.position.x,thePlayer.GetPlayerPosition().y - 1f,colliderPlaneForTouches.transform.position.z);
         
 		thePlayer.SetInitialPosition(thePlayer.GetPlayerPosition());
-		EventDelegate.Set(playerTweenPos.onFinished,RemoveTweenActivatePlayerPosition);
+		EventDelegate.Set(playerTweenPos.onFinished,NullDelegateTween);
 	}
 
 	void EnablePlayer()
@@ -1050,7 +1050,7 @@ public class GameplayManager : MonoBehaviour
 		
 		gameUI.EnableArea();
 		
-		EventDelegate.Set(playerTweenPos.onFinished,RemoveTweenActivatePlayerPosition);
+		EventDelegate.Set(playerTweenPos.onFinished,NullDelegateTween);
 		
 		playerTweenPos.from = (thePlayer.GetPlayerPosition());
 		playerTweenPos.to = new Vector3(-21.6f,23f,1f);
@@ -1117,7 +1117,7 @@ public class GameplayManager : MonoBehaviour
 
         thePlayer.SetInitialPosition(thePlayer.GetPlayerPosition());
         
-        EventDelegate.Set(playerTweenPos.onFinished,RemoveTweenActivatePlayerPosition);
+        EventDelegate.Set(playerTweenPos.onFinished,NullDelegateTween);
 		TimerManager.StartTimer(0.15f, EnablePlayer);
 	}
 
@@ -1196,7 +1196,7 @@ public class GameplayManager : MonoBehaviour
 				case 7:
 				{
 					groundEnemyManager.SpawnGroundBrainBoss();
-					EventDelegate.Set(playerTweenPos.onFinished,RemoveTweenActivatePlayerPosition);
+					EventDelegate.Set(playerTweenPos.onFinished,NullDelegateTween);
 					playerTweenPos.from = new Vector3(thePlayer.GetPlayerPosition().x,thePlayer.GetPlayerPosition().y,thePlayer.GetPlayerPosition().z);
 					playerTweenPos.to = (new Vector3(InitPlayerPosition.x -2f ,2.5f, InitPlayerPosition.z -1f));
 					playerTweenPos.ResetToBeginning();
@@ -1209,7 +1209,7 @@ public class GameplayManager : MonoBehaviour
 				default:
 				{
 					pathsGroupGO.transform.position = new Vector3(pathsGroupGO.transform.position.x,0f,0f);
-					EventDelegate.Set(playerTweenPos.onFinished,RemoveTweenActivatePlayerPosition);
+					EventDelegate.Set(playerTweenPos.onFinished,NullDelegateTween);
 					playerTweenPos.from = new Vector3(thePlayer.GetPlayerPosition().x,thePlayer.GetPlayerPosition().y,thePlayer.GetPlayerPosition().z);
 					playerTweenPos.to = (new Vector3(InitPlayerPosition.x - 2f ,InitPlayerPosition.y, InitPlayerPosition.z -1f));
 					playerTweenPos.ResetToBeginning();
@@ -1255,7 +1255,7 @@ public class GameplayManager : MonoBehaviour
     {
 		Invoke("PlayerOutAfterDelay",0.3f);
 		
-		EventDelegate.Set(playerTweenPos.onFinished,RemoveTweenActivatePlayerPosition);
+		EventDelegate.Set(playerTweenPos.onFinished,NullDelegateTween);
 		
 		if(!RootGameManager.instance.gamePurchased)
 		{
