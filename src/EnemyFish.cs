@@ -503,46 +503,46 @@ public class EnemyFish : BaseEnemy
 
     private void RecalculateColliderBounds(ref Vector3 thePos)
     {
-        float difference = tr.position.x - thePlayer.GetPlayerPosition().x;
-        float facHitbox = 0f;
+        float distance = tr.position.x - thePlayer.GetPlayerPosition().x;
+        float hitBoxFactor = 0f;
 
         // Same scheme as the turret with a finer table: gaps of 16.5 to 22.5 both give 0.85, and
         // beyond 25.5 the factor is capped at 1.
-        if (difference <= 9.5f)
+        if (distance <= 9.5f)
         {
-            facHitbox = 0.4f;
+            hitBoxFactor = 0.4f;
         }
-        else if (difference <= 10.5f)
+        else if (distance <= 10.5f)
         {
-            facHitbox = 0.5f;
+            hitBoxFactor = 0.5f;
         }
-        else if (difference <= 11.5f)
+        else if (distance <= 11.5f)
         {
-            facHitbox = 0.65f;
+            hitBoxFactor = 0.65f;
         }
-        else if (difference <= 14.5f)
+        else if (distance <= 14.5f)
         {
-            facHitbox = 0.7f;
+            hitBoxFactor = 0.7f;
         }
-        else if (difference <= 16.5f)
+        else if (distance <= 16.5f)
         {
-            facHitbox = 0.75f;
+            hitBoxFactor = 0.75f;
         }
-        else if (difference <= 18.5f)
+        else if (distance <= 18.5f)
         {
-            facHitbox = 0.85f;
+            hitBoxFactor = 0.85f;
         }
-        else if (difference <= 22.5f)
+        else if (distance <= 22.5f)
         {
-            facHitbox = 0.85f;
+            hitBoxFactor = 0.85f;
         }
-        else if (difference <= 25.5f)
+        else if (distance <= 25.5f)
         {
-            facHitbox = 0.9f;
+            hitBoxFactor = 0.9f;
         }
         else
         {
-            facHitbox = 1f;
+            hitBoxFactor = 1f;
         }
 
 
@@ -550,27 +550,27 @@ public class EnemyFish : BaseEnemy
         // subtracts 0.12 rather than 0.1.
         if (thePos.x > 0f && thePos.x < 0.3f)
         {
-            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * facHitbox, 0f, tr.position.z - (thePos.x + 0.3f));
+            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor, 0f, tr.position.z - (thePos.x + 0.3f));
         }
         else if (thePos.x > 0.3f && thePos.x < 0.5f)
         {
-            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * facHitbox, 0f, tr.position.z - thePos.x);
+            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor, 0f, tr.position.z - thePos.x);
         }
         else if (thePos.x > 0.502f && thePos.x < 0.61f)
         {
-            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * facHitbox, 0f, tr.position.z);
+            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor, 0f, tr.position.z);
         }
         else if (thePos.x > 0.61f && thePos.x < 0.81f)
         {
-            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * facHitbox, 0f, tr.position.z + (thePos.x - 0.12f));
+            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor, 0f, tr.position.z + (thePos.x - 0.12f));
         }
         else if (thePos.x > 0.81f && thePos.x < 0.91f)
         {
-            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * facHitbox, 0f, tr.position.z + (thePos.x - 0.25f));
+            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor, 0f, tr.position.z + (thePos.x - 0.25f));
         }
         else if (thePos.x > 0.91f)
         {
-            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * facHitbox, 0f, tr.position.z + (thePos.x - 0.3f));
+            hitBox.position = new Vector3(tr.position.x - (thePlayer.GetPlayerPosition().y - tr.position.y) * hitBoxFactor, 0f, tr.position.z + (thePos.x - 0.3f));
         }
 
     }
