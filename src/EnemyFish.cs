@@ -61,7 +61,7 @@ public class EnemyFish : BaseEnemy
 
     private bool hasBeenHit;
 
-    private Quaternion rotate;
+    private Quaternion turretAimRotation;
 
     public override void Awake()
     {
@@ -321,7 +321,7 @@ public class EnemyFish : BaseEnemy
 
                     this.CalculateTurretRotation();
                 }
-                this.turretGun.rotation = Quaternion.RotateTowards(this.turretGun.rotation, this.rotate, this.turretRotationSpeed * Time.deltaTime);
+                this.turretGun.rotation = Quaternion.RotateTowards(this.turretGun.rotation, this.turretAimRotation, this.turretRotationSpeed * Time.deltaTime);
             }
         }
     }
@@ -355,7 +355,7 @@ public class EnemyFish : BaseEnemy
     {
         Vector3 dir = this.thePlayer.transform.position - this.turretGun.position;
         dir.y = 0f;
-        this.rotate = Quaternion.LookRotation(dir);
+        this.turretAimRotation = Quaternion.LookRotation(dir);
     }
 
     private void ChangeAnimationToAttack()

@@ -33,7 +33,7 @@ public class EnemyGround : BaseEnemy
     [HideInInspector]
     public bool enemyIsActive = false;
     private bool hasBeenHit = false;
-    private Quaternion rotate;
+    private Quaternion turretAimRotation;
     #endregion
 
     #region MAIN METHODS
@@ -391,7 +391,7 @@ public class EnemyGround : BaseEnemy
 
                 // RotateTowards caps the turn at turretRotationSpeed degrees per second; at 50 and
                 // 60 fps the turret turns at most about 0.83 degrees a frame.
-                turretGun.rotation = Quaternion.RotateTowards(turretGun.rotation, rotate, turretRotationSpeed * Time.deltaTime);
+                turretGun.rotation = Quaternion.RotateTowards(turretGun.rotation, turretAimRotation, turretRotationSpeed * Time.deltaTime);
             }
         }
     }
@@ -453,7 +453,7 @@ public class EnemyGround : BaseEnemy
             dir.y = 0;
         }
 
-        rotate = Quaternion.LookRotation(dir);
+        turretAimRotation = Quaternion.LookRotation(dir);
     }
 
     void ActivateThisGroundEnemy()

@@ -30,7 +30,7 @@ public class EnemyGroundTurret : BaseEnemy
     [HideInInspector]
     public bool enemyIsActive = false;
     private bool hasBeenHit = false;
-    private Quaternion rotate;
+    private Quaternion turretAimRotation;
     #endregion
 
     #region MAIN METHODS
@@ -340,7 +340,7 @@ public class EnemyGroundTurret : BaseEnemy
             {
                 CalculateTurretRotation();
 
-                turretGun.rotation = Quaternion.RotateTowards(turretGun.rotation, rotate, turretRotationSpeed * Time.deltaTime);
+                turretGun.rotation = Quaternion.RotateTowards(turretGun.rotation, turretAimRotation, turretRotationSpeed * Time.deltaTime);
             }
         }
     }
@@ -349,7 +349,7 @@ public class EnemyGroundTurret : BaseEnemy
     {
         Vector3 dir = thePlayer.transform.position - turretGun.position;
         dir.y = 0;
-        rotate = Quaternion.LookRotation(dir);
+        turretAimRotation = Quaternion.LookRotation(dir);
     }
 
     void ActivateThisGroundEnemy()
