@@ -562,13 +562,13 @@ public class EnemyGround : BaseEnemy
     public override int CheckBulletCollision(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
     {
         bulletPos.y = 0;
-        Vector3 dir;
+        Vector3 diff;
 
-        Vector3 myPosition = new Vector3(hitBox.position.x, 0, hitBox.position.z);
+        Vector3 hitBoxPosition = new Vector3(hitBox.position.x, 0, hitBox.position.z);
 
-        dir = bulletPos - myPosition;
+        diff = bulletPos - hitBoxPosition;
 
-        if (dir.sqrMagnitude < sqrDetectionRadius)
+        if (diff.sqrMagnitude < sqrDetectionRadius)
         {
             //HIT!
             EnableHitEffect(hitValue, bulletPos, bulletType);
@@ -585,13 +585,13 @@ public class EnemyGround : BaseEnemy
     public override int CheckBulletCollisionNohitBox(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
     {
         bulletPos.y = 0;
-        Vector3 dir;
+        Vector3 diff;
 
-        Vector3 myPosition = new Vector3(tr.position.x, 0, tr.position.z);
+        Vector3 bodyPosition = new Vector3(tr.position.x, 0, tr.position.z);
 
-        dir = bulletPos - myPosition;
+        diff = bulletPos - bodyPosition;
 
-        if (dir.sqrMagnitude < sqrDetectionRadius)
+        if (diff.sqrMagnitude < sqrDetectionRadius)
         {
             //HIT!
             EnableHitEffect(hitValue, bulletPos, bulletType);
