@@ -313,8 +313,7 @@ public class EnemyFish : BaseEnemy
             {
                 // The hit box and aim are recomputed only on even frames, which halves the cost;
                 // the turret still turns smoothly every frame.
-                int frame = Time.frameCount % 2;
-                if (frame == 0)
+                if (Time.frameCount % 2 == 0)
                 {
                     Vector3 viewPos = the3DCamera.WorldToViewportPoint(tr.position);
                     RecalculateColliderBounds(ref viewPos);

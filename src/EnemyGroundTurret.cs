@@ -307,10 +307,8 @@ public class EnemyGroundTurret : BaseEnemy
         {
             // The hit box is repositioned only on even frames to halve the work; aiming and fire
             // timing still run every frame.
-            int frameCheck = Time.frameCount % 2;
-
             //HIT BOX
-            if (frameCheck == 0)
+            if (Time.frameCount % 2 == 0)
             {
                 Vector3 thePos = the3DCamera.WorldToViewportPoint(tr.position);
                 RecalculateColliderBounds(ref thePos);
