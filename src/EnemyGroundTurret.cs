@@ -26,7 +26,7 @@ public class EnemyGroundTurret : BaseEnemy
     private MaterialPropertyBlock materialProperty = new MaterialPropertyBlock();
     private MaterialPropertyBlock materialPropertyWhite = new MaterialPropertyBlock();
     private Health healthEnemy;
-    private float lastShotTime;
+    private float lastShotAttemptTime;
     [HideInInspector]
     public bool enemyIsActive = false;
     private bool hasBeenHit = false;
@@ -315,7 +315,7 @@ public class EnemyGroundTurret : BaseEnemy
             }
 
             // With fireRate 1 and the last attempt at 10.0, the next is at 11.0 or later.
-            float spentTime = Time.time - lastShotTime;
+            float spentTime = Time.time - lastShotAttemptTime;
 
             if (spentTime >= fireRate)
             {
@@ -323,7 +323,7 @@ public class EnemyGroundTurret : BaseEnemy
 
                 // The timer restarts even when the turret is outside the firing band, so it cannot
                 // fire the moment it enters the band.
-                lastShotTime = Time.time;
+                lastShotAttemptTime = Time.time;
 
                 // The turret fires only between 25% and 95% of the viewport height, a narrower
                 // band than the walking enemy uses.
