@@ -53,12 +53,12 @@ public class BulletObject  {
 		
 		//Animation
 		private Animation animationComponent;
-		private MonoBehaviour closestEnemyTrackedByMissileGO;
+		private MonoBehaviour closestChildEnemyTrackedByMissile;
 		private BaseEnemy closestEnemyTrackedByMissile;
 		private bool foundEnemy;
-		private bool foundEnemyGO;
+		private bool foundChildEnemy;
 		private bool foundEnemyGround;
-		private bool foundEnemyGroundGO;
+		private bool foundChildEnemyGround;
 		
 		private Transform bulletTransform;
 		
@@ -378,10 +378,10 @@ public class BulletObject  {
 				break;
 			case _BulletTypes._missileBullet:
 				foundEnemy = false;
-				foundEnemyGO = false;
+				foundChildEnemy = false;
 				targetFound = false;
 				foundEnemyGround = false;
-				foundEnemyGroundGO = false;
+				foundChildEnemyGround = false;
 				// Missiles start along the bullet's right axis, not forward, until a target is
 				// locked.
 				direction.x = bulletTransform.right.x;
@@ -567,8 +567,8 @@ public class BulletObject  {
 								if(curDistance < closestDistance)
 								{
 									closestDistance = curDistance;
-									closestEnemyTrackedByMissileGO = childObjects[j];
-									foundEnemyGroundGO = true;
+									closestChildEnemyTrackedByMissile = childObjects[j];
+									foundChildEnemyGround = true;
 								}
 							}
 						}
@@ -610,8 +610,8 @@ public class BulletObject  {
 								if(curDistance < closestDistance)
 								{
 									closestDistance = curDistance;
-									closestEnemyTrackedByMissileGO = parentEnemy.childEnemies[j].GetComponent<MonoBehaviour>();
-									foundEnemyGO = true;
+									closestChildEnemyTrackedByMissile = parentEnemy.childEnemies[j].GetComponent<MonoBehaviour>();
+									foundChildEnemy = true;
 								}
 							}
 						}
@@ -635,23 +635,23 @@ public class BulletObject  {
 		}
 		// Air targets take priority; once locked the search stops until the target dies, which
 		// clears targetFound and searches again next frame.
-		if(foundEnemy || foundEnemyGO)
+		if(foundEnemy || foundChildEnemy)
 		{
 			targetFound = true;
 			lifeTime -= Time.deltaTime;
 			
-			if(foundEnemyGO)
+			if(foundChildEnemy)
 			{
-				if(closestEnemyTrackedByMissileGO.GetComponent<EnemyGroupped>().GetAlive())
+				if(closestChildEnemyTrackedByMissile.GetComponent<EnemyGroupped>().GetAlive())
 				{
 					// Turns toward the target by a 4.5 per second lerp factor, so turning is
 					// gradual and the missile can orbit a close target.
-					bulletTransform.rotation = Quaternion.Lerp(bulletTransform.rotation, Quaternion.LookRotation(closestEnemyTrackedByMissileGO.GetComponent<EnemyGroupped>().GetEnemyPosition() - bulletTransform.position), 4.5f*Time.deltaTime);
+					bulletTransform.rotation = Quaternion.Lerp(bulletTransform.rotation, Quaternion.LookRotation(closestChildEnemyTrackedByMissile.GetComponent<EnemyGroupped>().GetEnemyPosition() - bulletTransform.position), 4.5f*Time.deltaTime);
 					
 					bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
 				}else
 				{
-					foundEnemyGO = false;
+					foundChildEnemy = false;
 					targetFound = false;
 				
 					bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
@@ -670,23 +670,23 @@ public class BulletObject  {
 					bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
 				}
 			}
-		}else if(foundEnemyGround || foundEnemyGroundGO)
+		}else if(foundEnemyGround || foundChildEnemyGround)
 		{
 			
 			targetFound = true;
 			lifeTime -= Time.deltaTime;
 			
-			if(foundEnemyGroundGO)
+			if(foundChildEnemyGround)
 			{
-				if(closestEnemyTrackedByMissileGO is IGroundEnemy)
+				if(closestChildEnemyTrackedByMissile is IGroundEnemy)
 				{
-					if((closestEnemyTrackedByMissileGO as IGroundEnemy).GetIsAlive())
+					if((closestChildEnemyTrackedByMissile as IGroundEnemy).GetIsAlive())
 					{
-						bulletTransform.rotation = Quaternion.Lerp(bulletTransform.rotation, Quaternion.LookRotation((closestEnemyTrackedByMissileGO as IGroundEnemy).GetPosition() - bulletTransform.position), 4.5f*Time.deltaTime);
+						bulletTransform.rotation = Quaternion.Lerp(bulletTransform.rotation, Quaternion.LookRotation((closestChildEnemyTrackedByMissile as IGroundEnemy).GetPosition() - bulletTransform.position), 4.5f*Time.deltaTime);
 						bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
 					}else
 					{
-						foundEnemyGroundGO = false;
+						foundChildEnemyGround = false;
 						targetFound = false;
 				
 						bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
@@ -808,7 +808,7 @@ public class BulletObject  {
 				targetFound = true;
 				foundEnemy = false;
 				closestEnemyTrackedByMissile = null;
-                closestEnemyTrackedByMissileGO = null;
+                closestChildEnemyTrackedByMissile = null;
 				bulletTransform.position = outsidePos;
 				bulletTransform.rotation = Quaternion.identity;
 	}
@@ -844,7 +844,7 @@ public class BulletObject  {
 				targetFound = true;
 				foundEnemy = false;
 				closestEnemyTrackedByMissile = null;
-                                closestEnemyTrackedByMissileGO = null;
+                                closestChildEnemyTrackedByMissile = null;
 				bulletTransform.position = outsidePos;
 				bulletTransform.rotation = Quaternion.identity;
 	}

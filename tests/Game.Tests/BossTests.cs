@@ -294,7 +294,7 @@ public class BossTests : GameTest
 			pickUp.Invoke(RootGameManager.instance.thePlayer, new object[] { item });
 		}
 		var missiles = (BetterList<BulletObject>)typeof(BulletRootManager).GetField("missileObjList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<BulletRootManager>());
-		FieldInfo target = typeof(BulletObject).GetField("closestEnemyTrackedByMissileGO", BindingFlags.NonPublic | BindingFlags.Instance);
+		FieldInfo target = typeof(BulletObject).GetField("closestChildEnemyTrackedByMissile", BindingFlags.NonPublic | BindingFlags.Instance);
 		Assert.True(Until(() => missiles.L().Any(m => target.GetValue(m) is EnemyFinalTentaclesGroupped), 5));
 
 		// the player's last life goes: game over, restart
