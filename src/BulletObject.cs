@@ -15,8 +15,8 @@ public class BulletObject  {
 		/// Copies of speed and lifeTime taken in InitBullet, restored each time the bullet is
 		/// recycled so per-shot changes do not build up.
 		/// </summary>
-		private float oldSpeed;
-		private float oldLifeTime;
+		private float initialSpeed;
+		private float initialLifeTime;
 		public _BulletTypes BulletType;
 
 
@@ -203,8 +203,8 @@ public class BulletObject  {
 				
 				// Captured after any inspector values but before SetBulletProperties, so a later
 				// SetBulletProperties does not change the restore values.
-				oldLifeTime = lifeTime;
-				oldSpeed = speed;
+				initialLifeTime = lifeTime;
+				initialSpeed = speed;
 		}
 		
 		//SET
@@ -352,7 +352,7 @@ public class BulletObject  {
 		bulletTransform.localRotation = faceRotation;
 		bulletTransform.position = _positionToShoot;
 		
-		// Adds the shooter's speed on top of the base speed; oldSpeed undoes this on removal.
+		// Adds the shooter's speed on top of the base speed; initialSpeed undoes this on removal.
 		speed = speed+bulletSpeed;
 		startLifeDecreasing =  true;
 		
@@ -766,7 +766,7 @@ public class BulletObject  {
 	
 				startLifeDecreasing =  false;
 		
-				lifeTime = oldLifeTime;
+				lifeTime = initialLifeTime;
 				isAlive = false;
 				
 				if(EvntBulletDead != null)
@@ -797,7 +797,7 @@ public class BulletObject  {
 			
 				
 
-				speed = oldSpeed;
+				speed = initialSpeed;
 				healthBullet = initialBulletHealth;
                 if (shotPlaneRender != null)
                 {
@@ -824,7 +824,7 @@ public class BulletObject  {
 	
 				startLifeDecreasing =  false;
 		
-				lifeTime = oldLifeTime;
+				lifeTime = initialLifeTime;
 				isAlive = false;
 				if(EvntBulletDead != null)
 				{
@@ -835,7 +835,7 @@ public class BulletObject  {
 			
 				
 
-				speed = oldSpeed;
+				speed = initialSpeed;
 				healthBullet = initialBulletHealth;
                                 if (shotPlaneRender != null)
                                 {
