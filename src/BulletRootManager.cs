@@ -747,7 +747,7 @@ public class BulletRootManager : MonoBehaviour
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._3wayPlayer)
 			{
 				id3WayDefinition = i;
-				for (int k = 0; k < poolSize; k++)
+				for (int j = 0; j < poolSize; j++)
 				{
 					GameObject spriteGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way"), bulletRootContainer.transform.position, Quaternion.identity);
 					bulletSpritesPlayer3WayList.Add(spriteGO.transform);
@@ -756,7 +756,7 @@ public class BulletRootManager : MonoBehaviour
 			if (bulletsDefinitions.bulletDefinitionsList[i].bulletType == _BulletTypes._3wayPlayer1)
 			{
 				id3Way1Definition = i;
-				for (int l = 0; l < poolSize; l++)
+				for (int j = 0; j < poolSize; j++)
 				{
 					GameObject spriteGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer3Way1"), bulletRootContainer.transform.position, Quaternion.identity);
 					bulletSpritesPlayer3Way1List.Add(spriteGO.transform);
@@ -766,7 +766,7 @@ public class BulletRootManager : MonoBehaviour
 			{
 				continue;
 			}
-			for (int m = 0; m < Maxmissile; m++)
+			for (int j = 0; j < Maxmissile; j++)
 			{
 				BulletObject bulletObject = new BulletObject();
 				bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[i].damage;
@@ -788,7 +788,7 @@ public class BulletRootManager : MonoBehaviour
 		{
 			return;
 		}
-		for (int n = 0; n < 30; n++)
+		for (int i = 0; i < 30; i++)
 		{
 			BulletCase bulletCase = new BulletCase();
 			GameObject caseGO = (GameObject)UnityEngine.Object.Instantiate(bulletCasePrefab, bulletRootContainer.transform.position, Quaternion.identity);
@@ -1512,18 +1512,18 @@ public class BulletRootManager : MonoBehaviour
 				bulletObjEnemyList[i].BulletDead();
 			}
 		}
-		for (int j = 0; j < bossesBulletsList.size; j++)
+		for (int i = 0; i < bossesBulletsList.size; i++)
 		{
-			if (bossesBulletsList[j].GetBulletAlive())
+			if (bossesBulletsList[i].GetBulletAlive())
 			{
-				bossesBulletsList[j].BulletDead();
+				bossesBulletsList[i].BulletDead();
 			}
 		}
-		for (int k = 0; k < bombsBulletList.size; k++)
+		for (int i = 0; i < bombsBulletList.size; i++)
 		{
-			if (bombsBulletList[k].GetBulletAlive())
+			if (bombsBulletList[i].GetBulletAlive())
 			{
-				bombsBulletList[k].BulletDead();
+				bombsBulletList[i].BulletDead();
 			}
 		}
 		bombsAndShipsAliveList.Clear();
@@ -1557,9 +1557,9 @@ public class BulletRootManager : MonoBehaviour
 		}
 		if (bulletsAliveList.size >= 1)
 		{
-			for (int j = 0; j < bulletsAliveList.size; j++)
+			for (int i = 0; i < bulletsAliveList.size; i++)
 			{
-				bulletsAliveList[j].UpdateBullet();
+				bulletsAliveList[i].UpdateBullet();
 			}
 			BetterList<BaseEnemy> sortedEnemiesAlive = waveManager.ReturnEnemiesSortedAlive();
 			BetterList<BaseEnemy> sortedGroundEnemiesAlive = groundEnemyManager.ReturnEnemiesSortedAlive();
@@ -1572,9 +1572,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			// Each bomb moves and is checked against the player before the player's bullets can
 			// shoot it down in the same frame.
-			for (int k = 0; k < bombsAndShipsAliveList.size; k++)
+			for (int i = 0; i < bombsAndShipsAliveList.size; i++)
 			{
-				BulletObject bulletObject = bombsAndShipsAliveList[k];
+				BulletObject bulletObject = bombsAndShipsAliveList[i];
 				bulletObject.UpdateBullet();
 				CheckBombsCollisionAgainstPlayer(bulletObject);
 				CheckBulletCollisionWithBombsAndShips(bulletsAliveList, bulletObject);
@@ -1582,19 +1582,19 @@ public class BulletRootManager : MonoBehaviour
 		}
 		if (bossesBulletsAliveList.size >= 1)
 		{
-			for (int l = 0; l < bossesBulletsAliveList.size; l++)
+			for (int i = 0; i < bossesBulletsAliveList.size; i++)
 			{
-				BulletObject bulletObject = bossesBulletsAliveList[l];
+				BulletObject bulletObject = bossesBulletsAliveList[i];
 				bulletObject.UpdateBullet();
 				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject);
 			}
 		}
 		// The whole enemy pool is scanned every frame, since these bullets have no alive list.
-		for (int m = 0; m < bulletObjEnemyList.size; m++)
+		for (int i = 0; i < bulletObjEnemyList.size; i++)
 		{
-			if (bulletObjEnemyList[m].GetBulletAlive())
+			if (bulletObjEnemyList[i].GetBulletAlive())
 			{
-				BulletObject bulletObject = bulletObjEnemyList[m];
+				BulletObject bulletObject = bulletObjEnemyList[i];
 				bulletObject.UpdateBullet();
 				CheckEnemiesBulletCollisionAgainstPlayer(bulletObject);
 			}
@@ -1603,9 +1603,9 @@ public class BulletRootManager : MonoBehaviour
 		{
 			return;
 		}
-		for (int n = 0; n < bulletCaseList.size; n++)
+		for (int i = 0; i < bulletCaseList.size; i++)
 		{
-			BulletCase bulletCase = bulletCaseList[n];
+			BulletCase bulletCase = bulletCaseList[i];
 			if (bulletCase.GetAlive())
 			{
 				bulletCase.UpdateBulletCase();
@@ -1856,11 +1856,11 @@ public class BulletRootManager : MonoBehaviour
 				waveManager.ReturnEnemiesPool()[i].EnableHitEffect(damageDone);
 			}
 		}
-		for (int j = 0; j < groundEnemyManager.ReturnGroundTargetsList().size; j++)
+		for (int i = 0; i < groundEnemyManager.ReturnGroundTargetsList().size; i++)
 		{
-			if (groundEnemyManager.ReturnGroundTargetsList()[j].GetEnemyAlive() && CheckCollisionDistanceBosses(objPositionToCheck, groundEnemyManager.ReturnGroundTargetsList()[j].GetEnemyPosition(), radiusToCheck))
+			if (groundEnemyManager.ReturnGroundTargetsList()[i].GetEnemyAlive() && CheckCollisionDistanceBosses(objPositionToCheck, groundEnemyManager.ReturnGroundTargetsList()[i].GetEnemyPosition(), radiusToCheck))
 			{
-				groundEnemyManager.ReturnGroundTargetsList()[j].EnableHitEffect(damageDone);
+				groundEnemyManager.ReturnGroundTargetsList()[i].EnableHitEffect(damageDone);
 			}
 		}
 	}
