@@ -359,7 +359,7 @@ public class BulletObject  {
 		isAlive = true;
 		deadWithDelay = false;
 		
-		float xRandRotation = 0;
+		float randomOffset = 0;
 		
 		switch(BulletType)
 		{
@@ -406,10 +406,10 @@ public class BulletObject  {
 			case _BulletTypes._3wayBulletSpray:
 				// Same random offset on x and z, so with spreadFactor 0.5 the direction shifts by
 				// up to 0.5 on both axes along one diagonal, and the length is not normalized.
-				xRandRotation = Random.Range(-spreadFactor, spreadFactor);
-				direction.x = bulletTransform.forward.x+xRandRotation;
+				randomOffset = Random.Range(-spreadFactor, spreadFactor);
+				direction.x = bulletTransform.forward.x+randomOffset;
 				direction.y = bulletTransform.forward.y;
-				direction.z = bulletTransform.forward.z+xRandRotation;
+				direction.z = bulletTransform.forward.z+randomOffset;
 				shotPlaneRender.LookAt(Camera.main.transform);
 				break;
 			case _BulletTypes._bombWorm:
@@ -420,16 +420,16 @@ public class BulletObject  {
 				direction.z = bulletTransform.forward.z;
 				
 				 // Random whole-degree tilt from 0 to 69 on y and z, for visual variety only.
-				 xRandRotation = Random.Range(0,70);
-				animationComponent.transform.localRotation = Quaternion.Euler(new Vector3(0, xRandRotation, xRandRotation));
+				 randomOffset = Random.Range(0,70);
+				animationComponent.transform.localRotation = Quaternion.Euler(new Vector3(0, randomOffset, randomOffset));
 				animationComponent.Play();
 				break;
 			case _BulletTypes._greenShip:
 				DisableExplosionEffect();
-				xRandRotation = Random.Range(-spreadFactor, spreadFactor);
-				direction.x = bulletTransform.forward.x+xRandRotation;
+				randomOffset = Random.Range(-spreadFactor, spreadFactor);
+				direction.x = bulletTransform.forward.x+randomOffset;
 				direction.y = bulletTransform.forward.y;
-				direction.z = bulletTransform.forward.z+xRandRotation;
+				direction.z = bulletTransform.forward.z+randomOffset;
 				break;
 			case _BulletTypes._acidEnemy:
 			case _BulletTypes._acidEnemy2:
