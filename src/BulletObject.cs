@@ -15,8 +15,8 @@ public class BulletObject  {
 		/// Copies of speed and lifeTime taken in InitBullet, restored each time the bullet is
 		/// recycled so per-shot changes do not build up.
 		/// </summary>
-		private float oldSpeed;
-		private float oldLifeTime;
+		private float initialSpeed;
+		private float initialLifeTime;
 		public _BulletTypes BulletType;
 
 
@@ -53,12 +53,12 @@ public class BulletObject  {
 		
 		//Animation
 		private Animation animationComponent;
-		private MonoBehaviour closestEnemyTrackedByMissileGO;
+		private MonoBehaviour closestChildEnemyTrackedByMissile;
 		private BaseEnemy closestEnemyTrackedByMissile;
 		private bool foundEnemy;
-		private bool foundEnemyGO;
+		private bool foundChildEnemy;
 		private bool foundEnemyGround;
-		private bool foundEnemyGroundGO;
+		private bool foundChildEnemyGround;
 		
 		private Transform bulletTransform;
 		
@@ -203,8 +203,8 @@ public class BulletObject  {
 				
 				// Captured after any inspector values but before SetBulletProperties, so a later
 				// SetBulletProperties does not change the restore values.
-				oldLifeTime = lifeTime;
-				oldSpeed = speed;
+				initialLifeTime = lifeTime;
+				initialSpeed = speed;
 		}
 		
 		//SET
@@ -352,14 +352,14 @@ public class BulletObject  {
 		bulletTransform.localRotation = faceRotation;
 		bulletTransform.position = _positionToShoot;
 		
-		// Adds the shooter's speed on top of the base speed; oldSpeed undoes this on removal.
+		// Adds the shooter's speed on top of the base speed; initialSpeed undoes this on removal.
 		speed = speed+bulletSpeed;
 		startLifeDecreasing =  true;
 		
 		isAlive = true;
 		deadWithDelay = false;
 		
-		float xRandRotation = 0;
+		float randomOffset = 0;
 		
 		switch(BulletType)
 		{
@@ -378,10 +378,10 @@ public class BulletObject  {
 				break;
 			case _BulletTypes._missileBullet:
 				foundEnemy = false;
-				foundEnemyGO = false;
+				foundChildEnemy = false;
 				targetFound = false;
 				foundEnemyGround = false;
-				foundEnemyGroundGO = false;
+				foundChildEnemyGround = false;
 				// Missiles start along the bullet's right axis, not forward, until a target is
 				// locked.
 				direction.x = bulletTransform.right.x;
@@ -406,10 +406,10 @@ public class BulletObject  {
 			case _BulletTypes._3wayBulletSpray:
 				// Same random offset on x and z, so with spreadFactor 0.5 the direction shifts by
 				// up to 0.5 on both axes along one diagonal, and the length is not normalized.
-				xRandRotation = Random.Range(-spreadFactor, spreadFactor);
-				direction.x = bulletTransform.forward.x+xRandRotation;
+				randomOffset = Random.Range(-spreadFactor, spreadFactor);
+				direction.x = bulletTransform.forward.x+randomOffset;
 				direction.y = bulletTransform.forward.y;
-				direction.z = bulletTransform.forward.z+xRandRotation;
+				direction.z = bulletTransform.forward.z+randomOffset;
 				shotPlaneRender.LookAt(Camera.main.transform);
 				break;
 			case _BulletTypes._bombWorm:
@@ -420,16 +420,16 @@ public class BulletObject  {
 				direction.z = bulletTransform.forward.z;
 				
 				 // Random whole-degree tilt from 0 to 69 on y and z, for visual variety only.
-				 xRandRotation = Random.Range(0,70);
-				animationComponent.transform.localRotation = Quaternion.Euler(new Vector3(0, xRandRotation, xRandRotation));
+				 randomOffset = Random.Range(0,70);
+				animationComponent.transform.localRotation = Quaternion.Euler(new Vector3(0, randomOffset, randomOffset));
 				animationComponent.Play();
 				break;
 			case _BulletTypes._greenShip:
 				DisableExplosionEffect();
-				xRandRotation = Random.Range(-spreadFactor, spreadFactor);
-				direction.x = bulletTransform.forward.x+xRandRotation;
+				randomOffset = Random.Range(-spreadFactor, spreadFactor);
+				direction.x = bulletTransform.forward.x+randomOffset;
 				direction.y = bulletTransform.forward.y;
-				direction.z = bulletTransform.forward.z+xRandRotation;
+				direction.z = bulletTransform.forward.z+randomOffset;
 				break;
 			case _BulletTypes._acidEnemy:
 			case _BulletTypes._acidEnemy2:
@@ -567,8 +567,8 @@ public class BulletObject  {
 								if(curDistance < closestDistance)
 								{
 									closestDistance = curDistance;
-									closestEnemyTrackedByMissileGO = childObjects[j];
-									foundEnemyGroundGO = true;
+									closestChildEnemyTrackedByMissile = childObjects[j];
+									foundChildEnemyGround = true;
 								}
 							}
 						}
@@ -610,8 +610,8 @@ public class BulletObject  {
 								if(curDistance < closestDistance)
 								{
 									closestDistance = curDistance;
-									closestEnemyTrackedByMissileGO = parentEnemy.childEnemies[j].GetComponent<MonoBehaviour>();
-									foundEnemyGO = true;
+									closestChildEnemyTrackedByMissile = parentEnemy.childEnemies[j].GetComponent<MonoBehaviour>();
+									foundChildEnemy = true;
 								}
 							}
 						}
@@ -635,23 +635,23 @@ public class BulletObject  {
 		}
 		// Air targets take priority; once locked the search stops until the target dies, which
 		// clears targetFound and searches again next frame.
-		if(foundEnemy || foundEnemyGO)
+		if(foundEnemy || foundChildEnemy)
 		{
 			targetFound = true;
 			lifeTime -= Time.deltaTime;
 			
-			if(foundEnemyGO)
+			if(foundChildEnemy)
 			{
-				if(closestEnemyTrackedByMissileGO.GetComponent<EnemyGroupped>().GetAlive())
+				if(closestChildEnemyTrackedByMissile.GetComponent<EnemyGroupped>().GetAlive())
 				{
 					// Turns toward the target by a 4.5 per second lerp factor, so turning is
 					// gradual and the missile can orbit a close target.
-					bulletTransform.rotation = Quaternion.Lerp(bulletTransform.rotation, Quaternion.LookRotation(closestEnemyTrackedByMissileGO.GetComponent<EnemyGroupped>().GetEnemyPosition() - bulletTransform.position), 4.5f*Time.deltaTime);
+					bulletTransform.rotation = Quaternion.Lerp(bulletTransform.rotation, Quaternion.LookRotation(closestChildEnemyTrackedByMissile.GetComponent<EnemyGroupped>().GetEnemyPosition() - bulletTransform.position), 4.5f*Time.deltaTime);
 					
 					bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
 				}else
 				{
-					foundEnemyGO = false;
+					foundChildEnemy = false;
 					targetFound = false;
 				
 					bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
@@ -670,23 +670,23 @@ public class BulletObject  {
 					bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
 				}
 			}
-		}else if(foundEnemyGround || foundEnemyGroundGO)
+		}else if(foundEnemyGround || foundChildEnemyGround)
 		{
 			
 			targetFound = true;
 			lifeTime -= Time.deltaTime;
 			
-			if(foundEnemyGroundGO)
+			if(foundChildEnemyGround)
 			{
-				if(closestEnemyTrackedByMissileGO is IGroundEnemy)
+				if(closestChildEnemyTrackedByMissile is IGroundEnemy)
 				{
-					if((closestEnemyTrackedByMissileGO as IGroundEnemy).GetIsAlive())
+					if((closestChildEnemyTrackedByMissile as IGroundEnemy).GetIsAlive())
 					{
-						bulletTransform.rotation = Quaternion.Lerp(bulletTransform.rotation, Quaternion.LookRotation((closestEnemyTrackedByMissileGO as IGroundEnemy).GetPosition() - bulletTransform.position), 4.5f*Time.deltaTime);
+						bulletTransform.rotation = Quaternion.Lerp(bulletTransform.rotation, Quaternion.LookRotation((closestChildEnemyTrackedByMissile as IGroundEnemy).GetPosition() - bulletTransform.position), 4.5f*Time.deltaTime);
 						bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
 					}else
 					{
-						foundEnemyGroundGO = false;
+						foundChildEnemyGround = false;
 						targetFound = false;
 				
 						bulletTransform.position += bulletTransform.forward * speed * Time.deltaTime;
@@ -766,7 +766,7 @@ public class BulletObject  {
 	
 				startLifeDecreasing =  false;
 		
-				lifeTime = oldLifeTime;
+				lifeTime = initialLifeTime;
 				isAlive = false;
 				
 				if(EvntBulletDead != null)
@@ -797,7 +797,7 @@ public class BulletObject  {
 			
 				
 
-				speed = oldSpeed;
+				speed = initialSpeed;
 				healthBullet = initialBulletHealth;
                 if (shotPlaneRender != null)
                 {
@@ -808,7 +808,7 @@ public class BulletObject  {
 				targetFound = true;
 				foundEnemy = false;
 				closestEnemyTrackedByMissile = null;
-                closestEnemyTrackedByMissileGO = null;
+                closestChildEnemyTrackedByMissile = null;
 				bulletTransform.position = outsidePos;
 				bulletTransform.rotation = Quaternion.identity;
 	}
@@ -824,7 +824,7 @@ public class BulletObject  {
 	
 				startLifeDecreasing =  false;
 		
-				lifeTime = oldLifeTime;
+				lifeTime = initialLifeTime;
 				isAlive = false;
 				if(EvntBulletDead != null)
 				{
@@ -835,7 +835,7 @@ public class BulletObject  {
 			
 				
 
-				speed = oldSpeed;
+				speed = initialSpeed;
 				healthBullet = initialBulletHealth;
                                 if (shotPlaneRender != null)
                                 {
@@ -844,7 +844,7 @@ public class BulletObject  {
 				targetFound = true;
 				foundEnemy = false;
 				closestEnemyTrackedByMissile = null;
-                                closestEnemyTrackedByMissileGO = null;
+                                closestChildEnemyTrackedByMissile = null;
 				bulletTransform.position = outsidePos;
 				bulletTransform.rotation = Quaternion.identity;
 	}

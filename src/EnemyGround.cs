@@ -33,7 +33,7 @@ public class EnemyGround : BaseEnemy
     [HideInInspector]
     public bool enemyIsActive = false;
     private bool hasBeenHit = false;
-    private Quaternion rotate;
+    private Quaternion turretAimRotation;
     #endregion
 
     #region MAIN METHODS
@@ -391,7 +391,7 @@ public class EnemyGround : BaseEnemy
 
                 // RotateTowards caps the turn at turretRotationSpeed degrees per second; at 50 and
                 // 60 fps the turret turns at most about 0.83 degrees a frame.
-                turretGun.rotation = Quaternion.RotateTowards(turretGun.rotation, rotate, turretRotationSpeed * Time.deltaTime);
+                turretGun.rotation = Quaternion.RotateTowards(turretGun.rotation, turretAimRotation, turretRotationSpeed * Time.deltaTime);
             }
         }
     }
@@ -453,7 +453,7 @@ public class EnemyGround : BaseEnemy
             dir.y = 0;
         }
 
-        rotate = Quaternion.LookRotation(dir);
+        turretAimRotation = Quaternion.LookRotation(dir);
     }
 
     void ActivateThisGroundEnemy()
@@ -562,13 +562,13 @@ public class EnemyGround : BaseEnemy
     public override int CheckBulletCollision(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
     {
         bulletPos.y = 0;
-        Vector3 dir;
+        Vector3 diff;
 
-        Vector3 myPosition = new Vector3(hitBox.position.x, 0, hitBox.position.z);
+        Vector3 hitBoxPosition = new Vector3(hitBox.position.x, 0, hitBox.position.z);
 
-        dir = bulletPos - myPosition;
+        diff = bulletPos - hitBoxPosition;
 
-        if (dir.sqrMagnitude < sqrDetectionRadius)
+        if (diff.sqrMagnitude < sqrDetectionRadius)
         {
             //HIT!
             EnableHitEffect(hitValue, bulletPos, bulletType);
@@ -585,13 +585,13 @@ public class EnemyGround : BaseEnemy
     public override int CheckBulletCollisionNohitBox(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
     {
         bulletPos.y = 0;
-        Vector3 dir;
+        Vector3 diff;
 
-        Vector3 myPosition = new Vector3(tr.position.x, 0, tr.position.z);
+        Vector3 bodyPosition = new Vector3(tr.position.x, 0, tr.position.z);
 
-        dir = bulletPos - myPosition;
+        diff = bulletPos - bodyPosition;
 
-        if (dir.sqrMagnitude < sqrDetectionRadius)
+        if (diff.sqrMagnitude < sqrDetectionRadius)
         {
             //HIT!
             EnableHitEffect(hitValue, bulletPos, bulletType);

@@ -26,11 +26,11 @@ public class EnemyGroundTurret : BaseEnemy
     private MaterialPropertyBlock materialProperty = new MaterialPropertyBlock();
     private MaterialPropertyBlock materialPropertyWhite = new MaterialPropertyBlock();
     private Health healthEnemy;
-    private float lastShotTime;
+    private float lastShotAttemptTime;
     [HideInInspector]
     public bool enemyIsActive = false;
     private bool hasBeenHit = false;
-    private Quaternion rotate;
+    private Quaternion turretAimRotation;
     #endregion
 
     #region MAIN METHODS
@@ -307,17 +307,15 @@ public class EnemyGroundTurret : BaseEnemy
         {
             // The hit box is repositioned only on even frames to halve the work; aiming and fire
             // timing still run every frame.
-            int frameCheck = Time.frameCount % 2;
-
             //HIT BOX
-            if (frameCheck == 0)
+            if (Time.frameCount % 2 == 0)
             {
                 Vector3 thePos = the3DCamera.WorldToViewportPoint(tr.position);
                 RecalculateColliderBounds(ref thePos);
             }
 
             // With fireRate 1 and the last attempt at 10.0, the next is at 11.0 or later.
-            float spentTime = Time.time - lastShotTime;
+            float spentTime = Time.time - lastShotAttemptTime;
 
             if (spentTime >= fireRate)
             {
@@ -325,7 +323,7 @@ public class EnemyGroundTurret : BaseEnemy
 
                 // The timer restarts even when the turret is outside the firing band, so it cannot
                 // fire the moment it enters the band.
-                lastShotTime = Time.time;
+                lastShotAttemptTime = Time.time;
 
                 // The turret fires only between 25% and 95% of the viewport height, a narrower
                 // band than the walking enemy uses.
@@ -340,7 +338,7 @@ public class EnemyGroundTurret : BaseEnemy
             {
                 CalculateTurretRotation();
 
-                turretGun.rotation = Quaternion.RotateTowards(turretGun.rotation, rotate, turretRotationSpeed * Time.deltaTime);
+                turretGun.rotation = Quaternion.RotateTowards(turretGun.rotation, turretAimRotation, turretRotationSpeed * Time.deltaTime);
             }
         }
     }
@@ -349,7 +347,7 @@ public class EnemyGroundTurret : BaseEnemy
     {
         Vector3 dir = thePlayer.transform.position - turretGun.position;
         dir.y = 0;
-        rotate = Quaternion.LookRotation(dir);
+        turretAimRotation = Quaternion.LookRotation(dir);
     }
 
     void ActivateThisGroundEnemy()
@@ -407,13 +405,13 @@ public class EnemyGroundTurret : BaseEnemy
     public override int CheckBulletCollision(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
     {
         bulletPos.y = 0;
-        Vector3 dir;
+        Vector3 diff;
 
-        Vector3 myPosition = new Vector3(hitBox.position.x, 0, hitBox.position.z);
+        Vector3 hitBoxPosition = new Vector3(hitBox.position.x, 0, hitBox.position.z);
 
-        dir = bulletPos - myPosition;
+        diff = bulletPos - hitBoxPosition;
 
-        if (dir.sqrMagnitude < sqrDetectionRadius)
+        if (diff.sqrMagnitude < sqrDetectionRadius)
         {
             //HIT!
             EnableHitEffect(hitValue, bulletPos, bulletType);
@@ -427,13 +425,13 @@ public class EnemyGroundTurret : BaseEnemy
     public override int CheckBulletCollisionNohitBox(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
     {
         bulletPos.y = 0;
-        Vector3 dir;
+        Vector3 diff;
 
-        Vector3 myPosition = new Vector3(tr.position.x, 0, tr.position.z);
+        Vector3 bodyPosition = new Vector3(tr.position.x, 0, tr.position.z);
 
-        dir = bulletPos - myPosition;
+        diff = bulletPos - bodyPosition;
 
-        if (dir.sqrMagnitude < sqrDetectionRadius)
+        if (diff.sqrMagnitude < sqrDetectionRadius)
         {
             //HIT!
             EnableHitEffect(hitValue, bulletPos, bulletType);
