@@ -15,9 +15,9 @@ public class LanguageManager
 
 	}
 	
-	public void ReadJsonFileWithStrings( string filename, LanguageType _mylanguage )
+	public void ReadJsonFileWithStrings( string filename, LanguageType language )
 	{
-		LanguageSelected = _mylanguage;
+		LanguageSelected = language;
 		
 		TextStrings = loadTextFileJSON( filename );
 	}
@@ -135,9 +135,9 @@ public class LanguageManager
 		}
 	}
 	
-	public void SetNewLanguage( LanguageType _newlanguage )
+	public void SetNewLanguage( LanguageType newLanguage )
 	{
-		LanguageSelected = _newlanguage;
+		LanguageSelected = newLanguage;
 		
 		if( EvntLanguageChanged != null )
 			EvntLanguageChanged();
