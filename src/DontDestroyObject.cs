@@ -35,16 +35,16 @@ public class DontDestroyObject : MonoBehaviour
 		loadingLbl.text = languageManager.TextStrings["loading"];
 	}
 
-	public void SetAndPlayTweenWithValues(float timer,float delay){
+	public void SetAndPlayTweenWithValues(float duration,float delay){
 		loadingAlphaTween.delay = delay;
-		loadingAlphaTween.duration = timer;
+		loadingAlphaTween.duration = duration;
 		// Forward and reverse play of the same tween; direction depends on the tween's from and to
 		// values.
 		loadingAlphaTween.PlayForward ();
 	}
-	public void SetAndPlayTweenWithValuesFromZeroToSolid(float timer){
+	public void SetAndPlayTweenWithValuesFromZeroToSolid(float duration){
 		loadingAlphaTween.delay = 0;
-		loadingAlphaTween.duration = timer;
+		loadingAlphaTween.duration = duration;
 		loadingAlphaTween.PlayReverse ();
 	}
 	public void HideThisGO(){
