@@ -43,14 +43,14 @@ public class LevelManager : MonoBehaviour
 	private float initialScrollSpeed = 1.0f;
 	public float levelScrollSpeed = 1.0f;
 	
-	private bool spawnTileNumber;
+	private bool spawnSpecificTile;
 	private int tileNumberToBeSpawnned = -1;
 	
 	//in xpos of outside screen before removing the tile
 	float percentageForRemoveTilePiece = 0.765f;
 	
 	//ROTATION
-	bool spawnTileNumberAndRotate;
+	bool spawnSpecificTileAndRotate;
 	float rotationleft = 360.0f;
 	float rotationspeed = 9.0f;
 	
@@ -84,7 +84,7 @@ public class LevelManager : MonoBehaviour
 
 	public bool GetSpawnSpecificLevelTile()
 	{
-		return spawnTileNumber;
+		return spawnSpecificTile;
 	}
 	
 	private static LevelManager levelManager;
@@ -157,7 +157,7 @@ public class LevelManager : MonoBehaviour
 		stopScroll = false;
 		stopScrollOnTile = false;
 		levelIsActive = false;
-		spawnTileNumber = false;
+		spawnSpecificTile = false;
 		
 		section1Length = 0;
 		section2Length = 0;
@@ -235,8 +235,8 @@ public class LevelManager : MonoBehaviour
 	{
 		stopScroll = false;
 		stopScrollOnTile = false;
-		spawnTileNumberAndRotate = false;
-		spawnTileNumber = false;
+		spawnSpecificTileAndRotate = false;
+		spawnSpecificTile = false;
 		
 		levelIsActive = false;
 		sectionActive = 0;
@@ -344,13 +344,13 @@ public class LevelManager : MonoBehaviour
 	public void SpawnSpecificLevelTile()
 	{
 			if( tileNumberToBeSpawnned != -1 )
-				spawnTileNumber = true;
+				spawnSpecificTile = true;
 	}
 	
 	public void SpawnSpecificTileAndRotateCamera()
 	{
 			if( tileNumberToBeSpawnned != -1 )
-				spawnTileNumberAndRotate = true;
+				spawnSpecificTileAndRotate = true;
 	}
 	
 	private int ReturnSectionNumber()
@@ -454,7 +454,7 @@ public class LevelManager : MonoBehaviour
 	//ROTATION CODE
 	void RotateTile()
 	{
-		if( spawnTileNumberAndRotate == true && levelIsActive == false && theLevel[sectionActive].isActive == true  )
+		if( spawnSpecificTileAndRotate == true && levelIsActive == false && theLevel[sectionActive].isActive == true  )
 		{
 			float moveValue = rotationspeed * Time.deltaTime;
 			
@@ -476,9 +476,9 @@ public class LevelManager : MonoBehaviour
 	
 	public void ResumeScrollMovement()
 	{
-		spawnTileNumber = false;
+		spawnSpecificTile = false;
 		stopScrollOnTile = false;
-		spawnTileNumberAndRotate = false;
+		spawnSpecificTileAndRotate = false;
 		
 		stopScroll = false;
 		
@@ -518,7 +518,7 @@ public class LevelManager : MonoBehaviour
 							if( theLevel[tileNumberToBeSpawnned].theGo.transform.position.x <= theLevel[tileNumberToBeSpawnned].meshSizeX * 0.29f && sectionActive == i )
 							{
 								if( theLevel[tileNumberToBeSpawnned].theGo.transform.position.x >= theLevel[tileNumberToBeSpawnned].meshSizeX * 0.26f &&
-								   spawnTileNumber == true && nextTileToRotateWasNotAvailable == false && stopScrollOnTile == true  )
+								   spawnSpecificTile == true && nextTileToRotateWasNotAvailable == false && stopScrollOnTile == true  )
 								{
 									stopScroll = true;
 									stopScrollOnTile = false;
@@ -529,7 +529,7 @@ public class LevelManager : MonoBehaviour
 						}
 						else
 						{
-							if( nextTileToRotateWasNotAvailable == false && spawnTileNumberAndRotate == true )
+							if( nextTileToRotateWasNotAvailable == false && spawnSpecificTileAndRotate == true )
 							{
 								if( theLevel[tileNumberToBeSpawnned].theGo.transform.position.x <= theLevel[tileNumberToBeSpawnned].meshSizeX * 0.23f && stopScrollOnTile == true )
 								{
@@ -544,7 +544,7 @@ public class LevelManager : MonoBehaviour
 							if( theLevel[tileNumberToBeSpawnned].theGo.transform.position.x <= theLevel[tileNumberToBeSpawnned].meshSizeX * 0.22f && sectionActive == i )
 							{
 								if( theLevel[tileNumberToBeSpawnned].theGo.transform.position.x >= theLevel[tileNumberToBeSpawnned].meshSizeX * 0.19f &&
-								   spawnTileNumber == true && nextTileToRotateWasNotAvailable == false && stopScrollOnTile == true  )
+								   spawnSpecificTile == true && nextTileToRotateWasNotAvailable == false && stopScrollOnTile == true  )
 								{
 									stopScroll = true;
 									stopScrollOnTile = false;
@@ -556,7 +556,7 @@ public class LevelManager : MonoBehaviour
 							if( theLevel[tileNumberToBeSpawnned].theGo.transform.position.x <= theLevel[tileNumberToBeSpawnned].meshSizeX * 0.23f && sectionActive == i )
 							{
 								if( theLevel[tileNumberToBeSpawnned].theGo.transform.position.x >= theLevel[tileNumberToBeSpawnned].meshSizeX * 0.2f &&
-								   spawnTileNumberAndRotate == true && nextTileToRotateWasNotAvailable == false && stopScrollOnTile == true  )
+								   spawnSpecificTileAndRotate == true && nextTileToRotateWasNotAvailable == false && stopScrollOnTile == true  )
 								{
 									stopScroll = true;
 									stopScrollOnTile = false;
@@ -590,7 +590,7 @@ public class LevelManager : MonoBehaviour
 						
 						
 						
-						if( spawnTileNumber == true || spawnTileNumberAndRotate == true )
+						if( spawnSpecificTile == true || spawnSpecificTileAndRotate == true )
 						{
 							if( theLevel[previousSectionActive].nextSection != 0 ) // have to verify with the next, prior and the active sections each time!!!
 							{
@@ -620,13 +620,13 @@ public class LevelManager : MonoBehaviour
 							
 							if( E_EvntLevelTileSpawned != null ) E_EvntLevelTileSpawned( theLevel[ sectionActive ].sectionNumber );
 							
-							if( spawnTileNumber == true )
+							if( spawnSpecificTile == true )
 							{
 								stopScrollOnTile = true;
 							}
 							
 							
-							if( spawnTileNumberAndRotate == true )
+							if( spawnSpecificTileAndRotate == true )
 							{
 								stopScrollOnTile = true;
 							}
