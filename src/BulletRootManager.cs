@@ -421,7 +421,7 @@ public class BulletRootManager : MonoBehaviour
 		totalBulletsFiredSlide2 = 0;
 		// Pool sizes per prefab. Only the largest count any enemy needs is kept for each prefab,
 		// so enemies that share a prefab share one pool sized for the most demanding of them.
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
+		Dictionary<string, int> poolSizeByPrefab = new Dictionary<string, int>();
 		// Enemy pool index 0 is not read in this pass.
 		for (int i = 1; i < waveManager.ReturnEnemiesPool().size; i++)
 		{
@@ -464,26 +464,26 @@ public class BulletRootManager : MonoBehaviour
 					{
 						continue;
 					}
-					if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[j].prefabName))
+					if (!poolSizeByPrefab.ContainsKey(bulletsDefinitions.bulletDefinitionsList[j].prefabName))
 					{
-						dictionary.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, poolSize);
+						poolSizeByPrefab.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, poolSize);
 					}
-					else if (poolSize > dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
+					else if (poolSize > poolSizeByPrefab[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
 					{
-						dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = poolSize;
+						poolSizeByPrefab[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = poolSize;
 					}
 				}
 			}
 		}
-		foreach (KeyValuePair<string, int> item in dictionary)
+		foreach (KeyValuePair<string, int> prefabPool in poolSizeByPrefab)
 		{
 			// Every definition whose prefabName matches adds a bullet for each count, so two
 			// definitions that share a prefab double that pool.
-			for (int k = 0; k < item.Value; k++)
+			for (int k = 0; k < prefabPool.Value; k++)
 			{
 				for (int l = 0; l < bulletsDefinitions.bulletDefinitionsList.size; l++)
 				{
-					if (bulletsDefinitions.bulletDefinitionsList[l].prefabName.Equals(item.Key))
+					if (bulletsDefinitions.bulletDefinitionsList[l].prefabName.Equals(prefabPool.Key))
 					{
 						BulletObject bulletObject = new BulletObject();
 						bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[l].damage;
@@ -492,14 +492,14 @@ public class BulletRootManager : MonoBehaviour
 						bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[l].spreadFactor;
 						bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[l].bulletType;
 						bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[l].healthBullet;
-						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
+						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + prefabPool.Key), bulletRootContainer.transform.position, Quaternion.identity);
 						bulletObject.InitBullet(bulletGO);
 						bulletObjEnemyList.Add(bulletObject);
 					}
 				}
 			}
 		}
-		dictionary.Clear();
+		poolSizeByPrefab.Clear();
 		int bulletCount = 0;
 		int bossBulletId = 0;
 		// Boss pools read only the first 10 entries of the enemy pool. The pool must hold at least
@@ -649,7 +649,7 @@ public class BulletRootManager : MonoBehaviour
 					}
 				}
 				int groundPoolSize = 0;
-				// Ground shooters feed the same per-prefab maximum dictionary that was cleared
+				// Ground shooters feed the same per-prefab maximums, poolSizeByPrefab, cleared
 				// after the air pass. Their pools are added to bulletObjEnemyList alongside the
 				// air pools.
 				if (groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot != null && bulletsDefinitions.bulletDefinitionsList[j].bulletType == groundEnemyManager.ReturnGroundTargetsList()[i].primaryShoot.bulletType)
@@ -677,25 +677,25 @@ public class BulletRootManager : MonoBehaviour
 					}
 					if (groundPoolSize != 0)
 					{
-						if (!dictionary.ContainsKey(bulletsDefinitions.bulletDefinitionsList[j].prefabName))
+						if (!poolSizeByPrefab.ContainsKey(bulletsDefinitions.bulletDefinitionsList[j].prefabName))
 						{
-							dictionary.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, groundPoolSize);
+							poolSizeByPrefab.Add(bulletsDefinitions.bulletDefinitionsList[j].prefabName, groundPoolSize);
 						}
-						else if (groundPoolSize > dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
+						else if (groundPoolSize > poolSizeByPrefab[bulletsDefinitions.bulletDefinitionsList[j].prefabName])
 						{
-							dictionary[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = groundPoolSize;
+							poolSizeByPrefab[bulletsDefinitions.bulletDefinitionsList[j].prefabName] = groundPoolSize;
 						}
 					}
 				}
 			}
 		}
-		foreach (KeyValuePair<string, int> item2 in dictionary)
+		foreach (KeyValuePair<string, int> prefabPool in poolSizeByPrefab)
 		{
-			for (int k = 0; k < item2.Value; k++)
+			for (int k = 0; k < prefabPool.Value; k++)
 			{
 				for (int l = 0; l < bulletsDefinitions.bulletDefinitionsList.size; l++)
 				{
-					if (bulletsDefinitions.bulletDefinitionsList[l].prefabName.Equals(item2.Key))
+					if (bulletsDefinitions.bulletDefinitionsList[l].prefabName.Equals(prefabPool.Key))
 					{
 						BulletObject bulletObject = new BulletObject();
 						bulletObject.damagePerHit = bulletsDefinitions.bulletDefinitionsList[l].damage;
@@ -704,7 +704,7 @@ public class BulletRootManager : MonoBehaviour
 						bulletObject.spreadFactor = bulletsDefinitions.bulletDefinitionsList[l].spreadFactor;
 						bulletObject.BulletType = bulletsDefinitions.bulletDefinitionsList[l].bulletType;
 						bulletObject.healthBullet = bulletsDefinitions.bulletDefinitionsList[l].healthBullet;
-						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + item2.Key), bulletRootContainer.transform.position, Quaternion.identity);
+						GameObject bulletGO = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Bullets/" + prefabPool.Key), bulletRootContainer.transform.position, Quaternion.identity);
 						bulletObject.InitBullet(bulletGO);
 						bulletObjEnemyList.Add(bulletObject);
 					}
@@ -1820,7 +1820,7 @@ public class BulletRootManager : MonoBehaviour
 	private void CheckEnemiesBulletCollisionAgainstPlayer(BulletObject theBullet)
 	{
 		// The player's hit centre is moved 0.35 back in x, and the radius is 0.85.
-		if (!thePlayer.GetPlayerDead() && theBullet != null && CheckCollisionDistanceBosses(theBullet.ReturnBulletPosition(), new Vector3(thePlayer.GetPlayerPosition().x - 0.35f, thePlayer.GetPlayerPosition().y, thePlayer.GetPlayerPosition().z), 0.85f))
+		if (!thePlayer.GetPlayerDead() && theBullet != null && CheckCollisionDistanceXZ(theBullet.ReturnBulletPosition(), new Vector3(thePlayer.GetPlayerPosition().x - 0.35f, thePlayer.GetPlayerPosition().y, thePlayer.GetPlayerPosition().z), 0.85f))
 		{
 			thePlayer.EnableHitEffect(theBullet);
 			theBullet.BulletDead(thePlayer.GetPlayerPosition());
@@ -1831,7 +1831,7 @@ public class BulletRootManager : MonoBehaviour
 	{
 		// Like the player check above, but the test point takes the bullet's x shifted by the
 		// height difference, in the same way as the bomb checks.
-		if (!thePlayer.GetPlayerDead() && theBullet != null && CheckCollisionDistanceBosses(theBullet.ReturnBulletPosition(), new Vector3(theBullet.ReturnBulletPosition().x - (thePlayer.GetPlayerPosition().y - theBullet.ReturnBulletPosition().y), thePlayer.GetPlayerPosition().y, thePlayer.GetPlayerPosition().z), 0.85f))
+		if (!thePlayer.GetPlayerDead() && theBullet != null && CheckCollisionDistanceXZ(theBullet.ReturnBulletPosition(), new Vector3(theBullet.ReturnBulletPosition().x - (thePlayer.GetPlayerPosition().y - theBullet.ReturnBulletPosition().y), thePlayer.GetPlayerPosition().y, thePlayer.GetPlayerPosition().z), 0.85f))
 		{
 			thePlayer.EnableHitEffect(theBullet);
 			theBullet.BulletDead(thePlayer.GetPlayerPosition());
@@ -1851,14 +1851,14 @@ public class BulletRootManager : MonoBehaviour
 	{
 		for (int i = 0; i < waveManager.ReturnEnemiesPool().size; i++)
 		{
-			if (waveManager.ReturnEnemiesPool()[i].GetEnemyAlive() && CheckCollisionDistanceBosses(objPositionToCheck, waveManager.ReturnEnemiesPool()[i].GetEnemyPosition(), radiusToCheck))
+			if (waveManager.ReturnEnemiesPool()[i].GetEnemyAlive() && CheckCollisionDistanceXZ(objPositionToCheck, waveManager.ReturnEnemiesPool()[i].GetEnemyPosition(), radiusToCheck))
 			{
 				waveManager.ReturnEnemiesPool()[i].EnableHitEffect(damageDone);
 			}
 		}
 		for (int i = 0; i < groundEnemyManager.ReturnGroundTargetsList().size; i++)
 		{
-			if (groundEnemyManager.ReturnGroundTargetsList()[i].GetEnemyAlive() && CheckCollisionDistanceBosses(objPositionToCheck, groundEnemyManager.ReturnGroundTargetsList()[i].GetEnemyPosition(), radiusToCheck))
+			if (groundEnemyManager.ReturnGroundTargetsList()[i].GetEnemyAlive() && CheckCollisionDistanceXZ(objPositionToCheck, groundEnemyManager.ReturnGroundTargetsList()[i].GetEnemyPosition(), radiusToCheck))
 			{
 				groundEnemyManager.ReturnGroundTargetsList()[i].EnableHitEffect(damageDone);
 			}
@@ -1904,11 +1904,11 @@ public class BulletRootManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plain distance test on the XZ plane, because y is zeroed on both sides. Despite the name it
-	/// is also used for ordinary enemy bullets and for area damage. Example: radius 0.85 becomes a
+	/// Plain distance test on the XZ plane, because y is zeroed on both sides. It serves the enemy
+	/// and boss bullets against the player and area damage. Example: radius 0.85 becomes a
 	/// squared limit of 0.7225.
 	/// </summary>
-	private bool CheckCollisionDistanceBosses(Vector3 bulletPos, Vector3 objPosition, float radius)
+	private bool CheckCollisionDistanceXZ(Vector3 bulletPos, Vector3 objPosition, float radius)
 	{
 		float sqrRadius = radius * radius;
 		bulletPos.y = 0f;
